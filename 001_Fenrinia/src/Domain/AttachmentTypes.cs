@@ -1,0 +1,12 @@
+namespace Domain
+{
+    /// <summary>
+    /// Member names are lower case and match file extensions.
+    /// </summary>
+    public enum AttachmentTypes
+    {
+        None,
+        pdf,
+        doc
+    }
+}

@@ -1,0 +1,12 @@
+namespace Domain
+{
+	/// <summary>
+	/// How a fee amount is calculated.
+	/// </summary>
+	public enum FeeTypes
+	{
+        None,
+		FlatAmount,
+		LotSquareMeters
+	}
+}

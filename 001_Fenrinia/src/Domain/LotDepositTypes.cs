@@ -1,0 +1,12 @@
+namespace Domain
+{
+	/// <summary>
+	/// How a lot deposit was made.
+	/// </summary>
+	public enum LotDepositTypes
+	{
+		None,
+		Cash,
+		BankTransfer
+	}
+}

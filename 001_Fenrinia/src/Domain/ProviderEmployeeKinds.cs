@@ -1,0 +1,13 @@
+namespace Domain
+{
+	/// <summary>
+	/// Role of a provider employee.
+	/// </summary>
+	public enum ProviderEmployeeKinds
+	{
+		None,
+		Default,
+		Resident,
+		Admin
+	}
+}

@@ -1,0 +1,13 @@
+namespace Domain
+{
+	/// <summary>
+	/// Which kind of account is responsible.
+	/// </summary>
+	public enum ResponsibleKinds
+	{
+		None,
+		Resident,
+		Admin,
+		User
+	}
+}

@@ -1,0 +1,14 @@
+namespace Domain
+{
+	/// <summary>
+	/// Kind of logged-in session.
+	/// </summary>
+	public enum SessionTypes
+	{
+		None,
+        User,
+		Admin,
+		Resident,
+        Manager
+	}
+}

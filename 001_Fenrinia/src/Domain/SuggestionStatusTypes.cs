@@ -1,0 +1,14 @@
+namespace Domain
+{
+	/// <summary>
+	/// Lifecycle of a suggestion.
+	/// </summary>
+	public enum SuggestionStatusTypes
+	{
+		None, 
+		Created, 
+		InProcess,
+		Finished,
+		Rejected
+	}
+}

@@ -1,0 +1,13 @@
+namespace Domain
+{
+	/// <summary>
+	/// Review state of a warranty claim.
+	/// </summary>
+	public enum WarrantyClaimStatus
+	{
+		PendingReview,
+		PendingConfirmation,
+		Confirmed,
+		Rejected
+	}
+}

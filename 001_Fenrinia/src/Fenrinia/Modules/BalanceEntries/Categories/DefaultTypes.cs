@@ -1,0 +1,14 @@
+namespace Fenrinia.Modules.BalanceEntries.Categories
+{
+	/// <summary>
+	/// Default balance entry categories.
+	/// </summary>
+	public enum DefaultTypes
+	{
+		None,
+		Fees,
+		Charges,
+		Reservations,
+		Commissions
+	}
+}

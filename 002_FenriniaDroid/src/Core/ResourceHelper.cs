@@ -1,0 +1,11 @@
+using Android.Content;
+using Android.Graphics;
+
+namespace Fenrinia.Droid.Core
+{
+    class ResourceHelper
+    {
+        public ResourceHelper()
+        { }
+    }
+}

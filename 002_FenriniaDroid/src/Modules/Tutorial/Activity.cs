@@ -1,0 +1,58 @@
+namespace Fenrinia.Droid.Modules.Tutorial
+{
+    using Android.App;
+    using Android.Graphics;
+    using Android.OS;
+    using Android.Support.Design.Widget;
+    using Android.Support.V4.View;
+    using Android.Views;
+
+    using Droid.Modules;
+
+    public class Activity : BaseActivity
+    {
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+
+            SetContentView(Resource.Layout.tutorial_layout);
+
+            var _TabLayout = FindViewById<TabLayout>(Resource.Id.tabs);
+            var adapter = new PagerAdapter(this, FragmentManager, _TabLayout);
+            var _ViewPager = FindViewById <ViewPager>(Resource.Id.container);
+
+            _ViewPager.Adapter = adapter;
+
+            _TabLayout.SetupWithViewPager(_ViewPager);
+
+            for (int i = 0; i < _TabLayout.TabCount; i++)
+            {
+                var tab = _TabLayout.GetTabAt(i);
+                tab.SetCustomView(adapter.GetTabView(i));
+            }
+
+            // Unselected tab text is white at alpha 178, about 70 percent opacity; selected tab
+            // text is fully white.
+            _TabLayout.SetTabTextColors((int)new Color(255, 255, 255, 178), (int)new Color(255, 255, 255));
+        }
+
+        public override void OnWindowFocusChanged(bool hasFocus)
+        {
+            base.OnWindowFocusChanged(hasFocus);
+
+            // The immersive flags are set again each time focus returns, because the system can
+            // clear them when dialogs or the system bars appear.
+            if (hasFocus)
+            {
+                var flags = (int)Window.DecorView.SystemUiVisibility;
+                flags |= 256;//LAYOUT_STABLE
+                flags |= 512;//LAYOUT_HIDE_NAVIGATION
+                flags |= 1024;//LAYOUT_FULLSCREEN
+                flags |= 2;//HIDE_NAVIGATION
+                flags |= 4;//FULLSCREEN
+                flags |= 2048;//IMMERSIVE
+                Window.DecorView.SystemUiVisibility = (StatusBarVisibility)flags;
+            }
+        }
+    }
+}

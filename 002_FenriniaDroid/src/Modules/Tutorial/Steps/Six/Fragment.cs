@@ -1,0 +1,50 @@
+using System;
+using System.Text;
+
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+using Android.Support.V7.Widget;
+using Android.Support.V7.App;
+using Android.Support.V4.View;
+using Com.Bumptech.Glide;
+
+using Fenrinia.Core;
+using Fenrinia.Modules.Tutorial;
+
+namespace Fenrinia.Droid.Modules.Tutorial.Steps.Six
+{
+    /// <summary>
+    /// Tutorial step six; same shared layout, header set from its own string resource.
+    /// </summary>
+    public class Fragment : BaseFragment
+    {
+        public Fragment(BaseActivity baseActivity) : base(baseActivity) { }
+
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        {
+            // The complete button in the shared layout is hidden on this step as on the others
+            // shown.
+            var view = inflater.Inflate(Resource.Layout.TutorialStepsTwo, container, false);
+            hideCompleteButton(view);
+            var linearLayout = view.FindViewById<LinearLayout>(Resource.Id.linearMainContent);
+
+            var header = view.FindViewById<TextView>(Resource.Id.tutorialContent);
+            var resources = BaseActivity.Resources;
+            // Step text resolved through the BaseActivity passed into the constructor.
+            header.Text = resources.GetString(Resource.String.stepForSix);
+
+            var image = view.FindViewById<ImageView>(Resource.Id.tutorialImage);
+
+            return view;
+        }
+
+        public void hideCompleteButton(View view)
+        {
+            view.FindViewById<AppCompatButton>(Resource.Id.btnComplete).Visibility = ViewStates.Gone;
+        }
+    }
+}
