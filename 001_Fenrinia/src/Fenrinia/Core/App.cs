@@ -242,6 +242,12 @@ namespace Fenrinia.Core
             BaseUrl = baseUrl;
             ImagesUploadFolder = BaseUrl + "content/images/uploads/";
             FilesUploadFolder = BaseUrl + "content/files/";
+            AttachmentUploadFolder = BaseUrl + "content/uploads/";
+        }
+
+        public void ChangeCytelixUrl(string cytelixUrl)
+        {
+            CytelixUrl = cytelixUrl;
         }
 
         public DateTime GetNow()

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Fenrinia.Domain;
+using Domain;
 
 namespace Fenrinia.Core
 {

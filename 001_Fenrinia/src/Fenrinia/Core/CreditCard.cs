@@ -62,6 +62,7 @@ namespace Fenrinia.Core
             DateTime intentDate;
             var success = DateTime.TryParse(
                String.Format("1/{0}/{1}", month, year),
+               App.Instance.Culture, System.Globalization.DateTimeStyles.None,
                out intentDate);
             if (!success) return null;
             if (intentDate < new DateTime(App.Instance.GetNow().Year, App.Instance.GetNow().Month, 1))

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Fenrinia.Core;
-using Fenrinia.Domain;
+using Domain;
 using Fenrinia.Modules;
 using Fenrinia.Modules.AppSync;
 

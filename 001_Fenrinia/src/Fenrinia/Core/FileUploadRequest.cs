@@ -21,7 +21,7 @@ namespace Fenrinia.Core
 			NullValueHandling = NullValueHandling.Ignore,
 			ReferenceLoopHandling = ReferenceLoopHandling.Ignore
 		};
-        string Url = string.Empty;
+        internal string Url = string.Empty;
         HttpMethod HttpMethod;
         byte[] ImageBytes;
 		BadRequestModel BadRequestModel;
@@ -39,7 +39,7 @@ namespace Fenrinia.Core
         /// </summary>
         public FileUploadRequest(Stream stream)
         {
-            Url = "/api/files/xamarin-mobile-upload";
+            Url = "api/files/xamarin-mobile-upload";
             HttpMethod = HttpMethod.Post;
 
             using (var memoryStream = new MemoryStream())
@@ -57,7 +57,7 @@ namespace Fenrinia.Core
         /// </summary>
         public FileUploadRequest(byte[] imageBytes)
         {
-            Url = "/api/files/xamarin-mobile-upload";
+            Url = "api/files/xamarin-mobile-upload";
             HttpMethod = HttpMethod.Post;
             ImageBytes = imageBytes;
 

@@ -16,6 +16,7 @@ namespace Fenrinia.Core
                 {
                     App.Instance.DataBag.UpdatePayments(response);
                 }),
+                KO = App.Instance.Log,
             }.Load();
         }
         public async Task<bool> LoadSettlement()
@@ -26,6 +27,7 @@ namespace Fenrinia.Core
                 {
                     App.Instance.DataBag.UpdateSettlement(response);
                 }),
+                KO = App.Instance.Log,
             }.Load();
         }
         public async Task<bool> LoadEvent(int id)
@@ -38,6 +40,7 @@ namespace Fenrinia.Core
                 {
                     raw.Cook();
                 }),
+                KO = App.Instance.Log,
             }.Load();
         }
         public async Task<bool> LoadUserData()
@@ -47,10 +50,7 @@ namespace Fenrinia.Core
             {
                 App.Instance.SetUserData(userData);
             });
-            action.OK = (userData =>
-            {
-                App.Instance.SetUserData(userData);
-            });
+            action.KO = App.Instance.Log;
             return await action.Load();
         }
         public async Task<bool> LoadEverything()

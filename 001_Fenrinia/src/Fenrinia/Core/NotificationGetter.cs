@@ -5,7 +5,7 @@ using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Fenrinia.Core.Cytelix;
-using Fenrinia.Domain;
+using Domain;
 using Fenrinia.Modules;
 using Fenrinia.Modules.Users;
 

@@ -1,5 +1,5 @@
 using System;
-using Fenrinia.Domain;
+using Domain;
 using Fenrinia.Modules;
 using Fenrinia.Modules.AppSync;
 using Fenrinia.Modules.Residents;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Fenrinia.Domain;
+using Domain;
 
 namespace Fenrinia.Core
 {
@@ -152,7 +152,7 @@ namespace Fenrinia.Core
                     {
                         Total += item.Remaining;
                         Items.Add(new SelectionEntity(item, false));
-                        FeesTotal += item.Remaining + item.PenaltiesAmount;
+                        FeesTotal += item.Remaining;
                         Fees++;
                     }
                 }

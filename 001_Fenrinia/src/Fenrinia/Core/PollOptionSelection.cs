@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using Fenrinia.Core.Domain;
+using Domain;
 
 namespace Fenrinia.Core
 {

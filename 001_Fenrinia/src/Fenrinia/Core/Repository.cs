@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 using System.Linq;
 using Fenrinia.Core;
-using Fenrinia.Domain;
+using Domain;
 
 namespace Fenrinia.Core
 {

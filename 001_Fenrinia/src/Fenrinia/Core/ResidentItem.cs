@@ -1,4 +1,4 @@
-using Fenrinia.Domain;
+using Domain;
 
 namespace Fenrinia.Core
 {

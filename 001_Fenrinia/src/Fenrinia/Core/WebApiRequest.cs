@@ -100,12 +100,12 @@ namespace Fenrinia.Core {
                 App.Instance.Log(authEx.ToString());
                 App.Instance.Logout();
             } catch (Exception ex) {
-                // This path shows whatever ErrorMessage already holds, which is null unless an
-                // earlier handler set it.
+                // A timeout or an unreadable answer lands here; with no message set yet the caller
+                // gets the generic one.
                 App.Instance.Log(ex.ToString());
 
                 if (KO != null)
-                    KO(this.ErrorMessage);
+                    KO(this.ErrorMessage ?? StaticLang.Get("GenericError"));
             }
 
             return false;

@@ -1,0 +1,2 @@
+// App.Instance is process-wide, so the tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
