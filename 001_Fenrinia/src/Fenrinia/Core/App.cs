@@ -32,6 +32,8 @@ namespace Fenrinia.Core
             { AppColors.TextSecondary, "#757575" },
             { AppColors.AccentColor, "#607D8B" },
             { AppColors.DividerColor, "#BDBDBD" },
+            { AppColors.AccentDark, "#455A64" },
+            { AppColors.Background, "#FAFAFA" },
         };
 
         public static App Instance { get; private set; }

@@ -12,6 +12,8 @@ namespace Fenrinia.Core
 		TextPrimary,
         TextSecondary,
 		AccentColor,
-		DividerColor
+		DividerColor,
+		AccentDark,
+		Background
 	}
 }

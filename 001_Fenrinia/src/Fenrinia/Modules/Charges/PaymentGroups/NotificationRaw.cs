@@ -5,7 +5,7 @@ namespace Fenrinia.Modules.Charges.PaymentGroups
     /// </summary>
     public class NotificationRaw : IRaw
     {
-        public Raw PaymentGroup;
+        public Fees.PaymentGroups.Raw PaymentGroup;
 
         public Users.Raw User;
 
