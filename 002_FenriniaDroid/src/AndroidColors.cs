@@ -16,13 +16,13 @@ namespace Fenrinia.Droid
         /// </summary>
         public static Dictionary<AppColors, Color> Colors = new Dictionary<AppColors, Color>
         {
-            { AppColors.Primary, Color.ParseColor(App.Colors[AppColors.Primary]) },        
-            { AppColors.PrimaryLight, Color.ParseColor(App.Colors[AppColors.PrimaryLight]) },
-            { AppColors.Accent, Color.ParseColor(App.Colors[AppColors.Accent]) },
+            { AppColors.PrimaryColor, Color.ParseColor(App.Colors[AppColors.PrimaryColor]) },        
+            { AppColors.PrimaryColorLight, Color.ParseColor(App.Colors[AppColors.PrimaryColorLight]) },
+            { AppColors.AccentColor, Color.ParseColor(App.Colors[AppColors.AccentColor]) },
             { AppColors.AccentDark, Color.ParseColor(App.Colors[AppColors.AccentDark]) },
-            { AppColors.TextColor, Color.ParseColor(App.Colors[AppColors.TextColor]) },
-            { AppColors.TextColorSecondary, Color.ParseColor(App.Colors[AppColors.TextColorSecondary]) },
-            { AppColors.Separator, Color.ParseColor(App.Colors[AppColors.Separator]) },
+            { AppColors.TextPrimary, Color.ParseColor(App.Colors[AppColors.TextPrimary]) },
+            { AppColors.TextSecondary, Color.ParseColor(App.Colors[AppColors.TextSecondary]) },
+            { AppColors.DividerColor, Color.ParseColor(App.Colors[AppColors.DividerColor]) },
             { AppColors.Background, Color.ParseColor(App.Colors[AppColors.Background]) },
         };
     }

@@ -6,8 +6,6 @@ using PerpetualEngine.Storage;
 using System;
 using System.Linq;
 using Fenrinia.Core;
-using Fenrinia.Droid.Modules.Sessions.FormSession;
-using PerpetualEngine.SimpleStorage.Droid;
 using Fenrinia.Droid.Modules.Panel;
 using Android.Views;
 using Android.Content.PM;
@@ -28,6 +26,8 @@ namespace Fenrinia.Droid.Core
         /// </summary>
         protected async override void OnCreate(Bundle bundle)
         {
+            // The lot is loaded here, so none is needed beforehand.
+            SessionRequired = false;
             base.OnCreate(bundle);
 
             SetContentView(Resource.Layout.activity_notification_redirect);

@@ -15,7 +15,7 @@ using Fenrinia.Droid.Modules.Account.Lots;
 using Fenrinia.Droid.Modules.Login;
 using Fenrinia.Droid.Modules.NoInternet;
 using Fenrinia.Droid.Modules.Panel;
-using Fenrinia.Domain;
+using Domain;
 using Fenrinia.Modules.Sessions;
 using Fenrinia.Modules.Version;
 using Android.Net;
@@ -52,9 +52,9 @@ namespace Fenrinia.Droid.Modules.Splash
 
             FindViewById<FrameLayout>(Resource.Id.container).SetBackgroundColor(Color.White);
 
-            Core.App.Instance.SetOnLogoutHandler(OnLogout);
-            Core.App.Instance.SetLogger(message => {
-                Core.App.Instance.EventLog.Push(message);
+            Fenrinia.Core.App.Instance.SetOnLogoutHandler(OnLogout);
+            Fenrinia.Core.App.Instance.SetLogger(message => {
+                Fenrinia.Core.App.Instance.EventLog.Push(message);
                 Log.Debug("Fenrinia", message);
             });
 
@@ -63,10 +63,10 @@ namespace Fenrinia.Droid.Modules.Splash
             // stored value other than Spanish means English.
             if (appLanguage == 0)
             {
-                appLanguage = (int)Languages.SPANISH;
+                appLanguage = (int)Languages.Spanish;
             }
 
-            var language = appLanguage == (int)Languages.SPANISH ? Languages.SPANISH : Languages.ENGLISH;
+            var language = appLanguage == (int)Languages.Spanish ? Languages.Spanish : Languages.English;
 
             SetLocale(language);
 

@@ -26,7 +26,7 @@ namespace Fenrinia.Droid.Modules.Account.Lots
 
         private List<string> Panel { get; set; }
 
-        private List<Raw> Sessions;
+        private List<Fenrinia.Modules.Sessions.Raw> Sessions;
 
         private BaseFragment Fragment;
 
@@ -66,7 +66,7 @@ namespace Fenrinia.Droid.Modules.Account.Lots
             }
         }
 
-        public override Raw this[int position]
+        public override Fenrinia.Modules.Sessions.Raw this[int position]
         {
             get
             {
@@ -89,7 +89,7 @@ namespace Fenrinia.Droid.Modules.Account.Lots
                     .Inflate(Resource.Layout.list_item_lot, null);
             }
 
-            Raw session = Sessions[position];
+            Fenrinia.Modules.Sessions.Raw session = Sessions[position];
 
             TextView lblPosition = view.FindViewById<TextView>(Resource.Id.list_item_lot_position);
 
@@ -117,7 +117,7 @@ namespace Fenrinia.Droid.Modules.Account.Lots
 
             Fragment.BaseActivity.ShowDialog(string.Empty);
 
-            Raw session = Sessions[e.Position];
+            Fenrinia.Modules.Sessions.Raw session = Sessions[e.Position];
 
             // A failed load logs the user out instead of letting them pick another lot; the dialog
             // is left as is.

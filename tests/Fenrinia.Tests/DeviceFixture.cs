@@ -1,0 +1,44 @@
+using AndroidStub;
+
+namespace Fenrinia.Tests;
+
+/// <summary>
+/// The app on a fresh phone stand-in against the server stand-in, driven by the device's commands.
+/// </summary>
+public abstract class DeviceFixture : ServerFixture, IAsyncLifetime
+{
+    protected Device Phone;
+
+    async Task IAsyncLifetime.InitializeAsync()
+    {
+        await InitializeAsync();
+        Phone = new Device(typeof(Fenrinia.Droid.BaseActivity).Assembly);
+    }
+
+    async Task IAsyncLifetime.DisposeAsync()
+    {
+        Phone.Dispose();
+        await DisposeAsync();
+    }
+
+    /// <summary>Runs the console lines in order and returns the last screen.</summary>
+    protected string Do(params string[] lines)
+    {
+        var screen = Phone.ScreenText;
+        foreach (var line in lines)
+        {
+            screen = Phone.Execute(line);
+            Assert.DoesNotContain("\n! ", "\n" + screen.Split('\n')[0]);
+        }
+        return screen;
+    }
+
+    protected string Screen => Phone.CurrentActivity?.GetType().FullName;
+
+    /// <summary>Opens the sign-in screen (as the splash does for a new phone), signs in and picks a lot.</summary>
+    protected string SignIn(string email = "ana@example.com", string password = "palmas123", int lotRow = 0)
+    {
+        Do("start Fenrinia.Droid.Modules.Login.Activity", "type login_email " + email, "type login_password " + password, "tap login_button");
+        return email == "ana@example.com" ? Do("pick lots_listView " + lotRow) : Phone.ScreenText;
+    }
+}
