@@ -9,7 +9,6 @@ using HtmlAgilityPack;
 using System;
 using System.Runtime.CompilerServices;
 using Fenrinia.Core;
-using Fenrinia.Droid.Html;
 
 namespace Fenrinia.Droid.Modules.Suggestions.Detail
 {
@@ -92,9 +91,9 @@ namespace Fenrinia.Droid.Modules.Suggestions.Detail
 			{
 				layoutDescription.Visibility = ViewStates.Gone;
 			}
-			// The limit review date is shown only when it has a value and the status is CLOSED or
-			// ACTIVE; any other status hides it even if a date exists.
-			if (Suggestion.LimitDate.HasValue && (Suggestion.Status == Domain.SuggestionStatusTypes.CLOSED || Suggestion.Status == Domain.SuggestionStatusTypes.ACTIVE))
+			// The limit review date is shown only when it has a value and the status is Finished or
+			// InProcess; any other status hides it even if a date exists.
+			if (Suggestion.LimitDate.HasValue && (Suggestion.Status == Domain.SuggestionStatusTypes.Finished || Suggestion.Status == Domain.SuggestionStatusTypes.InProcess))
 			{
 				var textLimit = string.Format(App.Instance.Culture, Suggestion.LimitDate.Value.ToShortDateString());
 				textLimitReviewDate.Text = textLimit;

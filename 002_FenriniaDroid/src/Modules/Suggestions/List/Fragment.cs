@@ -8,9 +8,7 @@ using Android.OS;
 using Android.Views;
 
 using Fenrinia.Core;
-using Fenrinia.Modules.PhysicalResource;
 using Fenrinia.Modules.AppSync;
-using Fenrinia.Droid.Modules.Reservations;
 
 using Fa = Plugin.Iconize.Iconify;
 using Java.Lang;
@@ -21,10 +19,10 @@ namespace Fenrinia.Droid.Modules.Suggestions.List
     /// <summary>
     /// Backs the suggestion ListView with a snapshot of the shared data bag, newest first.
     /// </summary>
-    public class Adapter : BaseAdapter<Fenrinia.Domain.Suggestion>
+    public class Adapter : BaseAdapter<Domain.Suggestion>
     {
         Fragment Fragment;
-        List<Fenrinia.Domain.Suggestion> Suggestions;
+        List<Domain.Suggestion> Suggestions;
         /// <summary>
         /// Captured once per adapter instance, so it does not advance while the adapter lives.
         /// </summary>
@@ -65,7 +63,7 @@ namespace Fenrinia.Droid.Modules.Suggestions.List
             get { return Suggestions.Count; }
         }
 
-        public override Fenrinia.Domain.Suggestion this[int position]
+        public override Domain.Suggestion this[int position]
         {
             get { return Suggestions[position]; }
         }

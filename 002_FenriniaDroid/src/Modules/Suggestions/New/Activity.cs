@@ -85,7 +85,7 @@ namespace Fenrinia.Droid.Modules.Suggestions.New
             // added.
             foreach (var imageUri in Adapter.ImageUris)
             {
-                await new Fenrinia.Core.ImageUploadRequest(FileHelper.GetInputStreamFromUri(imageUri))
+                await new Fenrinia.Core.ImageUploadRequest(FileHelper.GetStreamFromUri(imageUri))
                 {
                     OK = response => {
                         imageUris.Add(response.FileName);
