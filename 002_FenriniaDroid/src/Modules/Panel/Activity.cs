@@ -20,6 +20,8 @@ namespace Fenrinia.Droid.Modules.Panel
         // Section ids; each module's issue adds its section here and its screen in OpenSection.
         private const int LogoutSection = 0;
         private const int LotsSection = 1;
+        private const int AccountSection = 2;
+        private const int PendingFeesSection = 3;
 
         protected override async void OnCreate(Bundle savedInstanceState)
         {
@@ -53,6 +55,8 @@ namespace Fenrinia.Droid.Modules.Panel
         {
             return new List<Fenrinia.Core.MenuItem>
             {
+                new Fenrinia.Core.MenuItem { MenuItemId = AccountSection, Name = GetText(Resource.String.panel_account), Icon = "{fa-user}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = PendingFeesSection, Name = GetText(Resource.String.panel_pendingFees), Icon = "{fa-list-ul}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = LotsSection, Name = GetText(Resource.String.panel_lots), Icon = "{fa-home}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = LogoutSection, Name = GetText(Resource.String.panel_logout), Icon = "{fa-sign-out}" },
             };
@@ -64,6 +68,14 @@ namespace Fenrinia.Droid.Modules.Panel
             {
                 case LotsSection:
                     StartActivity(new Intent(this, typeof(Account.Lots.Activity)));
+                    break;
+
+                case AccountSection:
+                    StartActivity(new Intent(this, typeof(Account.Information.Activity)));
+                    break;
+
+                case PendingFeesSection:
+                    StartActivity(new Intent(this, typeof(Account.Settings.Activity)));
                     break;
 
                 case LogoutSection:
@@ -85,6 +97,15 @@ namespace Fenrinia.Droid.Modules.Panel
 
             var type = (Domain.NotificationTypes)Intent.GetIntExtra("Type", -1);
             var id = Intent.GetIntExtra("Id", -1);
+
+            // A new cohabitant or a change to the user has no item of its own: the account screen
+            // shows them once the user's data is read again.
+            if (type == Domain.NotificationTypes.NewCohabitant || type == Domain.NotificationTypes.UserUpdated)
+            {
+                await App.Instance.Loader.LoadUserData();
+                StartActivity(new Intent(this, typeof(Account.Information.Activity)));
+                return;
+            }
 
             await new NotificationGetter(type, id)
             {

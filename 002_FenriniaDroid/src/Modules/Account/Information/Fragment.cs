@@ -19,7 +19,6 @@ using Android.Support.V4.App;
 using Android.Graphics;
 
 using Fenrinia.Modules.Sessions;
-using Fenrinia.Droid.Modules.Account.Settlements;
 using Newtonsoft.Json;
 using PerpetualEngine.Storage;
 using Domain;
@@ -270,7 +269,7 @@ namespace Fenrinia.Droid.Modules.Account.Information
                     builder.SetPositiveButton(GetText(Resource.String.Base_Accept), (senderAlert, args) =>
                     {
                         //Se debe de checar el permiso
-                        BaseActivity.PermissionHelper.OnResult += PermissionHelper_OnResult;
+                        BaseActivity.PermissionHelper.OnResult = PermissionHelper_OnResult;
                         BaseActivity.PermissionHelper.Request(new[] { Android.Manifest.Permission.WriteExternalStorage, Android.Manifest.Permission.Camera });
 
                     });

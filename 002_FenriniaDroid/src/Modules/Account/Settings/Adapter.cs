@@ -17,7 +17,6 @@ using Android.Graphics.Drawables;
 using Android.Support.V7.Widget;
 using Switch = Android.Support.V7.Widget.SwitchCompat;
 using Android.OS;
-using Java.Net;
 
 using Android.Net;
 using Android.Support.V4.View;
@@ -52,10 +51,11 @@ namespace Fenrinia.Droid.Modules.Account.Settings
         public void ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
             Domain.PaymentGroup payment = Data[e.Position].PaymentGroup;
+            if (payment == null) return;
 
             var builder = new Android.App.AlertDialog.Builder(Fragment.BaseActivity, Resource.Style.AlertDialogTheme);
-            // Assumes each unpaid fee has a PaymentGroup with a user and an EndDate; a null value
-            // throws here.
+            // Reached only by a fee with a PaymentGroup, which an unpaid fee never has; it assumes
+            // the group has a user and an EndDate.
             builder.SetMessage(Fragment.GetText(Resource.String.Account_Settings_PendingFees_AlertMessageUser) + payment.User.Name + " " + payment.User.FirstLastName + "\n" + Fragment.GetText(Resource.String.Account_Settings_PendingFees_AlertMessageUser) + " " + payment.EndDate.Value.ToString("HH:mm dd MM yyyy", App.Instance.Culture));
 
             var dialog = builder.Create();
