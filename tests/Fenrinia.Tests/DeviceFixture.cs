@@ -21,12 +21,17 @@ public abstract class DeviceFixture : ServerFixture, IAsyncLifetime
         await DisposeAsync();
     }
 
-    /// <summary>Runs the console lines in order and returns the last screen.</summary>
+    /// <summary>Runs the console lines in order ("section NAME" opens a home section) and returns the last screen.</summary>
     protected string Do(params string[] lines)
     {
         var screen = Phone.ScreenText;
         foreach (var line in lines)
         {
+            if (line.StartsWith("section "))
+            {
+                screen = OpenSection(line.Substring(8));
+                continue;
+            }
             screen = Phone.Execute(line);
             Assert.DoesNotContain("\n! ", "\n" + screen.Split('\n')[0]);
         }
@@ -34,6 +39,14 @@ public abstract class DeviceFixture : ServerFixture, IAsyncLifetime
     }
 
     protected string Screen => Phone.CurrentActivity?.GetType().FullName;
+
+    /// <summary>Opens the home screen's section of that name.</summary>
+    protected string OpenSection(string name)
+    {
+        var row = Phone.Rows("panel_listView").FindIndex(r => r.EndsWith("| " + name));
+        Assert.True(row >= 0, name + " is not a section");
+        return Do("pick panel_listView " + row);
+    }
 
     /// <summary>Opens the sign-in screen (as the splash does for a new phone), signs in and picks a lot.</summary>
     protected string SignIn(string email = "ana@example.com", string password = "palmas123", int lotRow = 0)

@@ -28,7 +28,7 @@ public class SuggestionsTests : DeviceFixture
     string OpenSuggestions()
     {
         SignIn();
-        return Do("pick panel_listView 1");
+        return OpenSection("Sugerencias");
     }
 
     string Photo(string name)

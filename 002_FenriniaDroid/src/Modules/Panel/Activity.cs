@@ -21,6 +21,8 @@ namespace Fenrinia.Droid.Modules.Panel
         private const int LogoutSection = 0;
         private const int LotsSection = 1;
         private const int SuggestionsSection = 2;
+        private const int AccountSection = 3;
+        private const int PendingFeesSection = 4;
 
         protected override async void OnCreate(Bundle savedInstanceState)
         {
@@ -54,6 +56,8 @@ namespace Fenrinia.Droid.Modules.Panel
         {
             return new List<Fenrinia.Core.MenuItem>
             {
+                new Fenrinia.Core.MenuItem { MenuItemId = AccountSection, Name = GetText(Resource.String.panel_account), Icon = "{fa-user}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = PendingFeesSection, Name = GetText(Resource.String.panel_pendingFees), Icon = "{fa-list-ul}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = LotsSection, Name = GetText(Resource.String.panel_lots), Icon = "{fa-home}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = SuggestionsSection, Name = GetText(Resource.String.titleSuggestions), Icon = "{fa-comments}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = LogoutSection, Name = GetText(Resource.String.panel_logout), Icon = "{fa-sign-out}" },
@@ -70,6 +74,14 @@ namespace Fenrinia.Droid.Modules.Panel
 
                 case SuggestionsSection:
                     StartActivity(new Intent(this, typeof(Suggestions.Activity)));
+                    break;
+
+                case AccountSection:
+                    StartActivity(new Intent(this, typeof(Account.Information.Activity)));
+                    break;
+
+                case PendingFeesSection:
+                    StartActivity(new Intent(this, typeof(Account.Settings.Activity)));
                     break;
 
                 case LogoutSection:
@@ -91,6 +103,15 @@ namespace Fenrinia.Droid.Modules.Panel
 
             var type = (Domain.NotificationTypes)Intent.GetIntExtra("Type", -1);
             var id = Intent.GetIntExtra("Id", -1);
+
+            // A new cohabitant or a change to the user has no item of its own: the account screen
+            // shows them once the user's data is read again.
+            if (type == Domain.NotificationTypes.NewCohabitant || type == Domain.NotificationTypes.UserUpdated)
+            {
+                await App.Instance.Loader.LoadUserData();
+                StartActivity(new Intent(this, typeof(Account.Information.Activity)));
+                return;
+            }
 
             await new NotificationGetter(type, id)
             {
