@@ -5,7 +5,7 @@ using Domain;
 using Java.Lang;
 using Fenrinia.Droid.Modules.Polls.Status.Detail;
 
-namespace Fenrinia.Droid.Modules.Polls.Detail.Status
+namespace Fenrinia.Droid.Modules.Polls.Status.Detail
 {
 	/// <summary>
 	/// Shows poll results with each question as a group and each option's vote count and percentage
