@@ -23,6 +23,7 @@ namespace Fenrinia.Droid.Modules.Panel
         private const int SuggestionsSection = 2;
         private const int AccountSection = 3;
         private const int PendingFeesSection = 4;
+        private const int PollsSection = 8;
 
         protected override async void OnCreate(Bundle savedInstanceState)
         {
@@ -60,6 +61,7 @@ namespace Fenrinia.Droid.Modules.Panel
                 new Fenrinia.Core.MenuItem { MenuItemId = PendingFeesSection, Name = GetText(Resource.String.panel_pendingFees), Icon = "{fa-list-ul}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = LotsSection, Name = GetText(Resource.String.panel_lots), Icon = "{fa-home}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = SuggestionsSection, Name = GetText(Resource.String.titleSuggestions), Icon = "{fa-comments}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = PollsSection, Name = GetText(Resource.String.panel_polls), Icon = "{fa-check-square-o}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = LogoutSection, Name = GetText(Resource.String.panel_logout), Icon = "{fa-sign-out}" },
             };
         }
@@ -82,6 +84,10 @@ namespace Fenrinia.Droid.Modules.Panel
 
                 case PendingFeesSection:
                     StartActivity(new Intent(this, typeof(Account.Settings.Activity)));
+                    break;
+
+                case PollsSection:
+                    StartActivity(new Intent(this, typeof(Polls.Activity)));
                     break;
 
                 case LogoutSection:
@@ -135,6 +141,14 @@ namespace Fenrinia.Droid.Modules.Panel
                 case Domain.NotificationTypes.SuggestionFinished:
                 case Domain.NotificationTypes.SuggestionRejected:
                     screen = typeof(Suggestions.Detail.Activity);
+                    break;
+
+                case Domain.NotificationTypes.PollCreated:
+                    screen = typeof(Polls.Activity);
+                    break;
+
+                case Domain.NotificationTypes.PollAnswered:
+                    screen = typeof(Polls.Status.Detail.Activity);
                     break;
 
                 default:
