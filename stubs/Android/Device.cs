@@ -1117,8 +1117,7 @@ namespace AndroidStub
                     sb.Append(" " + string.Join(" | ", tabs.Tabs.Select((t, i) => "[" + i + "] " + t.Text + (i == tabs.SelectedTabPosition ? "*" : ""))));
                     break;
                 case OxyPlot.Xamarin.Android.PlotView plot when plot.Model != null:
-                    sb.Append(" plot" + Quote(plot.Model.Title) + " " + string.Join(", ", plot.Model.Series.OfType<OxyPlot.Series.PieSeries>()
-                        .SelectMany(s => s.Slices).Select(s => s.Label + "=" + s.Value.ToString(CultureInfo.InvariantCulture))));
+                    sb.Append(" " + PlotText(plot));
                     break;
             }
             if (id == null && sb.Length == 0)
@@ -1131,6 +1130,9 @@ namespace AndroidStub
             }
             return (id ?? "-") + " " + v.GetType().Name + sb;
         }
+
+        static string PlotText(OxyPlot.Xamarin.Android.PlotView plot) => "plot" + Quote(plot.Model.Title) + " " + string.Join(", ", plot.Model.Series
+            .OfType<OxyPlot.Series.PieSeries>().SelectMany(s => s.Slices).Select(s => s.Label + "=" + s.Value.ToString("0.##", CultureInfo.InvariantCulture)));
 
         static string Quote(string s) => string.IsNullOrEmpty(s) ? "" : " \"" + s.Replace("\n", "\\n") + "\"";
 
@@ -1166,6 +1168,10 @@ namespace AndroidStub
             else if (v is ImageView i && i.Source != null)
             {
                 parts.Add("src=" + i.Source);
+            }
+            else if (v is OxyPlot.Xamarin.Android.PlotView plot && plot.Model != null)
+            {
+                parts.Add(PlotText(plot));
             }
             foreach (var k in v.Kids())
             {

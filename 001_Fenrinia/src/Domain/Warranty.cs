@@ -83,13 +83,12 @@ namespace Domain
         }
 
         /// <summary>
-        /// GetRemainingDays returns -1 when expired, not 0, so an expired warranty yields a
-        /// negative percentage here.
+        /// GetRemainingDays returns -1 when expired, so an expired warranty yields 0 here.
         /// </summary>
         public decimal GetRemainingPercentage()
         {
             var remainingDays = GetRemainingDays();
-            if (remainingDays == 0)
+            if (remainingDays <= 0)
             {
                 return 0;
             }

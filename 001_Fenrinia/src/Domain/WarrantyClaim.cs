@@ -60,6 +60,9 @@ namespace Domain
             Description = raw.Description;
             Folio = raw.Folio;
             Status = raw.Status;
+            ReviewDate = raw.ReviewDate;
+            EndDate = raw.EndDate;
+            ConfirmUserId = raw.ConfirmUserId;
             // Images is stored as given and may be null, unlike Suggestion and Warranty.
             Images = raw.Images;
            

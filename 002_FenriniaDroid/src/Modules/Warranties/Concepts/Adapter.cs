@@ -2,7 +2,7 @@ using Android.App;
 using Android.Widget;
 using System.Collections.Generic;
 using AView = Android.Views;
-using Domain = Fenrinia.Domain;
+using Domain;
 using Fenrinia.Core;
 using Android.Graphics;
 using OxyPlot.Xamarin.Android;
@@ -57,7 +57,7 @@ namespace Fenrinia.Droid.Modules.Warranties.Concepts
         /// </summary>
         private OxyPlot.PlotModel CreatePlotModel(decimal value)
         {
-            var color = AndroidColors.Colors[AppColors.Primary];
+            var color = AndroidColors.Colors[AppColors.PrimaryColor];
 
             // Zero is drawn as a full grey ring, because value becomes 100, rather than an empty
             // one.

@@ -10,7 +10,6 @@ using Android.Views;
 using Android.Content;
 using Com.Bumptech.Glide.Load.Engine;
 using Com.Bumptech.Glide;
-using Com.Bumptech.Glide.Request.Target;
 using static Android.Print.PrintDocumentAdapter;
 using Android.Graphics.Drawables;
 using Android.Support.V7.App;
@@ -35,13 +34,13 @@ namespace Fenrinia.Droid.Modules.Warranties.Detail
             // Defaults to 0 when the "Id" extra is missing.
             var warrantyId = Intent.GetIntExtra("Id", 0);
 
-            warranty = Core.App.Instance.DataBag.Warranties.GetById(warrantyId);
+            warranty = Fenrinia.Core.App.Instance.DataBag.Warranties.GetById(warrantyId);
 
-            var now = Core.App.Instance.GetNow();
-            var lot = Core.App.Instance.Settlement.Lot;
+            var now = Fenrinia.Core.App.Instance.GetNow();
+            var lot = Fenrinia.Core.App.Instance.Settlement.Lot;
             // Without a sale date, the current time is used as the since date.
-            var saleDate = lot.SaleDate != null ? lot.SaleDate.Value : Core.App.Instance.GetNow();
-            var saleDateString = saleDate.ToString("dd/MMMM/yyyy", Core.App.Instance.Culture);
+            var saleDate = lot.SaleDate != null ? lot.SaleDate.Value : Fenrinia.Core.App.Instance.GetNow();
+            var saleDateString = saleDate.ToString("dd/MMMM/yyyy", Fenrinia.Core.App.Instance.Culture);
 
             var toolbar = (Toolbar)FindViewById(Resource.Id.toolbar);
             SetSupportActionBar(toolbar);
@@ -76,6 +75,9 @@ namespace Fenrinia.Droid.Modules.Warranties.Detail
             txtDescription.Text = htmlDecoded;
 
             Adapter = new Adapter(this, warranty);
+            var recycler = FindViewById<Android.Support.V7.Widget.RecyclerView>(Resource.Id.recyclerViewImages);
+            recycler.SetLayoutManager(new Android.Support.V7.Widget.LinearLayoutManager(this, Android.Support.V7.Widget.LinearLayoutManager.Horizontal, false));
+            recycler.SetAdapter(Adapter);
 
             var sincedate = FindViewById<TextView>(Resource.Id.txtImageSinceDate);
             // Color(r, g, b, a) with alpha 80 of 255 gives a dark grey at about 31% opacity.

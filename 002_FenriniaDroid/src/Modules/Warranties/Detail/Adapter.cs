@@ -8,7 +8,7 @@ using Object = Java.Lang.Object;
 using Com.Bumptech.Glide;
 using Com.Bumptech.Glide.Load.Engine;
 using System.Collections.Generic;
-using Fenrinia.Domain;
+using Domain;
 
 namespace Fenrinia.Droid.Modules.Warranties.Detail
 {
@@ -50,7 +50,7 @@ namespace Fenrinia.Droid.Modules.Warranties.Detail
             {
                 // DiskCacheStrategy.None means the image is fetched again each time it is opened,
                 // not read from disk.
-                Glide.With(BaseActivity).Load(Core.App.Instance.ImagesUploadFolder + url).CenterCrop().DiskCacheStrategy(DiskCacheStrategy.None).DontTransform().Into(image);
+                Glide.With(BaseActivity).Load(Fenrinia.Core.App.Instance.ImagesUploadFolder + url).CenterCrop().DiskCacheStrategy(DiskCacheStrategy.None).DontTransform().Into(image);
                 dialog.Show();
             }
             catch(System.Exception ex)
@@ -72,7 +72,7 @@ namespace Fenrinia.Droid.Modules.Warranties.Detail
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
             var receiptPhotoHolder = holder as PhotoViewHolder;
-            Glide.With(BaseActivity).Load(Core.App.Instance.ImagesUploadFolder + ImageUris[position]).CenterCrop().DiskCacheStrategy(DiskCacheStrategy.None)
+            Glide.With(BaseActivity).Load(Fenrinia.Core.App.Instance.ImagesUploadFolder + ImageUris[position]).CenterCrop().DiskCacheStrategy(DiskCacheStrategy.None)
                 .Thumbnail(0.3f).DontTransform()
                 .Into(receiptPhotoHolder.ImageView);
         }

@@ -7,7 +7,7 @@ using Fenrinia.Core;
 using Object = Java.Lang.Object;
 using Com.Bumptech.Glide;
 using System.Collections.Generic;
-using Fenrinia.Domain;
+using Domain;
 
 namespace Fenrinia.Droid.Modules.Warranties.Requests.Detail
 {
@@ -50,12 +50,12 @@ namespace Fenrinia.Droid.Modules.Warranties.Requests.Detail
             // comes after the load.
             try
             {
-                Glide.With(BaseActivity).Load(Core.App.Instance.ImagesUploadFolder + url).Into(image);
+                Glide.With(BaseActivity).Load(Fenrinia.Core.App.Instance.ImagesUploadFolder + url).Into(image);
                 dialog.Show();
             }
             catch(System.Exception ex)
             {
-                Core.App.Instance.EventLog.Push(ex.ToString());
+                Fenrinia.Core.App.Instance.EventLog.Push(ex.ToString());
             }
 
         }
@@ -72,7 +72,7 @@ namespace Fenrinia.Droid.Modules.Warranties.Requests.Detail
         {
             var receiptPhotoHolder = holder as PhotoViewHolder;
             // Thumbnail(0.3f) first shows a copy at 30% of full size while the full image loads.
-            Glide.With(BaseActivity).Load(Core.App.Instance.ImagesUploadFolder + ImageUris[position]).Thumbnail(0.3f).DontTransform()
+            Glide.With(BaseActivity).Load(Fenrinia.Core.App.Instance.ImagesUploadFolder + ImageUris[position]).Thumbnail(0.3f).DontTransform()
                 .Into(receiptPhotoHolder.ImageView);
         }
 
