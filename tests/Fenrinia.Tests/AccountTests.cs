@@ -38,8 +38,8 @@ public class AccountTests : DeviceFixture
         // November (1500 + 150 penalty) and December; January and February have not started.
         Assert.Equal("2", Text("pendingFessCountText"));
         Assert.Equal("$3,150.00", Text("pendingFeesText"));
-        // Both warranties ran out: sold 2024-03-01, valid 730 and 365 days.
-        Assert.Equal("0", Text("validWarrantiesText"));
+        // Sold 2024-03-01: the 1825-day warranty is valid, the 365-day one ran out.
+        Assert.Equal("1", Text("validWarrantiesText"));
         Assert.Equal("1", Text("cohabitantsText"));
         Assert.Equal("@drawable/ProfileIcon", Source("profileImageView"));
         Assert.Empty(Phone.Errors);
@@ -55,7 +55,7 @@ public class AccountTests : DeviceFixture
         Assert.Equal("Sin pagos", Text("lastMonthPaidText"));
         Assert.Equal("1", Text("pendingFessCountText"));
         Assert.Equal("$1,200.00", Text("pendingFeesText"));
-        // Sold 2025-02-01: the 730-day warranty still runs, the 365-day one ended.
+        // Sold 2025-02-01: the 1825-day warranty still runs, the 365-day one ended.
         Assert.Equal("1", Text("validWarrantiesText"));
         Assert.Equal("0", Text("cohabitantsText"));
     }

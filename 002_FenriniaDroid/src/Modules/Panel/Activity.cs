@@ -24,6 +24,7 @@ namespace Fenrinia.Droid.Modules.Panel
         private const int AccountSection = 3;
         private const int PendingFeesSection = 4;
         private const int PollsSection = 8;
+        private const int WarrantiesSection = 10;
 
         protected override async void OnCreate(Bundle savedInstanceState)
         {
@@ -62,6 +63,7 @@ namespace Fenrinia.Droid.Modules.Panel
                 new Fenrinia.Core.MenuItem { MenuItemId = LotsSection, Name = GetText(Resource.String.panel_lots), Icon = "{fa-home}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = SuggestionsSection, Name = GetText(Resource.String.titleSuggestions), Icon = "{fa-comments}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = PollsSection, Name = GetText(Resource.String.panel_polls), Icon = "{fa-check-square-o}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = WarrantiesSection, Name = GetText(Resource.String.warranties_title), Icon = "{fa-certificate}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = LogoutSection, Name = GetText(Resource.String.panel_logout), Icon = "{fa-sign-out}" },
             };
         }
@@ -88,6 +90,10 @@ namespace Fenrinia.Droid.Modules.Panel
 
                 case PollsSection:
                     StartActivity(new Intent(this, typeof(Polls.Activity)));
+                    break;
+
+                case WarrantiesSection:
+                    StartActivity(new Intent(this, typeof(Warranties.Activity)));
                     break;
 
                 case LogoutSection:
@@ -149,6 +155,17 @@ namespace Fenrinia.Droid.Modules.Panel
 
                 case Domain.NotificationTypes.PollAnswered:
                     screen = typeof(Polls.Status.Detail.Activity);
+                    break;
+
+                case Domain.NotificationTypes.WarrantyExpiration:
+                    screen = typeof(Warranties.Activity);
+                    break;
+
+                case Domain.NotificationTypes.WarrantyClaimPendingReview:
+                case Domain.NotificationTypes.WarrantyClaimPendingConfirmation:
+                case Domain.NotificationTypes.WarrantyClaimRejected:
+                case Domain.NotificationTypes.WarrantyClaimConfirmed:
+                    screen = typeof(Warranties.Requests.Detail.Activity);
                     break;
 
                 default:
