@@ -8,6 +8,8 @@ namespace Domain
 		Once,
 		Monthly,
 		Bimonthly,
-		Quarterly
+		Quarterly,
+		Daily,
+		Weekly
 	}
 }

@@ -130,6 +130,10 @@ namespace Domain
 				case (PeriodicityTypes.Quarterly):
 					// The Quarterly member is shown in Spanish as "Cuadrimestralmente".
 					return (!spanish ? "Quarterly" : "Cuadrimestralmente");
+				case (PeriodicityTypes.Daily):
+					return (!spanish ? "Daily" : "Diariamente");
+				case (PeriodicityTypes.Weekly):
+					return (!spanish ? "Weekly" : "Semanalmente");
 				default:
 					return string.Empty;
 			}

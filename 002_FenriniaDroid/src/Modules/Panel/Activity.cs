@@ -20,6 +20,7 @@ namespace Fenrinia.Droid.Modules.Panel
         // Section ids; each module's issue adds its section here and its screen in OpenSection.
         private const int LogoutSection = 0;
         private const int LotsSection = 1;
+        private const int RemindersSection = 6;
 
         protected override async void OnCreate(Bundle savedInstanceState)
         {
@@ -54,6 +55,7 @@ namespace Fenrinia.Droid.Modules.Panel
             return new List<Fenrinia.Core.MenuItem>
             {
                 new Fenrinia.Core.MenuItem { MenuItemId = LotsSection, Name = GetText(Resource.String.panel_lots), Icon = "{fa-home}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = RemindersSection, Name = GetText(Resource.String.panel_reminders), Icon = "{fa-bell}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = LogoutSection, Name = GetText(Resource.String.panel_logout), Icon = "{fa-sign-out}" },
             };
         }
@@ -64,6 +66,10 @@ namespace Fenrinia.Droid.Modules.Panel
             {
                 case LotsSection:
                     StartActivity(new Intent(this, typeof(Account.Lots.Activity)));
+                    break;
+
+                case RemindersSection:
+                    StartActivity(new Intent(this, typeof(Reminders.Activity)));
                     break;
 
                 case LogoutSection:
@@ -103,6 +109,12 @@ namespace Fenrinia.Droid.Modules.Panel
 
             switch (notification.Type)
             {
+                case Domain.NotificationTypes.CreateResidentAlert:
+                case Domain.NotificationTypes.UpdateResidentAlert:
+                case Domain.NotificationTypes.ResidentAlertActivated:
+                    screen = typeof(Reminders.Get.Activity);
+                    break;
+
                 default:
                     break;
             }

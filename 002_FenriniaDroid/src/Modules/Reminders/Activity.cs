@@ -15,7 +15,6 @@ using HtmlAgilityPack;
 using Newtonsoft.Json;
 using Fenrinia.Core;
 using Fenrinia.Modules.Warranties;
-using Fenrinia.Droid.Resources;
 
 namespace Fenrinia.Droid.Modules.Reminders
 {

@@ -19,8 +19,6 @@ using Android.Text.Util;
 using HtmlAgilityPack;
 using Domain;
 using Java.Lang;
-using Fenrinia.Modules.Pets;
-using Fenrinia.Modules.MainMenu;
 using Fenrinia.Core;
 
 namespace Fenrinia.Droid.Modules.Reminders
@@ -112,6 +110,7 @@ namespace Fenrinia.Droid.Modules.Reminders
 			itemDescriptionHtml.LoadHtml(item.Title != null ? item.Title : string.Empty);
 			string itemDescriptionHtmlChanged = HtmlEntity.DeEntitize(itemDescriptionHtml.DocumentNode.InnerText);
 			itemDescriptionView.Text = itemDescriptionHtmlChanged;
+			view.FindViewById<TextView>(Resource.Id.DateTextView).Text = item.ScheduleDate.ToString("dd - MMMM - yyyy HH:mm", App.Instance.Culture);
 
             return view;
 

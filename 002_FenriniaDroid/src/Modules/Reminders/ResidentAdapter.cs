@@ -89,13 +89,16 @@ namespace Fenrinia.Droid.Modules.Reminders
         }
 
         /// <summary>
-        /// Toggles the most recently built row's checkbox, not necessarily the row at e.Position.
+        /// Toggles the picked row's checkbox and keeps its resident among SelectedResidentIds while checked.
         /// </summary>
         public void ReminderRow_Click(object sender, AdapterView.ItemClickEventArgs e)
         {
             var resident = Residents[e.Position];
+            var checkbox = e.View.FindViewById<CheckBox>(Resource.Id.checkbox);
 
             checkbox.Checked = !checkbox.Checked;
+            if (checkbox.Checked) SelectedResidentIds.Add(resident.ResidentId);
+            else SelectedResidentIds.Remove(resident.ResidentId);
         }
     }
 }

@@ -66,7 +66,7 @@ namespace Fenrinia.Droid.Modules.Reminders.Get
                 },
                 KO = (string response) =>
                 {
-                    ShowAlert(response, "reminder", "");
+                    ShowAlert("Error", response, "");
                 }
             }.Load();
         }

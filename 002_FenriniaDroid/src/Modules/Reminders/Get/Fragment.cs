@@ -90,9 +90,9 @@ namespace Fenrinia.Droid.Modules.Reminders.Get
             // The text is appended to what the layout already holds, so the label from the layout
             // stays in front. OTHER shows the localized word "other", and its title appears in a
             // separate row.
-            reminderType.Text += Reminder.ResidentAlertType == ResidentAlertTypes.OTHER ? GetText(Resource.String.other):Reminder.GetReminderType();
+            reminderType.Text += Reminder.ResidentAlertType == ResidentAlertTypes.Custom ? GetText(Resource.String.other):Reminder.GetReminderType();
 
-            if (Reminder.ResidentAlertType == ResidentAlertTypes.OTHER)
+            if (Reminder.ResidentAlertType == ResidentAlertTypes.Custom)
             {
                 // Only OTHER reminders have a free-text title, so that row is shown only for them.
                 showOtherReminderType(view);

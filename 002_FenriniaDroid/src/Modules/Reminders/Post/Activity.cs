@@ -3,7 +3,6 @@ using Android.OS;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Fenrinia.Core;
-using Fenrinia.Droid.Resources;
 
 namespace Fenrinia.Droid.Modules.Reminders.Post
 {

@@ -123,11 +123,14 @@ else
     ShareReminderSpinner.CheckedChange += (a, e) =>
     {
         // The resident list is only filled while sharing is on; detaching the adapter clears the
-        // list from view.
+        // list from view and the choice.
         if (ShareReminderSpinner.Checked)
             ListView.Adapter = adapter;
         else
+        {
             ListView.Adapter = null;
+            adapter.SelectedResidentIds.Clear();
+        }
     };
 }
 
@@ -197,7 +200,7 @@ return view;
                 // notifications_types_array must match the enum values.
                 ReminderType = (ResidentAlertTypes)reminderTypes.SelectedItemPosition;
 
-                if (ReminderType == ResidentAlertTypes.OTHER)
+                if (ReminderType == ResidentAlertTypes.Custom)
                 {
                     CustomReminderTitleLabel.Visibility = ViewStates.Visible;
                     CustomReminderTitle.Visibility = ViewStates.Visible;

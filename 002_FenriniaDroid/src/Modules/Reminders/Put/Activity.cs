@@ -1,6 +1,5 @@
 using Android.Content.PM;
 using Android.OS;
-using Fenrinia.Droid.Resources;
 
 namespace Fenrinia.Droid.Modules.Reminders.Put
 {

@@ -10,7 +10,6 @@ using Android.Widget;
 using Com.Wdullaer.Materialdatetimepicker.Date;
 using Domain;
 using Fenrinia.Core;
-using Fenrinia.Modules.MainMenu;
 using Fenrinia.Modules.Residents.Alerts;
 using Fenrinia.Modules.Warranties;
 using DatePickerDialog = Com.Wdullaer.Materialdatetimepicker.Date.DatePickerDialog;
@@ -123,7 +122,8 @@ namespace Fenrinia.Droid.Modules.Reminders.Put
 			BaseActivity.ShowDialog("");
 
 			// ReserveDate always holds a value here, since SetTime runs during view creation.
-			var request = new PutModel() { ResidentAlertId = Reminder.ResidentAlertId, Title = ReminderTypeDescription,
+			var title = OtherReminderType.Visibility == ViewStates.Visible ? OtherReminderType.Text : ReminderTypeDescription;
+			var request = new PutModel() { ResidentAlertId = Reminder.ResidentAlertId, Title = title,
 				ScheduleDate = ReserveDate.Value, Periodicity = PeriodicityType, SendEmail = email.Checked };
 			
 			await new WebApiRequest<bool>("api/resident/alerts/", request, "PUT")
@@ -133,11 +133,11 @@ namespace Fenrinia.Droid.Modules.Reminders.Put
 				{
 						// The server returns only a bool, so the local reminder is rebuilt from
 						// the form values.
-						new Raw()
+						new Fenrinia.Modules.Residents.Alerts.Raw()
                         {
                             ResidentAlertId = Reminder.ResidentAlertId,
                             ResidentAlertType = Reminder.ResidentAlertType,
-                            Title = ReminderTypeDescription,
+                            Title = title,
                             Periodicity = PeriodicityType,
                             ScheduleDate = ReserveDate.Value,
                             SendEmail= email.Checked,
@@ -214,7 +214,7 @@ namespace Fenrinia.Droid.Modules.Reminders.Put
             // match ResidentAlertTypes.
             spinner.SetSelection((int)Reminder.ResidentAlertType);
 
-            if (Reminder.ResidentAlertType == ResidentAlertTypes.Other)
+            if (Reminder.ResidentAlertType == ResidentAlertTypes.Custom)
             {
 				showOtherReminderType(view);
             }
@@ -230,9 +230,10 @@ namespace Fenrinia.Droid.Modules.Reminders.Put
 			periodicityAdapter.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
 			spinnerPeriodicity.Adapter = periodicityAdapter;
 
-            // The periodicity_array order must match PeriodicityTypes, as the position is the enum
-            // value.
-            spinnerPeriodicity.SetSelection((int)Reminder.Periodicity);
+            // The position is the one PeriodicityOption_ItemSelected maps to the reminder's
+            // periodicity; one it does not offer stays as it is.
+            PeriodicityType = Reminder.Periodicity;
+            spinnerPeriodicity.SetSelection(Array.IndexOf(new[] { PeriodicityTypes.Once, PeriodicityTypes.Daily, PeriodicityTypes.Weekly, PeriodicityTypes.Monthly }, Reminder.Periodicity));
         }
 
 		/// <summary>
