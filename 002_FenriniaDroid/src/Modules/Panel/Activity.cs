@@ -25,6 +25,7 @@ namespace Fenrinia.Droid.Modules.Panel
         private const int PendingFeesSection = 4;
         private const int PollsSection = 8;
         private const int WarrantiesSection = 10;
+        private const int RemindersSection = 6;
 
         protected override async void OnCreate(Bundle savedInstanceState)
         {
@@ -64,6 +65,7 @@ namespace Fenrinia.Droid.Modules.Panel
                 new Fenrinia.Core.MenuItem { MenuItemId = SuggestionsSection, Name = GetText(Resource.String.titleSuggestions), Icon = "{fa-comments}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = PollsSection, Name = GetText(Resource.String.panel_polls), Icon = "{fa-check-square-o}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = WarrantiesSection, Name = GetText(Resource.String.warranties_title), Icon = "{fa-certificate}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = RemindersSection, Name = GetText(Resource.String.panel_reminders), Icon = "{fa-bell}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = LogoutSection, Name = GetText(Resource.String.panel_logout), Icon = "{fa-sign-out}" },
             };
         }
@@ -94,6 +96,10 @@ namespace Fenrinia.Droid.Modules.Panel
 
                 case WarrantiesSection:
                     StartActivity(new Intent(this, typeof(Warranties.Activity)));
+                    break;
+
+                case RemindersSection:
+                    StartActivity(new Intent(this, typeof(Reminders.Activity)));
                     break;
 
                 case LogoutSection:
@@ -166,6 +172,12 @@ namespace Fenrinia.Droid.Modules.Panel
                 case Domain.NotificationTypes.WarrantyClaimRejected:
                 case Domain.NotificationTypes.WarrantyClaimConfirmed:
                     screen = typeof(Warranties.Requests.Detail.Activity);
+                    break;
+
+                case Domain.NotificationTypes.CreateResidentAlert:
+                case Domain.NotificationTypes.UpdateResidentAlert:
+                case Domain.NotificationTypes.ResidentAlertActivated:
+                    screen = typeof(Reminders.Get.Activity);
                     break;
 
                 default:
