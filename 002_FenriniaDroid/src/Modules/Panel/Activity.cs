@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
+using Android.Views;
 using Android.Widget;
 using Fenrinia.Core;
 
@@ -20,6 +22,11 @@ namespace Fenrinia.Droid.Modules.Panel
         // Section ids; each module's issue adds its section here and its screen in OpenSection.
         private const int LogoutSection = 0;
         private const int LotsSection = 1;
+        private const int PaymentsSection = 2;
+        private const int PaidSection = 3;
+
+        // A section shown in place of the list (it has no screen of its own); back closes it.
+        private BaseFragment ShownSection;
 
         protected override async void OnCreate(Bundle savedInstanceState)
         {
@@ -53,6 +60,8 @@ namespace Fenrinia.Droid.Modules.Panel
         {
             return new List<Fenrinia.Core.MenuItem>
             {
+                new Fenrinia.Core.MenuItem { MenuItemId = PaymentsSection, Name = GetText(Resource.String.panel_payments), Icon = "{fa-credit-card}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = PaidSection, Name = GetText(Resource.String.panel_paid), Icon = "{fa-check}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = LotsSection, Name = GetText(Resource.String.panel_lots), Icon = "{fa-home}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = LogoutSection, Name = GetText(Resource.String.panel_logout), Icon = "{fa-sign-out}" },
             };
@@ -66,11 +75,38 @@ namespace Fenrinia.Droid.Modules.Panel
                     StartActivity(new Intent(this, typeof(Account.Lots.Activity)));
                     break;
 
+                case PaymentsSection:
+                    // The items due up to today, as the checkout takes them.
+                    var intent = new Intent(this, typeof(Payments.PreCheckout.Activity));
+                    intent.PutExtra("Type", "PaymentType");
+                    intent.PutExtra("Selection", new PeriodItemSelection().Items.Select(x => x.Entity.EntityId).ToArray());
+                    StartActivity(intent);
+                    break;
+
+                case PaidSection:
+                    FindViewById<ListView>(Resource.Id.panel_listView).Visibility = ViewStates.Gone;
+                    ShownSection = new Payments.LotFee.Completed.Fragment(this);
+                    ShowFragment(ShownSection);
+                    break;
+
                 case LogoutSection:
                     // The splash's logout handler clears the kept data and opens the sign-in.
                     App.Instance.Logout();
                     break;
             }
+        }
+
+        public override void OnBackPressed()
+        {
+            if (ShownSection == null)
+            {
+                base.OnBackPressed();
+                return;
+            }
+
+            FragmentManager.BeginTransaction().Remove(ShownSection).Commit();
+            ShownSection = null;
+            FindViewById<ListView>(Resource.Id.panel_listView).Visibility = ViewStates.Visible;
         }
 
         /// <summary>
@@ -103,6 +139,11 @@ namespace Fenrinia.Droid.Modules.Panel
 
             switch (notification.Type)
             {
+                case Domain.NotificationTypes.FeePaymentOK:
+                case Domain.NotificationTypes.ChargePaymentOK:
+                    screen = typeof(Payments.LotFee.Completed.Detail.Activity);
+                    break;
+
                 default:
                     break;
             }

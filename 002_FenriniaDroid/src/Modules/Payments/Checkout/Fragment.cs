@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Fenrinia.Core;
 using Fenrinia.Core.Cytelix;
-using Fenrinia.Droid.Modules.EventAreas;
 using Fenrinia.Droid.Modules.Payments.ICheckout;
 using Fenrinia.Droid.Modules.Payments.PreCheckout;
 using Fenrinia.Modules.EventAreas.Reservations;
@@ -69,7 +68,7 @@ namespace Fenrinia.Droid.Modules.Payments.Checkout
 
         //OPTION 1
         private List<Fee> Fees;
-        private Raw RawReservation;
+        private Fenrinia.Modules.EventAreas.Reservations.Raw RawReservation;
         private Modules.Payments.PreCheckout.Adapter<Fee> FeeAdapter;
 
         #region Option 1 | Pay Fees
@@ -80,7 +79,7 @@ namespace Fenrinia.Droid.Modules.Payments.Checkout
             this.Total = paymentItems.Sum(x => x.Entity.Amount);
             this.PaymentItems = paymentItems;
             this.Surcharge = surcharge;
-            PaymentGroupType = PaymentGroupTypes.PaymentItems;
+            PaymentGroupType = PaymentGroupTypes.PaymentItem;
         }
 
         public Fragment(BaseActivity baseActivity, List<Fee> fees, decimal? surcharge) : base(baseActivity)
@@ -88,7 +87,7 @@ namespace Fenrinia.Droid.Modules.Payments.Checkout
             this.Total = fees.Sum(x => x.Remaining);
             this.Fees = fees;
             this.Surcharge = surcharge;
-            PaymentGroupType = PaymentGroupTypes.Fees;
+            PaymentGroupType = PaymentGroupTypes.LotFees;
         }
 
         /// <summary>
@@ -171,7 +170,7 @@ namespace Fenrinia.Droid.Modules.Payments.Checkout
             this.Total = charges.Sum(x => x.Amount);
             this.Charges = charges;
             this.Surcharge = surcharge;
-            PaymentGroupType = PaymentGroupTypes.Charges;
+            PaymentGroupType = PaymentGroupTypes.LotCharges;
         }
 
         /// <summary>
@@ -215,7 +214,7 @@ namespace Fenrinia.Droid.Modules.Payments.Checkout
             this.EventArea = eventArea;
             this.ReservationDate = reservationDate;
             this.Surcharge = surcharge;
-            PaymentGroupType = PaymentGroupTypes.EventArea;
+            PaymentGroupType = PaymentGroupTypes.Reservations;
         }
 
         private EventArea EventArea;
@@ -491,19 +490,19 @@ namespace Fenrinia.Droid.Modules.Payments.Checkout
             #region Fill ListView
             switch (PaymentGroupType)
             {
-                case PaymentGroupTypes.Fees:
+                case PaymentGroupTypes.LotFees:
                     this.FeeAdapter = new Modules.Payments.PreCheckout.Adapter<Fee>(this, Fees);
                     ListView.Adapter = FeeAdapter;
                     break;
-                case PaymentGroupTypes.Charges:
+                case PaymentGroupTypes.LotCharges:
                     this.ChargeAdapter = new Modules.Payments.PreCheckout.Adapter<Charge>(this, this.Charges);
                     ListView.Adapter = ChargeAdapter;
                     break;
-                case PaymentGroupTypes.EventArea:
+                case PaymentGroupTypes.Reservations:
                     this.EventAreaAdapter = new Modules.Payments.PreCheckout.Adapter<EventArea>(this, EventArea);
                     ListView.Adapter = EventAreaAdapter;
                     break;
-                case PaymentGroupTypes.PaymentItems:
+                case PaymentGroupTypes.PaymentItem:
                     this.PaymentItemsAdapter = new Modules.Payments.PreCheckout.Adapter<SelectionEntity>(this, PaymentItems);
                     ListView.Adapter = PaymentItemsAdapter;
                     break;
@@ -564,25 +563,25 @@ namespace Fenrinia.Droid.Modules.Payments.Checkout
 
                 switch (PaymentGroupType)
                 {
-                    case PaymentGroupTypes.Fees:
+                    case PaymentGroupTypes.LotFees:
                         {
                             pay.Enabled = false;
                             await PayLotFees();
                         }
                         break;
-                    case PaymentGroupTypes.Charges:
+                    case PaymentGroupTypes.LotCharges:
                         {
                             pay.Enabled = false;
                             await PayLotCharges();
                         }
                         break;
-                    case PaymentGroupTypes.EventArea:
+                    case PaymentGroupTypes.Reservations:
                         {
                             pay.Enabled = false;
                             await PayReservation();
                         }
                         break;
-                    case PaymentGroupTypes.PaymentItems:
+                    case PaymentGroupTypes.PaymentItem:
                         {
                             pay.Enabled = false;
                             await PayPaymentItems();

@@ -5,7 +5,6 @@ namespace Fenrinia.Droid.Modules.Payments.PreCheckout
 	using System.Linq;
 	using Fenrinia.Droid.Modules.Panel;
 	using Fenrinia.Core;
-	using Fenrinia.Core.Services;
 	using Domain;
 
 	using Android.OS;
@@ -74,7 +73,7 @@ namespace Fenrinia.Droid.Modules.Payments.PreCheckout
 			{
 				var currentFee = App.Instance.DataBag.Fees.GetById(id);
 
-				if(fees == null)
+				if(currentFee == null)
 				{
 					throw new DomainException();
 				}
@@ -104,7 +103,7 @@ namespace Fenrinia.Droid.Modules.Payments.PreCheckout
 			{
 				var currentCharge = App.Instance.DataBag.Charges.GetById(id);
 
-				if(charges == null)
+				if(currentCharge == null)
 				{
 					throw new DomainException();
 				}
