@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
+using Android.Views;
 using Android.Widget;
 using Fenrinia.Core;
 
@@ -26,6 +28,11 @@ namespace Fenrinia.Droid.Modules.Panel
         private const int PollsSection = 8;
         private const int WarrantiesSection = 10;
         private const int RemindersSection = 6;
+        private const int PaymentsSection = 7;
+        private const int PaidSection = 71;
+
+        // A section shown in place of the list (it has no screen of its own); back closes it.
+        private BaseFragment ShownSection;
 
         protected override async void OnCreate(Bundle savedInstanceState)
         {
@@ -61,6 +68,8 @@ namespace Fenrinia.Droid.Modules.Panel
             {
                 new Fenrinia.Core.MenuItem { MenuItemId = AccountSection, Name = GetText(Resource.String.panel_account), Icon = "{fa-user}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = PendingFeesSection, Name = GetText(Resource.String.panel_pendingFees), Icon = "{fa-list-ul}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = PaymentsSection, Name = GetText(Resource.String.panel_payments), Icon = "{fa-credit-card}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = PaidSection, Name = GetText(Resource.String.panel_paid), Icon = "{fa-check}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = LotsSection, Name = GetText(Resource.String.panel_lots), Icon = "{fa-home}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = SuggestionsSection, Name = GetText(Resource.String.titleSuggestions), Icon = "{fa-comments}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = PollsSection, Name = GetText(Resource.String.panel_polls), Icon = "{fa-check-square-o}" },
@@ -102,11 +111,38 @@ namespace Fenrinia.Droid.Modules.Panel
                     StartActivity(new Intent(this, typeof(Reminders.Activity)));
                     break;
 
+                case PaymentsSection:
+                    // The items due up to today, as the checkout takes them.
+                    var intent = new Intent(this, typeof(Payments.PreCheckout.Activity));
+                    intent.PutExtra("Type", "PaymentType");
+                    intent.PutExtra("Selection", new PeriodItemSelection().Items.Select(x => x.Entity.EntityId).ToArray());
+                    StartActivity(intent);
+                    break;
+
+                case PaidSection:
+                    FindViewById<ListView>(Resource.Id.panel_listView).Visibility = ViewStates.Gone;
+                    ShownSection = new Payments.LotFee.Completed.Fragment(this);
+                    ShowFragment(ShownSection);
+                    break;
+
                 case LogoutSection:
                     // The splash's logout handler clears the kept data and opens the sign-in.
                     App.Instance.Logout();
                     break;
             }
+        }
+
+        public override void OnBackPressed()
+        {
+            if (ShownSection == null)
+            {
+                base.OnBackPressed();
+                return;
+            }
+
+            FragmentManager.BeginTransaction().Remove(ShownSection).Commit();
+            ShownSection = null;
+            FindViewById<ListView>(Resource.Id.panel_listView).Visibility = ViewStates.Visible;
         }
 
         /// <summary>
@@ -178,6 +214,11 @@ namespace Fenrinia.Droid.Modules.Panel
                 case Domain.NotificationTypes.UpdateResidentAlert:
                 case Domain.NotificationTypes.ResidentAlertActivated:
                     screen = typeof(Reminders.Get.Activity);
+                    break;
+
+                case Domain.NotificationTypes.FeePaymentOK:
+                case Domain.NotificationTypes.ChargePaymentOK:
+                    screen = typeof(Payments.LotFee.Completed.Detail.Activity);
                     break;
 
                 default:
