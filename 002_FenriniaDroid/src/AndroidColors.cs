@@ -24,6 +24,7 @@ namespace Fenrinia.Droid
             { AppColors.TextSecondary, Color.ParseColor(App.Colors[AppColors.TextSecondary]) },
             { AppColors.DividerColor, Color.ParseColor(App.Colors[AppColors.DividerColor]) },
             { AppColors.Background, Color.ParseColor(App.Colors[AppColors.Background]) },
+            { AppColors.MyAccent, Color.ParseColor(App.Colors[AppColors.MyAccent]) },
         };
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Android.App: activities and fragments whose life cycle the Device drives, the fragment
-// manager, dialogs (recorded for the Device to answer), the [Activity] attribute, services.
+// manager, dialogs (recorded for the Device to answer), the [Activity] and [Service] attributes, services.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,6 +38,12 @@ namespace Android.App
         public bool Immersive { get; set; }
         public bool Exported { get; set; }
         public SoftInput WindowSoftInputMode { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ServiceAttribute : Attribute
+    {
+        public string Name { get; set; }
     }
 
     public class Application : Context

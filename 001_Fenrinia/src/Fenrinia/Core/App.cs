@@ -34,6 +34,7 @@ namespace Fenrinia.Core
             { AppColors.DividerColor, "#BDBDBD" },
             { AppColors.AccentDark, "#455A64" },
             { AppColors.Background, "#FAFAFA" },
+            { AppColors.MyAccent, "#FF5722" },
         };
 
         public static App Instance { get; private set; }

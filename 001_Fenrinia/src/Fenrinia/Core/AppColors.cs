@@ -14,6 +14,7 @@ namespace Fenrinia.Core
 		AccentColor,
 		DividerColor,
 		AccentDark,
-		Background
+		Background,
+		MyAccent
 	}
 }

@@ -8,6 +8,7 @@ using Fenrinia.Core;
 
 namespace Fenrinia.Droid.Core.BackgroundServices
 {
+    [Service(Name = "fenrinia.droid.core.backgroundservices.FexService")]
     public class FexService : Service
     {
         public override IBinder OnBind(Intent intent)
