@@ -20,6 +20,9 @@ namespace Fenrinia.Droid.Modules.Panel
         // Section ids; each module's issue adds its section here and its screen in OpenSection.
         private const int LogoutSection = 0;
         private const int LotsSection = 1;
+        private const int SelfieSection = 121;
+        private const int TutorialSection = 122;
+        private const int GuardSection = 123;
 
         protected override async void OnCreate(Bundle savedInstanceState)
         {
@@ -54,6 +57,9 @@ namespace Fenrinia.Droid.Modules.Panel
             return new List<Fenrinia.Core.MenuItem>
             {
                 new Fenrinia.Core.MenuItem { MenuItemId = LotsSection, Name = GetText(Resource.String.panel_lots), Icon = "{fa-home}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = SelfieSection, Name = GetText(Resource.String.panel_selfie), Icon = "{fa-camera}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = TutorialSection, Name = GetText(Resource.String.panel_tutorial), Icon = "{fa-question-circle}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = GuardSection, Name = GetText(Resource.String.panel_guard), Icon = "{fa-car}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = LogoutSection, Name = GetText(Resource.String.panel_logout), Icon = "{fa-sign-out}" },
             };
         }
@@ -64,6 +70,18 @@ namespace Fenrinia.Droid.Modules.Panel
             {
                 case LotsSection:
                     StartActivity(new Intent(this, typeof(Account.Lots.Activity)));
+                    break;
+
+                case SelfieSection:
+                    StartActivity(new Intent(this, typeof(Selfie.Activity)));
+                    break;
+
+                case TutorialSection:
+                    StartActivity(new Intent(this, typeof(Tutorial.Activity)));
+                    break;
+
+                case GuardSection:
+                    StartActivity(new Intent(this, typeof(Guard.Activity)));
                     break;
 
                 case LogoutSection:

@@ -11,12 +11,10 @@ using Android.Widget;
 using Firebase.Iid;
 using Plugin.Iconize.Droid.Controls;
 using Fenrinia.Core;
-using Fenrinia.Modules.Selfies;
 using Fenrinia.Droid.Modules.Panel;
 using Android.Support.V4.View;
-using Fenrinia.Droid.Resources;
 using Com.Bumptech.Glide;
-using Dranodor.Infrastructure;
+using Xdroid.Infrastructure;
 
 namespace Fenrinia.Droid.Modules.Selfie
 {
@@ -111,7 +109,7 @@ namespace Fenrinia.Droid.Modules.Selfie
 				{
 					// The file must be compressed and fixed before the preview loads it, or the
 					// preview could show the unprocessed file.
-					await Dranodor.Infrastructure.FileHelper.CompressAndFixImageFile(FileUri, 70);
+					await Xdroid.Infrastructure.FileHelper.CompressAndFixImageFile(FileUri, 70);
 					ShowPreviewLayout();
 				}
 			}
@@ -122,7 +120,7 @@ namespace Fenrinia.Droid.Modules.Selfie
 		{
 			// A new file URI is made for each capture and kept in FileUri so OnActivityResult and
 			// the preview read the same file.
-			FileUri = Dranodor.Infrastructure.FileHelper.GetNewFileUri(this, "png");
+			FileUri = Xdroid.Infrastructure.FileHelper.GetNewFileUri(this, "png");
 			var intent = new Intent(MediaStore.ActionImageCapture);
 			intent.PutExtra(MediaStore.ExtraOutput, FileUri);
 			StartActivityForResult(intent, 0);

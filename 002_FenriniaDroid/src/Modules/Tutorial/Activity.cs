@@ -9,6 +9,7 @@ namespace Fenrinia.Droid.Modules.Tutorial
 
     using Droid.Modules;
 
+    [Activity(Label = "@string/appName", Theme = "@style/MyTheme", ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
     public class Activity : BaseActivity
     {
         protected override void OnCreate(Bundle savedInstanceState)

@@ -6,7 +6,6 @@ using Android.Support.V4.Content;
 using Android.Support.V4.View;
 using Android.Views;
 using Android.Widget;
-using Fenrinia.Droid.Resources;
 
 namespace Fenrinia.Droid.Modules.Selfie.Confirm
 {

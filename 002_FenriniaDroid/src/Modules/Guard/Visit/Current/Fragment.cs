@@ -5,8 +5,6 @@ using Android.Views;
 using Android.Widget;
 using com.refractored.fab;
 using Fenrinia.Core;
-using Fenrinia.Core.Infrastructure;
-using Fenrinia.Droid.Config;
 using Fenrinia.Droid.Modules.Guard.Visits.New;
 using Fenrinia.Droid.Modules.Guard.Visit.Current;
 

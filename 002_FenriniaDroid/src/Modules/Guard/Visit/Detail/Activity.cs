@@ -5,9 +5,7 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
 using Fenrinia.Core;
-using Fenrinia.Droid.Config;
 using Fenrinia.Droid.Modules.Guard.Visit.Detail;
-using Domain = Fenrinia.Core.Domain;
 
 namespace Fenrinia.Droid.Modules.Guard.Visit.Detail
 {
@@ -30,12 +28,16 @@ namespace Fenrinia.Droid.Modules.Guard.Visit.Detail
             // that follow throw.
             int id = Intent.GetIntExtra("Id", 0);
             Suggestion = App.Instance.DataBag.Suggestions.GetById(id);
+            Adapter = new Adapter(this, Suggestion);
+            var images = FindViewById<RecyclerView>(Resource.Id.visitImages);
+            images.SetLayoutManager(new LinearLayoutManager(this, LinearLayoutManager.Horizontal, false));
+            images.SetAdapter(Adapter);
 
             SupportActionBar.SetDisplayHomeAsUpEnabled(true);
             SupportActionBar.Title = GetText(Resource.String.Detail);
 
             // The date is formatted with the app culture rather than the device culture.
-            var date = string.Format(App.Instance.Culture, "{0}", Suggestion.CreationDate.ToShortDateString());
+            var date = string.Format(App.Instance.Culture, "{0:d}", Suggestion.CreationDate);
 
             TextView text = FindViewById<TextView>(Resource.Id.lblSeccion);
             TextView visitName = FindViewById<TextView>(Resource.Id.txtVisitName);

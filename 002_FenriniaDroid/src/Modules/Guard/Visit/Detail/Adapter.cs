@@ -5,9 +5,7 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Support.V7.App;
 using Com.Bumptech.Glide;
-using Fenrinia.Core.Infrastructure;
 using Fenrinia.Core;
-using Domain = Fenrinia.Core.Domain;
 
 namespace Fenrinia.Droid.Modules.Guard.Visit.Detail
 {

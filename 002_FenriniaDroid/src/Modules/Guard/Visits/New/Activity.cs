@@ -9,8 +9,6 @@ using Android.Widget;
 using Com.Bumptech.Glide;
 using Xdroid.Infrastructure;
 using Fenrinia.Core;
-using Fenrinia.Core.Infrastructure;
-using Fenrinia.Droid.Config;
 using Fragment = Android.Support.V4.App.Fragment;
 
 namespace Fenrinia.Droid.Modules.Guard.Visits.New

@@ -12,7 +12,6 @@ using Android.Support.V7.App;
 using Android.Support.V4.View;
 
 using Fenrinia.Core;
-using Fenrinia.Modules.Tutorial;
 
 namespace Fenrinia.Droid.Modules.Tutorial.Steps.One
 {

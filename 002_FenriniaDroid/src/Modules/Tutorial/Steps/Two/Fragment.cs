@@ -13,7 +13,6 @@ using Android.Support.V4.View;
 using Com.Bumptech.Glide;
 
 using Fenrinia.Core;
-using Fenrinia.Modules.Tutorial;
 
 namespace Fenrinia.Droid.Modules.Tutorial.Steps.Two
 {
