@@ -27,6 +27,8 @@ public class SuggestionsTests : DeviceFixture
 
     string OpenSuggestions()
     {
+        // The guard visits' stand-in record (suggestion 1345) is not one of these tests' items.
+        LotSuggestions.RemoveAll(x => x.SuggestionId == 1345);
         SignIn();
         return OpenSection("Sugerencias");
     }

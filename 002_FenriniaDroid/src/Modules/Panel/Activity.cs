@@ -33,6 +33,9 @@ namespace Fenrinia.Droid.Modules.Panel
 
         // A section shown in place of the list (it has no screen of its own); back closes it.
         private BaseFragment ShownSection;
+        private const int SelfieSection = 121;
+        private const int TutorialSection = 122;
+        private const int GuardSection = 123;
 
         protected override async void OnCreate(Bundle savedInstanceState)
         {
@@ -75,6 +78,9 @@ namespace Fenrinia.Droid.Modules.Panel
                 new Fenrinia.Core.MenuItem { MenuItemId = PollsSection, Name = GetText(Resource.String.panel_polls), Icon = "{fa-check-square-o}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = WarrantiesSection, Name = GetText(Resource.String.warranties_title), Icon = "{fa-certificate}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = RemindersSection, Name = GetText(Resource.String.panel_reminders), Icon = "{fa-bell}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = SelfieSection, Name = GetText(Resource.String.panel_selfie), Icon = "{fa-camera}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = TutorialSection, Name = GetText(Resource.String.panel_tutorial), Icon = "{fa-question-circle}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = GuardSection, Name = GetText(Resource.String.panel_guard), Icon = "{fa-car}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = LogoutSection, Name = GetText(Resource.String.panel_logout), Icon = "{fa-sign-out}" },
             };
         }
@@ -123,6 +129,18 @@ namespace Fenrinia.Droid.Modules.Panel
                     FindViewById<ListView>(Resource.Id.panel_listView).Visibility = ViewStates.Gone;
                     ShownSection = new Payments.LotFee.Completed.Fragment(this);
                     ShowFragment(ShownSection);
+                    break;
+
+                case SelfieSection:
+                    StartActivity(new Intent(this, typeof(Selfie.Activity)));
+                    break;
+
+                case TutorialSection:
+                    StartActivity(new Intent(this, typeof(Tutorial.Activity)));
+                    break;
+
+                case GuardSection:
+                    StartActivity(new Intent(this, typeof(Guard.Activity)));
                     break;
 
                 case LogoutSection:
