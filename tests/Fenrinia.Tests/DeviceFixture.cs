@@ -12,6 +12,7 @@ public abstract class DeviceFixture : ServerFixture, IAsyncLifetime
     async Task IAsyncLifetime.InitializeAsync()
     {
         await InitializeAsync();
+        Fenrinia.Core.App.Instance.ClearData();
         Phone = new Device(typeof(Fenrinia.Droid.BaseActivity).Assembly);
     }
 
