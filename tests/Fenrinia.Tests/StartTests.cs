@@ -81,7 +81,8 @@ public class StartTests : DeviceFixture
         Assert.Single(State.MobileDevices);
         Do("pick panel_listView " + LogoutRow);
         Assert.Equal(Login, Screen);
-        Assert.Empty(State.Tokens);
+        // The app does not wait for the logout request's answer.
+        Assert.True(SpinWait.SpinUntil(() => { lock (State) return State.Tokens.Count == 0; }, 5000));
         Assert.Empty(State.MobileDevices);
         Assert.False(Phone.StorageGroup("Fenrinia").ContainsKey("UserData"));
         Assert.Null(App.Instance.CurrentSession);
@@ -140,7 +141,7 @@ public class StartTests : DeviceFixture
     public void ANotificationLandsOnHomeForItsLot()
     {
         SignIn();
-        var screen = Do("start Fenrinia.Droid.Core.Activity SessionId=21 Id=1001 Type=21");
+        var screen = Do("start Fenrinia.Droid.Core.Activity SessionId=21 Id=1 Type=32");
         Assert.Equal(Panel, Screen);
         Assert.Contains("Calle Olivo #7", screen);
         Assert.Equal("21", Phone.StorageGroup("Fenrinia")["SessionId"]);
@@ -154,6 +155,6 @@ public class StartTests : DeviceFixture
         SignIn();
         Do("start Fenrinia.Droid.Core.Activity SessionId=12 Id=1001 Type=21");
         Assert.Equal(Login, Screen);
-        Assert.Empty(State.Tokens);
+        Assert.True(SpinWait.SpinUntil(() => { lock (State) return State.Tokens.Count == 0; }, 5000));
     }
 }

@@ -20,6 +20,7 @@ namespace Fenrinia.Droid.Modules.Panel
         // Section ids; each module's issue adds its section here and its screen in OpenSection.
         private const int LogoutSection = 0;
         private const int LotsSection = 1;
+        private const int RulesSection = 2;
 
         protected override async void OnCreate(Bundle savedInstanceState)
         {
@@ -54,6 +55,7 @@ namespace Fenrinia.Droid.Modules.Panel
             return new List<Fenrinia.Core.MenuItem>
             {
                 new Fenrinia.Core.MenuItem { MenuItemId = LotsSection, Name = GetText(Resource.String.panel_lots), Icon = "{fa-home}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = RulesSection, Name = GetText(Resource.String.rules), Icon = "{fa-book}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = LogoutSection, Name = GetText(Resource.String.panel_logout), Icon = "{fa-sign-out}" },
             };
         }
@@ -64,6 +66,10 @@ namespace Fenrinia.Droid.Modules.Panel
             {
                 case LotsSection:
                     StartActivity(new Intent(this, typeof(Account.Lots.Activity)));
+                    break;
+
+                case RulesSection:
+                    StartActivity(new Intent(this, typeof(Rules.Activity)));
                     break;
 
                 case LogoutSection:
@@ -86,12 +92,20 @@ namespace Fenrinia.Droid.Modules.Panel
             var type = (Domain.NotificationTypes)Intent.GetIntExtra("Type", -1);
             var id = Intent.GetIntExtra("Id", -1);
 
-            await new NotificationGetter(type, id)
+            var opened = false;
+
+            var loaded = await new NotificationGetter(type, id)
             {
-                OK = OpenNotification,
+                OK = notification => { opened = true; OpenNotification(notification); },
                 KO = error => App.Instance.Log(error)
             }
             .Load();
+
+            // An item the lot's data already holds is only updated by the getter, which then raises no OK.
+            if (loaded && !opened)
+            {
+                OpenNotification(new Domain.Notification(id, type, App.Instance.GetNow()));
+            }
         }
 
         /// <summary>
@@ -103,6 +117,11 @@ namespace Fenrinia.Droid.Modules.Panel
 
             switch (notification.Type)
             {
+                case Domain.NotificationTypes.CreateRegulation:
+                case Domain.NotificationTypes.UpdateRegulation:
+                    screen = typeof(Rules.Detail.Activity);
+                    break;
+
                 default:
                     break;
             }
