@@ -25,17 +25,18 @@ namespace Fenrinia.Droid.Modules.Panel
         private const int SuggestionsSection = 2;
         private const int AccountSection = 3;
         private const int PendingFeesSection = 4;
+        private const int RemindersSection = 5;
+        private const int PaymentsSection = 6;
+        private const int PaidSection = 7;
         private const int PollsSection = 8;
+        private const int RulesSection = 9;
         private const int WarrantiesSection = 10;
-        private const int RemindersSection = 6;
-        private const int PaymentsSection = 7;
-        private const int PaidSection = 71;
+        private const int SelfieSection = 11;
+        private const int TutorialSection = 12;
+        private const int GuardSection = 13;
 
         // A section shown in place of the list (it has no screen of its own); back closes it.
         private BaseFragment ShownSection;
-        private const int SelfieSection = 121;
-        private const int TutorialSection = 122;
-        private const int GuardSection = 123;
 
         protected override async void OnCreate(Bundle savedInstanceState)
         {
@@ -69,15 +70,16 @@ namespace Fenrinia.Droid.Modules.Panel
         {
             return new List<Fenrinia.Core.MenuItem>
             {
-                new Fenrinia.Core.MenuItem { MenuItemId = AccountSection, Name = GetText(Resource.String.panel_account), Icon = "{fa-user}" },
-                new Fenrinia.Core.MenuItem { MenuItemId = PendingFeesSection, Name = GetText(Resource.String.panel_pendingFees), Icon = "{fa-list-ul}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = PaymentsSection, Name = GetText(Resource.String.panel_payments), Icon = "{fa-credit-card}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = PaidSection, Name = GetText(Resource.String.panel_paid), Icon = "{fa-check}" },
-                new Fenrinia.Core.MenuItem { MenuItemId = LotsSection, Name = GetText(Resource.String.panel_lots), Icon = "{fa-home}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = PendingFeesSection, Name = GetText(Resource.String.panel_pendingFees), Icon = "{fa-list-ul}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = SuggestionsSection, Name = GetText(Resource.String.titleSuggestions), Icon = "{fa-comments}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = RemindersSection, Name = GetText(Resource.String.panel_reminders), Icon = "{fa-bell}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = RulesSection, Name = GetText(Resource.String.rules), Icon = "{fa-book}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = PollsSection, Name = GetText(Resource.String.panel_polls), Icon = "{fa-check-square-o}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = WarrantiesSection, Name = GetText(Resource.String.warranties_title), Icon = "{fa-certificate}" },
-                new Fenrinia.Core.MenuItem { MenuItemId = RemindersSection, Name = GetText(Resource.String.panel_reminders), Icon = "{fa-bell}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = AccountSection, Name = GetText(Resource.String.panel_account), Icon = "{fa-user}" },
+                new Fenrinia.Core.MenuItem { MenuItemId = LotsSection, Name = GetText(Resource.String.panel_lots), Icon = "{fa-home}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = SelfieSection, Name = GetText(Resource.String.panel_selfie), Icon = "{fa-camera}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = TutorialSection, Name = GetText(Resource.String.panel_tutorial), Icon = "{fa-question-circle}" },
                 new Fenrinia.Core.MenuItem { MenuItemId = GuardSection, Name = GetText(Resource.String.panel_guard), Icon = "{fa-car}" },
@@ -143,6 +145,10 @@ namespace Fenrinia.Droid.Modules.Panel
                     StartActivity(new Intent(this, typeof(Guard.Activity)));
                     break;
 
+                case RulesSection:
+                    StartActivity(new Intent(this, typeof(Rules.Activity)));
+                    break;
+
                 case LogoutSection:
                     // The splash's logout handler clears the kept data and opens the sign-in.
                     App.Instance.Logout();
@@ -185,12 +191,20 @@ namespace Fenrinia.Droid.Modules.Panel
                 return;
             }
 
-            await new NotificationGetter(type, id)
+            var opened = false;
+
+            var loaded = await new NotificationGetter(type, id)
             {
-                OK = OpenNotification,
+                OK = notification => { opened = true; OpenNotification(notification); },
                 KO = error => App.Instance.Log(error)
             }
             .Load();
+
+            // An item the lot's data already holds is only updated by the getter, which then raises no OK.
+            if (loaded && !opened)
+            {
+                OpenNotification(new Domain.Notification(id, type, App.Instance.GetNow()));
+            }
         }
 
         /// <summary>
@@ -237,6 +251,11 @@ namespace Fenrinia.Droid.Modules.Panel
                 case Domain.NotificationTypes.FeePaymentOK:
                 case Domain.NotificationTypes.ChargePaymentOK:
                     screen = typeof(Payments.LotFee.Completed.Detail.Activity);
+                    break;
+
+                case Domain.NotificationTypes.CreateRegulation:
+                case Domain.NotificationTypes.UpdateRegulation:
+                    screen = typeof(Rules.Detail.Activity);
                     break;
 
                 default:
