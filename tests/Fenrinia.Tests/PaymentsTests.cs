@@ -35,6 +35,8 @@ public class PaymentsTests : DeviceFixture
         Assert.Equal(new[] { "Cuota de mantenimiento - Noviembre del 2026", "Reparación de barda - Noviembre del 2026", "Cuota de mantenimiento - Diciembre del 2026" },
             Phone.Rows("preCheckout_listView").Select(x => x.Split(" | ")[0]));
         var total = decimal.Parse(Phone.FindView<TextView>("preCheckout_total").Text.Substring("Total: ".Length), NumberStyles.Currency, App.Instance.Culture);
+        // What is still owed, the November penalty included.
+        Assert.Equal(State.Lots[0].Collections.Payments.Fees.Where(x => x.LotFeeId is 202 or 203).Sum(x => x.Amount + x.PenaltiesAmount) + 800, total);
         var surcharge = App.Instance.GetCytelixSurcharge(total);
         Assert.Equal("Comisión por pago con tarjeta: " + Money(surcharge), Phone.FindView<TextView>("preCheckout_surcharge").Text);
 
@@ -138,7 +140,7 @@ public class PaymentsTests : DeviceFixture
 
         PaidElsewhere(401, PaymentItemType.Charge);
         Do("refresh swiperefresh");
-        Assert.Contains(Phone.Rows("listView"), x => x.StartsWith("Reparación de barda | "));
+        Assert.Contains("Reparación de barda | " + Money(800), Phone.Rows("listView"));
 
         var screen = Do("pick listView 0", "dialog positive");
         Assert.Equal("Fenrinia.Droid.Modules.Payments.LotFee.Completed.Detail.Activity", Screen);

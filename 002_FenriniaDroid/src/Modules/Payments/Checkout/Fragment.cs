@@ -74,9 +74,8 @@ namespace Fenrinia.Droid.Modules.Payments.Checkout
         #region Option 1 | Pay Fees
         public Fragment(BaseActivity baseActivity, List<SelectionEntity> paymentItems, decimal? surcharge) : base(baseActivity)
         {
-            // Selected items add up their full Amount, while fees add up only what is still
-            // Remaining.
-            this.Total = paymentItems.Sum(x => x.Entity.Amount);
+            // Selected items add up what is still Remaining, penalties included, as fees do.
+            this.Total = paymentItems.Sum(x => x.Entity.Remaining);
             this.PaymentItems = paymentItems;
             this.Surcharge = surcharge;
             PaymentGroupType = PaymentGroupTypes.PaymentItem;

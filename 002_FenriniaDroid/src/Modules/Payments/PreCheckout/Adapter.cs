@@ -35,7 +35,7 @@ namespace Fenrinia.Droid.Modules.Payments.PreCheckout
             switch (item)
             {
                 case SelectionEntity selection:
-                    return selection.Entity.Amount;
+                    return selection.Entity.Remaining;
                 case Fee fee:
                     return fee.Remaining;
                 case Charge charge:

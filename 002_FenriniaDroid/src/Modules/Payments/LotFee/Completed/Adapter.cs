@@ -137,9 +137,8 @@ namespace Fenrinia.Droid.Modules.Payments.LotFee.Completed
             TextView amountView = view.FindViewById<TextView>(Resource.Id.amount);
             SelectionEntity entity = Items[position];
             conceptView.Text = entity.Entity.Concept;
-            // Penalties are appended as raw text right after the formatted amount, with no
-            // separator or currency format.
-            amountView.Text = entity.Entity.Amount.ToString("C2", App.Instance.Culture) + (entity.Entity.PenaltiesAmount);
+            // The amount paid, penalties included.
+            amountView.Text = (entity.Entity.Amount + entity.Entity.PenaltiesAmount).ToString("C2", App.Instance.Culture);
 
             return view;
         }
