@@ -178,10 +178,6 @@ namespace Android.Support.V4.Widget
         }
     }
 
-    public class NestedScrollView : FrameLayout
-    {
-        public NestedScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
 }
 
 namespace Android.Support.V13.App
@@ -300,10 +296,6 @@ namespace Android.Support.V7.Widget
         internal override void OnInflated(Inflater.Attrs attrs) => Title = attrs.Text("title") ?? Title;
     }
 
-    public class CardView : FrameLayout
-    {
-        public CardView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
 
     public class AppCompatEditText : EditText
     {
@@ -339,10 +331,6 @@ namespace Android.Support.V7.Widget
         public int Orientation { get; set; } = Vertical;
     }
 
-    public class GridLayoutManager : LinearLayoutManager
-    {
-        public GridLayoutManager(Context context, int spanCount) : base(context) { }
-    }
 
     /// <summary>Rows are made by the adapter (OnCreateViewHolder, OnBindViewHolder) when the screen is read or a row picked.</summary>
     public class RecyclerView : ViewGroup
@@ -491,15 +479,7 @@ namespace Android.Support.Design.Widget
         public FloatingActionButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
-    public class CoordinatorLayout : ViewGroup
-    {
-        public CoordinatorLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
 
-    public class AppBarLayout : LinearLayout
-    {
-        public AppBarLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
 
     /// <summary>One tab per pager page after SetupWithViewPager; the Device's `pick ID N` selects tab N.</summary>
     public class TabLayout : HorizontalScrollView

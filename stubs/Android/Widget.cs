@@ -221,20 +221,8 @@ namespace Android.Widget
         public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
-    public class TableLayout : LinearLayout
-    {
-        public TableLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
 
-    public class TableRow : LinearLayout
-    {
-        public TableRow(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
 
-    public class RadioGroup : LinearLayout
-    {
-        public RadioGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
 
     public class ScrollView : FrameLayout
     {
@@ -250,10 +238,6 @@ namespace Android.Widget
         public HorizontalScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
-    public class Space : View
-    {
-        public Space(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
 
     public class SurfaceView : View
     {
@@ -610,16 +594,6 @@ namespace Android.Widget
             position < Headers.Count || position >= Headers.Count + ItemCount ? -1 : base.GetItemIdAtPosition(position - Headers.Count);
     }
 
-    public class GridView : AbsListView
-    {
-        public GridView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-
-        public IListAdapter Adapter
-        {
-            get => RawAdapter as IListAdapter;
-            set => SetRawAdapter(value);
-        }
-    }
 
     /// <summary>Groups and their children in one list; every group the app expands shows its children.</summary>
     public class ExpandableListView : ListView
