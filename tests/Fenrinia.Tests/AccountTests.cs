@@ -146,12 +146,12 @@ public class AccountTests : DeviceFixture
         SignIn();
         Do("section Cuotas pendientes");
 
-        Assert.Equal("Fenrinia.Droid.Modules.Account.Settings.Activity", Screen);
         // Unlike the account's count, the list also holds the fees of periods still to come.
         Assert.Equal(new[] { "Noviembre 2026 | $1,650.00", "Diciembre 2026 | $1,500.00", "Enero 2027 | $1,500.00", "Febrero 2027 | $1,500.00" }, Phone.Rows("pending_fees_listView"));
 
         Do("pick pending_fees_listView 0");
-        Assert.Equal("Fenrinia.Droid.Modules.Account.Settings.Activity", Screen);
+        Assert.Equal("Fenrinia.Droid.Modules.Panel.Activity", Screen);
+        Assert.Equal(4, Phone.Rows("pending_fees_listView").Count);
         Assert.Empty(Phone.Errors);
     }
 

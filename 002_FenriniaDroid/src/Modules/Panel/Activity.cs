@@ -104,7 +104,7 @@ namespace Fenrinia.Droid.Modules.Panel
                     break;
 
                 case PendingFeesSection:
-                    StartActivity(new Intent(this, typeof(Account.Settings.Activity)));
+                    ShowSection(new Account.Settings.Fragment(this));
                     break;
 
                 case PollsSection:
@@ -128,9 +128,7 @@ namespace Fenrinia.Droid.Modules.Panel
                     break;
 
                 case PaidSection:
-                    FindViewById<ListView>(Resource.Id.panel_listView).Visibility = ViewStates.Gone;
-                    ShownSection = new Payments.LotFee.Completed.Fragment(this);
-                    ShowFragment(ShownSection);
+                    ShowSection(new Payments.LotFee.Completed.Fragment(this));
                     break;
 
                 case SelfieSection:
@@ -154,6 +152,13 @@ namespace Fenrinia.Droid.Modules.Panel
                     App.Instance.Logout();
                     break;
             }
+        }
+
+        private void ShowSection(BaseFragment section)
+        {
+            FindViewById<ListView>(Resource.Id.panel_listView).Visibility = ViewStates.Gone;
+            ShownSection = section;
+            ShowFragment(section);
         }
 
         public override void OnBackPressed()
