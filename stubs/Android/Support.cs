@@ -454,7 +454,10 @@ namespace Android.Support.Design.Widget
 
         public TextInputLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-        public string Error { get; set; }
+        string error;
+
+        /// <summary>Setting an error shows it, as Android enables the error when one is set.</summary>
+        public string Error { get => error; set { error = value; ErrorEnabled |= !string.IsNullOrEmpty(value); } }
 
         public bool ErrorEnabled { get; set; }
 

@@ -84,6 +84,7 @@ namespace Fenrinia.Server
         public List<string> PasswordResets = new List<string>();
         public List<PaymentRequest> Payments = new List<PaymentRequest>();
         public Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
+        [JsonIgnore] // a billing stand-in: no seed file sets it, only a test's own call
         public CardGateway Gateway = new CardGateway();
         public int LastId = 10000;
 

@@ -102,6 +102,15 @@ public class PollsTests : DeviceFixture
     }
 
     [Fact]
+    public void CancellingAOneQuestionPollsDialogShowsNoPreviousButton()
+    {
+        AddPoll();
+        OpenPolls();
+        Do("pick polls_listView 0", "pick listView 1", "tap button", "dialog negative");
+        Assert.Equal(("1 / 1", Android.Views.ViewStates.Gone), (Position, Phone.FindView<Android.Widget.Button>("buttonPrevious").Visibility));
+    }
+
+    [Fact]
     public void PreviousGoesBackAQuestionShowingItsAnswer()
     {
         OpenPolls();

@@ -43,5 +43,7 @@ public class SelectionTests : ServerFixture
         var selection = new ChargeSelection();
         Assert.Equal(new[] { 402 }, selection.Items.Select(x => x.Entity.EntityId));
         Assert.Equal(250m, selection.Total);
+        selection.Load();
+        Assert.Equal((250m, 1), (selection.Total, selection.Charges));
     }
 }

@@ -76,7 +76,7 @@ public class WebApiTests
     }
 
     [Fact]
-    public async Task FileUploadPostsToTheUploadPathBesideTheBaseUrl()
+    public async Task FileUploadPostsToTheUploadPathBesideTheBaseUrlAndReportsAnUnreachableHost()
     {
         using var server = new OneAnswerListener(200, "abc.jpg");
         App.Instance.ChangeBaseUrl(server.Url);
@@ -85,5 +85,10 @@ public class WebApiTests
         Assert.True(await upload.Upload());
         Assert.Equal("abc.jpg", code);
         Assert.Equal("/api/files/xamarin-mobile-upload", server.LastPath);
+
+        App.Instance.ChangeBaseUrl("http://127.0.0.1:1/");
+        string ko = null;
+        Assert.False(await new FileUploadRequest(new byte[] { 1 }) { OK = c => { }, KO = m => ko = m }.Upload());
+        Assert.Equal(StaticLang.Get("GenericError"), ko);
     }
 }

@@ -77,8 +77,7 @@ namespace Fenrinia.Core
 		}
 
 		/// <summary>
-		/// Takes charges with neither payment group nor period. Total and Charges are only added
-		/// to, so calling Load again adds the same charges a second time.
+		/// Takes charges with neither payment group nor period.
 		/// </summary>
 		public void Load()
 		{
@@ -89,6 +88,8 @@ namespace Fenrinia.Core
 			var charges = from x in App.Instance.DataBag.Charges where x.PaymentGroup == null && x.Period == null select x;
 
 			Items.Clear();
+			Total = 0;
+			Charges = 0;
 
 			foreach (var charge in charges)
 			{

@@ -60,9 +60,9 @@ namespace Fenrinia.Core
             var hermosilloDateToday = GetHermosilloTime();
 
             DateTime intentDate;
-            var success = DateTime.TryParse(
-               String.Format("1/{0}/{1}", month, year),
-               App.Instance.Culture, System.Globalization.DateTimeStyles.None,
+            var success = DateTime.TryParseExact(
+               String.Format("1/{0}/{1}", month, year), "d/M/yyyy",
+               System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None,
                out intentDate);
             if (!success) return null;
             if (intentDate < new DateTime(App.Instance.GetNow().Year, App.Instance.GetNow().Month, 1))

@@ -66,7 +66,8 @@ namespace Fenrinia.Core
 
         /// <summary>
         /// Returns true only on HTTP 200. On a non-200 response, KO gets the generic upload-error
-        /// text. On an exception, neither callback runs and the method returns false.
+        /// text. On an exception, KO gets the message WebApiRequest gives for the same failure,
+        /// except for a logout.
         /// </summary>
         public async Task<bool> Upload()
         {
@@ -100,10 +101,12 @@ namespace Fenrinia.Core
             catch (WebException webEx)
             {
                 await _handleWebException(webEx);
+                KO(WebApiRequest<string>.ConnectionErrorMessage);
             }
             catch (HttpRequestException httpEx)
             {
                 await _handleHttpRequestException(httpEx);
+                KO(StaticLang.Get("GenericError"));
             }
             catch (AuthorizationException authEx)
             {
@@ -119,6 +122,7 @@ namespace Fenrinia.Core
                 {
                     Message = StaticLang.Get("GenericError")
                 };
+                KO(this.BadRequestModel.Message);
             }
 
             return false;

@@ -161,12 +161,14 @@ namespace Fenrinia.Core {
         }
 
         private async Task<bool> HandleWebException(WebException webEx) {
-            this.ErrorMessage = App.Instance.Lang == Languages.Spanish ?
-                "No se estableció conexión con " + App.Instance.AppName :
-                "Connection with " + App.Instance.AppName + " not established";
+            this.ErrorMessage = ConnectionErrorMessage;
 
             return await Task.FromResult(true);
         }
+
+        internal static string ConnectionErrorMessage => App.Instance.Lang == Languages.Spanish ?
+                "No se estableció conexión con " + App.Instance.AppName :
+                "Connection with " + App.Instance.AppName + " not established";
 
         private async Task<bool> HandleHttpRequestException(HttpRequestException httpEx) {
             this.ErrorMessage = Fenrinia.Core.StaticLang.Get("GenericError");

@@ -104,9 +104,6 @@ namespace Fenrinia.Droid.Modules.Polls.Detail
                     return;
                 }
 
-				previous_button.Enabled = true;
-				previous_button.Visibility = ViewStates.Visible;
-
 				// Última Questão
 				if (CurrentIndex == Poll.PollQuestions.Count - 1)
 				{
@@ -163,6 +160,8 @@ namespace Fenrinia.Droid.Modules.Polls.Detail
 
 				// Próxima Questão
 				CurrentIndex += 1;
+				previous_button.Enabled = true;
+				previous_button.Visibility = ViewStates.Visible;
 				UpdateFragment();
 			};
 
