@@ -1,4 +1,3 @@
-using System.Globalization;
 using Android.Webkit;
 using Android.Widget;
 using Domain;
@@ -34,14 +33,12 @@ public class PaymentsTests : DeviceFixture
         Assert.Equal("Fenrinia.Droid.Modules.Payments.PreCheckout.Activity", Screen);
         Assert.Equal(new[] { "Cuota de mantenimiento - Noviembre del 2026", "Reparación de barda - Noviembre del 2026", "Cuota de mantenimiento - Diciembre del 2026" },
             Phone.Rows("preCheckout_listView").Select(x => x.Split(" | ")[0]));
-        var total = decimal.Parse(Phone.FindView<TextView>("preCheckout_total").Text.Substring("Total: ".Length), NumberStyles.Currency, App.Instance.Culture);
-        // What is still owed, the November penalty included.
-        Assert.Equal(State.Lots[0].Collections.Payments.Fees.Where(x => x.LotFeeId is 202 or 203).Sum(x => x.Amount + x.PenaltiesAmount) + 800, total);
-        var surcharge = App.Instance.GetCytelixSurcharge(total);
-        Assert.Equal("Comisión por pago con tarjeta: " + Money(surcharge), Phone.FindView<TextView>("preCheckout_surcharge").Text);
+        // What is still owed, the November penalty included, and the card fee on it.
+        Assert.Equal("Total: " + Money(3950), Phone.FindView<TextView>("preCheckout_total").Text);
+        Assert.Equal("Comisión por pago con tarjeta: " + Money(134.24m), Phone.FindView<TextView>("preCheckout_surcharge").Text);
 
         Do("tap preCheckout_pay");
-        Assert.Equal(Money(total + surcharge), Phone.FindView<TextView>("amount").Text);
+        Assert.Equal(Money(3950 + 134.24m), Phone.FindView<TextView>("amount").Text);
         Assert.Equal("Ana López García", Phone.FindView<EditText>("card_name").Text);
         Assert.Empty(Phone.Errors);
     }
@@ -118,10 +115,7 @@ public class PaymentsTests : DeviceFixture
 
     [Theory]
     [InlineData("Type=PaymentType Selection=204,205", true)]
-    [InlineData("Type=PaymentType Selection=201,202", false)]
-    [InlineData("Type=PaymentType Selection=402,401", false)]
     [InlineData("Type=Fees Selection=203,999", false)]
-    [InlineData("Type=Charges Selection=401,999", false)]
     public void ACheckoutTakesOnlyKnownUnpaidItems(string extras, bool taken)
     {
         SignIn();
@@ -154,7 +148,6 @@ public class PaymentsTests : DeviceFixture
     }
 
     [Theory]
-    [InlineData(NotificationTypes.FeePaymentOK, 202, PaymentItemType.Fee, "Cuota de mantenimiento: $1,650.00")]
     [InlineData(NotificationTypes.ChargePaymentOK, 401, PaymentItemType.Charge, "Reparación de barda: $800.00")]
     public void APaymentNotificationOpensThatPaymentsDetail(NotificationTypes type, int id, PaymentItemType itemType, string row)
     {

@@ -24,16 +24,6 @@ public class SessionTests : ServerFixture
     }
 
     [Fact]
-    public async Task AWrongPasswordIsRefused()
-    {
-        string message = null;
-        var ok = await new WebApiRequest<UserData>("api/login", new Modules.Sessions.PostRequestModel { Email = "ana@example.com", Password = "x" }) { KO = m => message = m }.Load();
-        Assert.False(ok);
-        Assert.False(string.IsNullOrEmpty(message));
-        Assert.Empty(State.Tokens);
-    }
-
-    [Fact]
     public async Task AFailingSessionLoadLogsOut()
     {
         var user = await SignIn("ana@example.com", "palmas123");

@@ -13,7 +13,6 @@ public class StartTests : DeviceFixture
     public void AFirstStartWithNoUserGoesToSignInAfterTheSplash()
     {
         Phone.Start();
-        Do("wait 6");
         Assert.Equal(Login, Screen);
         Assert.Empty(Phone.Errors);
     }
@@ -75,8 +74,9 @@ public class StartTests : DeviceFixture
     [Fact]
     public void LogoutReturnsToSignInAndTheServerDropsTheToken()
     {
-        Phone.Start();
         SignIn();
+        App.Instance.ClearData();
+        Phone.Start();
         Assert.Single(State.Tokens);
         Assert.Single(State.MobileDevices);
         Do("pick panel_listView " + LogoutRow);
@@ -104,7 +104,7 @@ public class StartTests : DeviceFixture
     {
         State.Version.LastVersion = "1.1.0";
         Assert.Contains("Hay una nueva versión", Phone.Start());
-        Do("dialog negative", "wait 6");
+        Do("dialog negative");
         Assert.Equal(Login, Screen);
     }
 
@@ -120,8 +120,7 @@ public class StartTests : DeviceFixture
     [Fact]
     public void APasswordResetRequestReachesTheServer()
     {
-        Phone.Start();
-        Do("tap login_recoverPass", "type email ana@example.com", "tap send");
+        Do("start " + Login, "tap login_recoverPass", "type email ana@example.com", "tap send");
         Assert.Equal(new[] { "ana@example.com" }, State.PasswordResets);
         Assert.Contains("Te enviamos un correo", Phone.AllToasts.Single());
         Assert.Equal(Login, Screen);
@@ -130,10 +129,9 @@ public class StartTests : DeviceFixture
     [Fact]
     public void AMalformedEmailIsRefusedBeforeAskingTheServer()
     {
-        Phone.Start();
-        Do("tap login_recoverPass", "type email ana", "tap send");
+        var screen = Do("start " + Login, "tap login_recoverPass", "type email ana", "tap send");
         Assert.Equal("Fenrinia.Droid.Modules.RecoverPass.Activity", Screen);
-        Assert.NotNull(Phone.FindView<Android.Support.Design.Widget.TextInputLayout>("emailInput").Error);
+        Assert.Contains("emailInput TextInputLayout error=\"Escribe un correo electrónico válido\"", screen);
         Assert.Empty(State.PasswordResets);
     }
 
@@ -151,8 +149,9 @@ public class StartTests : DeviceFixture
     [Fact]
     public void ANotificationForAnotherUsersLotLogsOut()
     {
-        Phone.Start();
         SignIn();
+        App.Instance.ClearData();
+        Phone.Start();
         Do("start Fenrinia.Droid.Core.Activity SessionId=12 Id=1001 Type=21");
         Assert.Equal(Login, Screen);
         Assert.True(SpinWait.SpinUntil(() => { lock (State) return State.Tokens.Count == 0; }, 5000));

@@ -2,7 +2,7 @@ using Fenrinia.Core;
 
 namespace Fenrinia.Tests;
 
-public class RulesTests
+public class StaticLangAndCreditCardTests
 {
     [Fact]
     public void StaticLangMarksAMissingOrBlankKey()
@@ -17,6 +17,21 @@ public class RulesTests
     {
         Assert.True(CreditCard.IsValidNumber("4111111111111111"));
         Assert.False(CreditCard.IsValidNumber("4111111111111112"));
+    }
+
+    [Fact]
+    public void AnExpirationDateIsReadDayFirstInAnyLanguage()
+    {
+        var now = App.Instance.GetNow();
+        App.Instance.SetLang(Languages.English);
+        try
+        {
+            Assert.Equal("12/" + (now.Year - 2000), CreditCard.GetValidExpirationDate(12, now.Year));
+        }
+        finally
+        {
+            App.Instance.SetLang(Languages.Spanish);
+        }
     }
 
     [Fact]
