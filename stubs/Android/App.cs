@@ -12,18 +12,17 @@ namespace Android.App
 {
     public enum Result
     {
-        Canceled = 0, FirstUser = 1, Ok = -1
+        Canceled = 0, Ok = -1
     }
 
     public enum StartCommandResult
     {
-        NotSticky = 2, Sticky = 1
+        Sticky = 1
     }
 
     [Flags]
     public enum StartCommandFlags
     {
-        Redelivery = 1, Retry = 2
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -31,12 +30,10 @@ namespace Android.App
     {
         public string Label { get; set; }
         public string Theme { get; set; }
-        public string Icon { get; set; }
         public Content.PM.ScreenOrientation ScreenOrientation { get; set; }
         public bool NoHistory { get; set; }
         public bool MainLauncher { get; set; }
         public bool Immersive { get; set; }
-        public bool Exported { get; set; }
         public SoftInput WindowSoftInputMode { get; set; }
     }
 
@@ -54,9 +51,7 @@ namespace Android.App
 
     public class NotificationManager : Java.Lang.Object
     {
-        public void CancelAll() => Device.Current?.Note("notifications cancelled");
-
-        public void Cancel(int id) { }
+        public void CancelAll() { }
     }
 
     public abstract class Service : Context
@@ -75,8 +70,6 @@ namespace Android.App
         internal bool Created, Started, Resumed, Destroyed, NoHistory, Stopped;
         internal object Requester;
         internal int RequestCode = -1;
-        internal Result ResultCode = Result.Canceled;
-        internal Intent ResultData;
 
         public Activity() { }
 
@@ -87,8 +80,6 @@ namespace Android.App
         }
 
         public bool IsFinishing { get; internal set; }
-
-        public bool IsDestroyed => Destroyed;
 
         public Window Window => window ??= new PhoneWindow(this);
 
@@ -165,14 +156,6 @@ namespace Android.App
 
         public void StartActivityForResult(Intent intent, int requestCode) => Device.StartActivity(intent, this, this, requestCode);
 
-        public void SetResult(Result resultCode) => SetResult(resultCode, null);
-
-        public void SetResult(Result resultCode, Intent data)
-        {
-            ResultCode = resultCode;
-            ResultData = data;
-        }
-
         public virtual void Finish()
         {
             IsFinishing = true;
@@ -182,11 +165,7 @@ namespace Android.App
         /// <summary>Finishes this activity and every one below it.</summary>
         public void FinishAffinity() => Device.FinishAll();
 
-        public void RunOnUiThread(Action action) => Device.Loop.Post(_ => action(), null);
-
         public void RequestPermissions(string[] permissions, int requestCode) => Device.GrantPermissions(this, permissions, requestCode);
-
-        public void InvalidateOptionsMenu() => Device.Loop.Post(_ => Device.CreateMenu(this), null);
     }
 
     public class Fragment : Java.Lang.Object
@@ -194,7 +173,7 @@ namespace Android.App
         internal FragmentManager manager;
         internal int ContainerId;
         internal ViewGroup ContainerView;
-        internal bool Created, Started, Resumed, Detached, Hidden;
+        internal bool Created, Started, Resumed, Detached;
 
         public Fragment() { }
 
@@ -206,19 +185,9 @@ namespace Android.App
 
         public Content.Res.Resources Resources => Activity.Resources;
 
-        public bool IsAdded => manager != null && !Detached;
-
-        public bool IsVisible => IsAdded && !Hidden && View != null;
-
         public string Tag { get; internal set; }
 
-        public Bundle Arguments { get; set; }
-
-        public Context Context => Activity;
-
         public string GetText(int resId) => Activity.GetText(resId);
-
-        public string GetString(int resId) => Activity.GetString(resId);
 
         public virtual void OnCreate(Bundle savedInstanceState) { }
 
@@ -249,15 +218,11 @@ namespace Android.App
         public void StartActivity(Intent intent) => Activity.Device.StartActivity(intent, Activity, null, -1);
 
         public void StartActivityForResult(Intent intent, int requestCode) => Activity.Device.StartActivity(intent, Activity, this, requestCode);
-
-        public void RequestPermissions(string[] permissions, int requestCode) => Activity.Device.GrantPermissions(this, permissions, requestCode);
     }
 
     public class DialogFragment : Fragment
     {
         public virtual void Show(FragmentManager manager, string tag) { }
-
-        public virtual void Dismiss() { }
     }
 
     /// <summary>Runs transactions the way Android does: on the UI loop after Commit, driving each
@@ -270,13 +235,7 @@ namespace Android.App
 
         internal FragmentManager(Activity host) { Host = host; }
 
-        public IList<Fragment> Fragments => Added.ToList();
-
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
-
-        public Fragment FindFragmentByTag(string tag) => Added.LastOrDefault(f => f.Tag == tag);
-
-        public Fragment FindFragmentById(int id) => Added.LastOrDefault(f => f.ContainerId == id);
 
         public bool ExecutePendingTransactions()
         {
@@ -349,20 +308,6 @@ namespace Android.App
             MoveTo(f);
         }
 
-        internal void SetHidden(Fragment f, bool hidden)
-        {
-            if (f.Hidden == hidden)
-            {
-                return;
-            }
-            f.Hidden = hidden;
-            if (f.View != null)
-            {
-                f.View.Visibility = hidden ? ViewStates.Gone : ViewStates.Visible;
-            }
-            f.OnHiddenChanged(hidden);
-        }
-
         void CreateView(Fragment f)
         {
             if (f.View != null || Host.Destroyed)
@@ -379,10 +324,6 @@ namespace Android.App
             if (f.View != null)
             {
                 container?.AddView(f.View);
-                if (f.Hidden)
-                {
-                    f.View.Visibility = ViewStates.Gone;
-                }
                 f.OnViewCreated(f.View, null);
             }
             f.OnActivityCreated(null);
@@ -459,13 +400,6 @@ namespace Android.App
 
         internal FragmentTransaction(FragmentManager manager) { this.manager = manager; }
 
-        public FragmentTransaction Add(int containerViewId, Fragment fragment) => Add(containerViewId, fragment, null);
-
-        public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) =>
-            Op(() => { fragment.ContainerView = null; manager.Add(containerViewId, fragment, tag); });
-
-        public FragmentTransaction Add(Fragment fragment, string tag) => Op(() => manager.Add(0, fragment, tag));
-
         public FragmentTransaction Replace(int containerViewId, Fragment fragment) => Replace(containerViewId, fragment, null);
 
         public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) => Op(() =>
@@ -484,14 +418,6 @@ namespace Android.App
 
         public FragmentTransaction Attach(Fragment fragment) => Op(() => manager.Attach(fragment));
 
-        public FragmentTransaction Hide(Fragment fragment) => Op(() => manager.SetHidden(fragment, true));
-
-        public FragmentTransaction Show(Fragment fragment) => Op(() => manager.SetHidden(fragment, false));
-
-        public FragmentTransaction AddToBackStack(string name) => this;
-
-        public FragmentTransaction SetTransition(int transit) => this;
-
         FragmentTransaction Op(Action op)
         {
             ops.Add(op);
@@ -504,10 +430,6 @@ namespace Android.App
             manager.Enqueue(() => work.ForEach(o => o()));
             return 0;
         }
-
-        public int CommitAllowingStateLoss() => Commit();
-
-        public void CommitNow() => ops.ForEach(o => o());
     }
 
     // ---- dialogs ----
@@ -538,8 +460,6 @@ namespace Android.App
 
         public void SetMessage(string message) => MessageText = message;
 
-        public void SetCancelable(bool flag) => Cancelable = flag;
-
         public void SetContentView(View view) => ContentView = view;
 
         public virtual void Show() => Owner.Device.ShowDialog(this);
@@ -552,8 +472,6 @@ namespace Android.App
                 DismissEvent?.Invoke(this, EventArgs.Empty);
             }
         }
-
-        public void Hide() => Dismiss();
 
         public void Cancel() => Dismiss();
     }
@@ -576,15 +494,9 @@ namespace Android.App
 
             public Builder SetTitle(string title) { dialog.TitleText = title; return this; }
 
-            public Builder SetTitle(int titleId) => SetTitle(dialog.Owner.GetString(titleId));
-
             public Builder SetMessage(string message) { dialog.MessageText = message; return this; }
 
-            public Builder SetMessage(int messageId) => SetMessage(dialog.Owner.GetString(messageId));
-
             public Builder SetView(View view) { dialog.ContentView = view; return this; }
-
-            public Builder SetCancelable(bool cancelable) { dialog.Cancelable = cancelable; return this; }
 
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(ButtonPositive, text, handler);
 
@@ -595,8 +507,6 @@ namespace Android.App
             public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(ButtonNegative, dialog.Owner.GetString(textId), handler);
 
             public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(ButtonNeutral, text, handler);
-
-            public Builder SetNeutralButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(ButtonNeutral, dialog.Owner.GetString(textId), handler);
 
             Builder Button(int which, string text, EventHandler<DialogClickEventArgs> handler)
             {
@@ -619,13 +529,7 @@ namespace Android.App
     {
         public ProgressDialog(Context context) : base(context) { }
 
-        public ProgressDialog(Context context, int theme) : base(context) { }
-
         public bool Indeterminate { get; set; }
-
-        public void SetProgressStyle(ProgressDialogStyle style) { }
-
-        public static ProgressDialog Show(Context context, string title, string message) => Show(context, title, message, true, false);
 
         public static ProgressDialog Show(Context context, string title, string message, bool indeterminate, bool cancelable)
         {
@@ -633,11 +537,6 @@ namespace Android.App
             d.Show();
             return d;
         }
-    }
-
-    public enum ProgressDialogStyle
-    {
-        Spinner = 0, Horizontal = 1
     }
 
     /// <summary>Answered by the Device's `time HH:MM`, which calls the listener's OnTimeSet.</summary>

@@ -14,11 +14,7 @@ namespace Java.Lang
 
         public Object() { }
 
-        public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
-
         internal static Object Wrap(object value) => value as Object ?? (value == null ? null : new Object { Wrapped = value });
-
-        public IntPtr Handle => IntPtr.Zero;
 
         public void Dispose() { }
 
@@ -34,12 +30,10 @@ namespace Android.Runtime
 {
     public interface IJavaObject : IDisposable
     {
-        IntPtr Handle { get; }
     }
 
     public enum JniHandleOwnership
     {
-        DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2
     }
 
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
@@ -78,7 +72,7 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
-        JellyBeanMr2 = 18, Lollipop = 21, M = 23, N = 24, O = 26, P = 28
+        P = 28
     }
 
     public class Build
@@ -145,13 +139,11 @@ namespace Android.Graphics
 
         public Color(int r, int g, int b, int a) { argb = (a & 255) << 24 | (r & 255) << 16 | (g & 255) << 8 | (b & 255); }
 
-        public byte A => (byte)(argb >> 24);
         public byte R => (byte)(argb >> 16);
         public byte G => (byte)(argb >> 8);
         public byte B => (byte)argb;
 
         public static Color White => new Color(255, 255, 255);
-        public static Color Black => new Color(0, 0, 0);
         public static Color Transparent => new Color(0);
         public static Color LightGray => new Color(211, 211, 211);
 
@@ -230,7 +222,7 @@ namespace Android.Text
     [Flags]
     public enum InputTypes
     {
-        ClassText = 1, TextFlagAutoCorrect = 32768
+        TextFlagAutoCorrect = 32768
     }
 
     public class TextChangedEventArgs : EventArgs
@@ -252,16 +244,11 @@ namespace Android.Util
 {
     public interface IAttributeSet
     {
-        string GetAttributeValue(string namespaceUri, string name);
     }
 
     public static class Log
     {
-        public static int Debug(string tag, string msg)
-        {
-            Device.Current?.Note(tag + ": " + msg);
-            return 0;
-        }
+        public static int Debug(string tag, string msg) => 0;
     }
 
     public class StateSet
@@ -274,7 +261,6 @@ namespace Android.Media
 {
     public enum MediaError
     {
-        Unknown = 1, ServerDied = 100
     }
 
     public class MediaPlayer : Java.Lang.Object
@@ -282,11 +268,6 @@ namespace Android.Media
         public interface IOnErrorListener
         {
             bool OnError(MediaPlayer mp, [Android.Runtime.GeneratedEnum] MediaError what, int extra);
-        }
-
-        public interface IOnCompletionListener
-        {
-            void OnCompletion(MediaPlayer mp);
         }
     }
 }
@@ -302,11 +283,7 @@ namespace Android.Net
 
         public static Uri Parse(string uriString) => new Uri(uriString);
 
-        public static Uri FromFile(Java.IO.File file) => new Uri(new System.Uri(file.AbsolutePath).AbsoluteUri);
-
         internal static Uri FromPath(string path) => new Uri(new System.Uri(System.IO.Path.GetFullPath(path)).AbsoluteUri);
-
-        public string Scheme => text.Contains(':') ? text.Substring(0, text.IndexOf(':')) : null;
 
         public string Path => System.Uri.TryCreate(text, UriKind.Absolute, out var u) ? (u.IsFile ? u.LocalPath : u.AbsolutePath) : text;
 
@@ -322,11 +299,6 @@ namespace Java.IO
 {
     public class File : Java.Lang.Object
     {
-        public File(string path) { AbsolutePath = System.IO.Path.GetFullPath(path); }
-
-        public string AbsolutePath { get; }
-
-        public bool Exists() => System.IO.File.Exists(AbsolutePath);
     }
 }
 

@@ -11,7 +11,6 @@ namespace Android.Content
     public abstract class Context : Java.Lang.Object
     {
         public const string NotificationService = "notification";
-        public const string InputMethodService = "input_method";
 
         internal readonly Device Device = Device.Current;
 
@@ -27,8 +26,6 @@ namespace Android.Content
 
         public string GetString(int resId) => Device.Res.GetString(resId);
 
-        public string GetString(int resId, params object[] formatArgs) => string.Format(Device.Res.GetString(resId), formatArgs);
-
         public virtual void StartActivity(Intent intent) => Device.StartActivity(intent, this as App.Activity, null, -1);
 
         public virtual Java.Lang.Object GetSystemService(string name) =>
@@ -37,14 +34,10 @@ namespace Android.Content
         public Permission CheckSelfPermission(string permission) => Permission.Granted;
     }
 
-    public class ContextWrapper : Context
-    {
-    }
-
     [Flags]
     public enum ActivityFlags
     {
-        NoHistory = 0x40000000, SingleTop = 0x20000000, NewTask = 0x10000000, ClearTop = 0x04000000,
+        NoHistory = 0x40000000, NewTask = 0x10000000, ClearTop = 0x04000000,
         ClearTask = 0x00008000
     }
 
@@ -54,7 +47,6 @@ namespace Android.Content
         public const string ActionGetContent = "android.intent.action.GET_CONTENT";
         public const string ActionPick = "android.intent.action.PICK";
         public const string ActionChooser = "android.intent.action.CHOOSER";
-        public const string ActionSend = "android.intent.action.SEND";
         public const string ExtraIntent = "android.intent.extra.INTENT";
         public const string ExtraTitle = "android.intent.extra.TITLE";
 
@@ -81,16 +73,11 @@ namespace Android.Content
 
         public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
 
-        public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
-
         public Intent SetAction(string action) { Action = action; return this; }
 
         public Intent SetType(string type) { Type = type; return this; }
 
-        public Intent SetData(Net.Uri data) { Data = data; return this; }
-
         public Intent PutExtra(string name, int value) => Put(name, value);
-        public Intent PutExtra(string name, long value) => Put(name, value);
         public Intent PutExtra(string name, bool value) => Put(name, value);
         public Intent PutExtra(string name, string value) => Put(name, value);
         public Intent PutExtra(string name, int[] value) => Put(name, value);
@@ -98,20 +85,13 @@ namespace Android.Content
 
         Intent Put(string name, object value) { Extras[name] = value; return this; }
 
-        public bool HasExtra(string name) => Extras.ContainsKey(name);
-
         public int GetIntExtra(string name, int defaultValue) => Extras.TryGetValue(name, out var v) && v is int i ? i : defaultValue;
-
-        public long GetLongExtra(string name, long defaultValue) =>
-            Extras.TryGetValue(name, out var v) && (v is long || v is int) ? Convert.ToInt64(v) : defaultValue;
 
         public bool GetBooleanExtra(string name, bool defaultValue) => Extras.TryGetValue(name, out var v) && v is bool b ? b : defaultValue;
 
         public string GetStringExtra(string name) => Extras.TryGetValue(name, out var v) ? v as string : null;
 
         public int[] GetIntArrayExtra(string name) => Extras.TryGetValue(name, out var v) ? v as int[] : null;
-
-        public Java.Lang.Object GetParcelableExtra(string name) => Extras.TryGetValue(name, out var v) ? v as Java.Lang.Object : null;
 
         public static Intent CreateChooser(Intent target, string title) =>
             new Intent(ActionChooser).PutExtra(ExtraIntent, target).PutExtra(ExtraTitle, title);
@@ -136,7 +116,6 @@ namespace Android.Content
 
     public interface IDialogInterface
     {
-        void Dismiss();
     }
 }
 
@@ -144,18 +123,17 @@ namespace Android.Content.PM
 {
     public enum ScreenOrientation
     {
-        Unspecified = -1, Landscape = 0, Portrait = 1
+        Portrait = 1
     }
 
     public enum Permission
     {
-        Denied = -1, Granted = 0
+        Granted = 0
     }
 
     [Flags]
     public enum PackageInfoFlags
     {
-        Activities = 1
     }
 
     public class PackageInfo : Java.Lang.Object
@@ -199,8 +177,6 @@ namespace Android.Content.Res
         internal Resources(Device device) { this.device = device; }
 
         public string GetString(int id) => device.Res.GetString(id);
-
-        public string GetText(int id) => device.Res.GetString(id);
 
         public string[] GetStringArray(int id) => device.Res.GetStringArray(id);
 

@@ -239,9 +239,6 @@ namespace AndroidStub
             }
         }
 
-        /// <summary>Lines the app logged (Log.Debug) and the stand-in's own notes.</summary>
-        public List<string> Log { get; } = new List<string>();
-
         /// <summary>Exceptions the app let escape on the UI thread (a real phone would crash).</summary>
         public IReadOnlyList<string> Errors { get { lock (errors) return errors.ToList(); } }
 
@@ -341,10 +338,6 @@ namespace AndroidStub
             {
                 view.PerformClick();
             }
-            else
-            {
-                Note("tap on disabled " + id + ": nothing happens");
-            }
         });
 
         public string Type(string id, string text) => Run(() =>
@@ -377,7 +370,6 @@ namespace AndroidStub
                     var id2 = list.GetItemIdAtPosition(n);
                     if (lv != null && lv.Unselectable.Contains(rows[n]))
                     {
-                        Note("row " + n + " of " + id + " is a header that is not selectable");
                         return;
                     }
                     list.RaiseItemClick(rows[n], n, id2);
@@ -623,11 +615,6 @@ namespace AndroidStub
             return ScreenText = text;
         }
 
-        internal void Note(string line)
-        {
-            lock (Log) Log.Add(line);
-        }
-
         void RecordError(Exception e)
         {
             if (e is ProcessKilledException || e.InnerException is ProcessKilledException)
@@ -722,7 +709,6 @@ namespace AndroidStub
                 return;
             }
             LastOutsideIntent = intent;
-            Note("outside intent: " + intent);
         }
 
         void Answer(Result result, Intent data)
@@ -821,7 +807,7 @@ namespace AndroidStub
                 lock (stack) stack.Remove(a);
                 if (a.Requester != null)
                 {
-                    Deliver(a.Requester, a.RequestCode, a.ResultCode, a.ResultData);
+                    Deliver(a.Requester, a.RequestCode, Result.Canceled, null);
                 }
             }
             var top = CurrentActivity;

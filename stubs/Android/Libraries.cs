@@ -45,8 +45,6 @@ namespace Com.Bumptech.Glide
 
         public DrawableTypeRequest Error(int resourceId) => this;
 
-        public DrawableTypeRequest Placeholder(int resourceId) => this;
-
         public void Into(ImageView view) => view.Source = source;
     }
 }
@@ -56,7 +54,6 @@ namespace Com.Bumptech.Glide.Load.Engine
     public sealed class DiskCacheStrategy : Java.Lang.Object
     {
         public static DiskCacheStrategy None { get; } = new DiskCacheStrategy();
-        public static DiskCacheStrategy All { get; } = new DiskCacheStrategy();
     }
 }
 
@@ -71,8 +68,6 @@ namespace Plugin.Iconize.Droid.Controls
 {
     public class IconTextView : TextView
     {
-        public IconTextView(Context context) : base(context) { }
-
         public IconTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 }
@@ -81,8 +76,6 @@ namespace Refractored.Controls
 {
     public class CircleImageView : ImageView
     {
-        public CircleImageView(Context context) : base(context) { }
-
         public CircleImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 }
@@ -138,8 +131,6 @@ namespace Com.Wdullaer.Materialdatetimepicker.Date
             shown.Show();
         }
 
-        public override void Dismiss() => shown?.Dismiss();
-
         public class DateSetEventArgs : EventArgs
         {
             public DateSetEventArgs(DatePickerDialog p0, int p1, int p2, int p3)
@@ -171,8 +162,6 @@ namespace PerpetualEngine.Storage
         public abstract void Put(string key, string value);
 
         public abstract void Delete(string key);
-
-        public bool HasKey(string key) => Get(key) != null;
 
         public T Get<T>(string key) => Get(key, default(T));
 
@@ -218,8 +207,6 @@ namespace OxyPlot.Xamarin.Android
 {
     public class PlotView : global::Android.Views.View
     {
-        public PlotView(Context context) : base(context) { }
-
         public PlotView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public PlotModel Model { get; set; }
@@ -244,8 +231,6 @@ namespace Java.Util
         public Locale(string language) { Language = language; }
 
         public string Language { get; }
-
-        public static Locale Default { get; set; } = new Locale("es");
 
         public override string ToString() => Language;
     }
@@ -275,11 +260,6 @@ namespace Android.Util
 {
     public class DisplayMetrics : Java.Lang.Object
     {
-        public float Density { get; set; } = 2f;
-
-        public int WidthPixels { get; set; } = 1080;
-
-        public int HeightPixels { get; set; } = 1920;
     }
 }
 

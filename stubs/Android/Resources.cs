@@ -103,12 +103,7 @@ namespace AndroidStub
             {
                 return parts[1] == "home" ? Android.Resource.Id.Home : parts[1] == "text1" ? Android.Resource.Id.Text1 : 0;
             }
-            var id = Id(parts[0], parts[1]);
-            if (id == 0)
-            {
-                Device.Current?.Note("resource not in Resource class: " + reference);
-            }
-            return id;
+            return Id(parts[0], parts[1]);
         }
 
         public XDocument Xml(string kind, int id)
@@ -236,8 +231,6 @@ namespace AndroidStub
                 e.Attributes().Where(a => a.Name.LocalName == name).OrderBy(a => a.Name.NamespaceName.EndsWith("/android") ? 0 : 1).FirstOrDefault()?.Value;
 
             public string Text(string name) => res.Text(this[name]);
-
-            public string GetAttributeValue(string namespaceUri, string name) => e.Attribute(XName.Get(name, namespaceUri ?? ""))?.Value;
         }
 
         internal static View Inflate(Context context, int layoutId)
@@ -264,7 +257,6 @@ namespace AndroidStub
                 var type = res.ViewType(tag);
                 if (type == null)
                 {
-                    context.Device.Note("layout tag without a view type, made a plain view: " + tag);
                     type = e.HasElements ? typeof(ViewGroup) : typeof(View);
                 }
                 var withAttrs = type.GetConstructor(new[] { typeof(Context), typeof(IAttributeSet) });

@@ -73,8 +73,6 @@ namespace Android.Support.V4.View
         public abstract int Count { get; }
 
         public virtual string GetPageTitle(int position) => null;
-
-        public void NotifyDataSetChanged() => Observers.ToList().ForEach(o => o());
     }
 
     /// <summary>Shows one page at a time: the current item's fragment is attached inside the pager.</summary>
@@ -83,8 +81,6 @@ namespace Android.Support.V4.View
         PagerAdapter adapter;
         int current;
         Android.App.Fragment shown;
-
-        public ViewPager(Context context) : base(context) { }
 
         public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
@@ -114,8 +110,6 @@ namespace Android.Support.V4.View
                 PageSelected?.Invoke(this, new PageSelectedEventArgs(value));
             }
         }
-
-        public int OffscreenPageLimit { get; set; } = 1;
 
         public event EventHandler<PageSelectedEventArgs> PageSelected;
 
@@ -159,17 +153,11 @@ namespace Android.Support.V4.Widget
     /// <summary>The Device's `refresh ID` sets Refreshing and raises Refresh, as a pull does.</summary>
     public class SwipeRefreshLayout : ViewGroup
     {
-        public SwipeRefreshLayout(Context context) : base(context) { }
-
         public SwipeRefreshLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public bool Refreshing { get; set; }
 
         public event EventHandler Refresh;
-
-        public void SetColorSchemeColors(params int[] colors) { }
-
-        public void SetColorSchemeResources(params int[] colorResIds) { }
 
         internal void Pull()
         {
@@ -216,66 +204,16 @@ namespace Android.Support.V7.App
             set => Toolbar.Title = value;
         }
 
-        public string Subtitle { get; set; }
-
         public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => Toolbar.HomeAsUp = showHomeAsUp;
-
-        public void SetHomeButtonEnabled(bool enabled) { }
-
-        public void SetDisplayShowTitleEnabled(bool showTitle) { }
-
-        public void Hide() => Toolbar.Visibility = ViewStates.Gone;
-
-        public void Show() => Toolbar.Visibility = ViewStates.Visible;
     }
 
     public class AlertDialog : Android.App.AlertDialog
     {
         public AlertDialog(Context context) : base(context) { }
 
-        public new class Builder : Java.Lang.Object
+        public new class Builder : Android.App.AlertDialog.Builder
         {
-            readonly AlertDialog dialog;
-
-            public Builder(Context context) { dialog = new AlertDialog(context); }
-
-            public Builder(Context context, int themeResId) : this(context) { }
-
-            public Builder SetTitle(string title) { dialog.SetTitle(title); return this; }
-
-            public Builder SetTitle(int titleId) => SetTitle(dialog.Owner.GetString(titleId));
-
-            public Builder SetMessage(string message) { dialog.SetMessage(message); return this; }
-
-            public Builder SetMessage(int messageId) => SetMessage(dialog.Owner.GetString(messageId));
-
-            public Builder SetView(View view) { dialog.SetContentView(view); return this; }
-
-            public Builder SetCancelable(bool cancelable) { dialog.SetCancelable(cancelable); return this; }
-
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(ButtonPositive, text, handler);
-
-            public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(ButtonPositive, dialog.Owner.GetString(textId), handler);
-
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(ButtonNegative, text, handler);
-
-            public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => Button(ButtonNegative, dialog.Owner.GetString(textId), handler);
-
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(ButtonNeutral, text, handler);
-
-            Builder Button(int which, string text, EventHandler<DialogClickEventArgs> handler)
-            {
-                dialog.SetButton(which, text, handler);
-                return this;
-            }
-
-            public AlertDialog Create() => dialog;
-
-            public AlertDialog Show()
-            {
-                dialog.Show();
-                return dialog;
-            }
+            public Builder(Context context) : base(context) { }
         }
     }
 }
@@ -284,8 +222,6 @@ namespace Android.Support.V7.Widget
 {
     public class Toolbar : ViewGroup
     {
-        public Toolbar(Context context) : base(context) { }
-
         public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public string Title { get; set; }
@@ -308,15 +244,11 @@ namespace Android.Support.V7.Widget
 
     public class AppCompatButton : Button
     {
-        public AppCompatButton(Context context) : base(context) { }
-
         public AppCompatButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class SwitchCompat : CompoundButton
     {
-        public SwitchCompat(Context context) : base(context) { }
-
         public SwitchCompat(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
@@ -351,13 +283,9 @@ namespace Android.Support.V7.Widget
             adapter?.Observers.Add(Changed);
         }
 
-        public Adapter GetAdapter() => adapter;
-
         public void SetLayoutManager(LayoutManager layout) => Layout = layout;
 
         public LayoutManager Layout { get; private set; }
-
-        public bool HasFixedSize { get; set; }
 
         void Changed() => dirty = true;
 
@@ -407,19 +335,11 @@ namespace Android.Support.V7.Widget
 
             public void RegisterAdapterDataObserver(AdapterDataObserver observer) => observers.Add(observer);
 
-            public void UnregisterAdapterDataObserver(AdapterDataObserver observer) => observers.Remove(observer);
-
-            public void NotifyDataSetChanged()
+                public void NotifyDataSetChanged()
             {
                 Observers.ToList().ForEach(o => o());
                 observers.ToList().ForEach(o => o.OnChanged());
             }
-
-            public void NotifyItemChanged(int position) => NotifyDataSetChanged();
-
-            public void NotifyItemInserted(int position) => NotifyDataSetChanged();
-
-            public void NotifyItemRemoved(int position) => NotifyDataSetChanged();
         }
 
         public abstract class ViewHolder : Java.Lang.Object
@@ -431,8 +351,6 @@ namespace Android.Support.V7.Widget
             public View ItemView { get; }
 
             public int AdapterPosition => position;
-
-            public int LayoutPosition => position;
         }
 
         public abstract class AdapterDataObserver : Java.Lang.Object
@@ -450,8 +368,6 @@ namespace Android.Support.Design.Widget
 {
     public class TextInputLayout : LinearLayout
     {
-        public TextInputLayout(Context context) : base(context) { }
-
         public TextInputLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public string Error { get; set; }
@@ -465,17 +381,8 @@ namespace Android.Support.Design.Widget
         internal override void OnInflated(Inflater.Attrs attrs) => Hint = attrs.Text("hint");
     }
 
-    public class TextInputEditText : EditText
-    {
-        public TextInputEditText(Context context) : base(context) { }
-
-        public TextInputEditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
     public class FloatingActionButton : ImageButton
     {
-        public FloatingActionButton(Context context) : base(context) { }
-
         public FloatingActionButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
@@ -486,8 +393,6 @@ namespace Android.Support.Design.Widget
     {
         readonly List<Tab> tabs = new List<Tab>();
         V4.View.ViewPager pager;
-
-        public TabLayout(Context context) : base(context) { }
 
         public TabLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 

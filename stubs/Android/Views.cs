@@ -29,12 +29,11 @@ namespace Android.Views
     [Flags]
     public enum StatusBarVisibility
     {
-        Visible = 0
     }
 
     public enum Keycode
     {
-        Back = 4, Enter = 66
+        Back = 4
     }
 
     public class MotionEvent : Java.Lang.Object
@@ -52,8 +51,6 @@ namespace Android.Views
         public int Id { get; set; }
 
         public ViewGroup Parent { get; internal set; }
-
-        public Java.Lang.Object Tag { get; set; }
 
         public virtual ViewStates Visibility { get; set; }
 
@@ -82,8 +79,6 @@ namespace Android.Views
 
         public event EventHandler Click;
 
-        internal bool HasClick => Click != null;
-
         public void SetBackgroundColor(Graphics.Color color) => Background = color;
 
         public void SetBackgroundResource(int resid) => Background = resid;
@@ -100,12 +95,6 @@ namespace Android.Views
         {
             Click?.Invoke(this, EventArgs.Empty);
             return Click != null;
-        }
-
-        public bool Post(Action action)
-        {
-            Context.Device.Loop.Post(_ => action(), null);
-            return true;
         }
 
         public bool PostDelayed(Action action, long delayMillis)
@@ -144,11 +133,6 @@ namespace Android.Views
         public interface IOnFocusChangeListener
         {
             void OnFocusChange(View v, bool hasFocus);
-        }
-
-        public interface IOnClickListener
-        {
-            void OnClick(View v);
         }
 
         public class KeyEventArgs : EventArgs
@@ -198,7 +182,6 @@ namespace Android.Views
 
         public class LayoutParams : Java.Lang.Object
         {
-            public const int MatchParent = -1;
             public const int WrapContent = -2;
 
             public LayoutParams(int width, int height) { Width = width; Height = height; }
@@ -240,25 +223,11 @@ namespace Android.Views
     public interface IMenuItem
     {
         int ItemId { get; }
-
-        string TitleFormatted { get; }
-
-        bool IsVisible { get; }
-
-        IMenuItem SetVisible(bool visible);
     }
 
     public interface IMenu
     {
-        int Size();
-
-        IMenuItem GetItem(int index);
-
-        IMenuItem FindItem(int id);
-
         IMenuItem Add(int groupId, int itemId, int order, string title);
-
-        void Clear();
     }
 
     internal class MenuItem : Java.Lang.Object, IMenuItem
@@ -268,19 +237,11 @@ namespace Android.Views
         public string TitleFormatted { get; set; }
 
         public bool IsVisible { get; set; } = true;
-
-        public IMenuItem SetVisible(bool visible) { IsVisible = visible; return this; }
     }
 
     internal class Menu : Java.Lang.Object, IMenu
     {
         internal readonly List<MenuItem> Items = new List<MenuItem>();
-
-        public int Size() => Items.Count;
-
-        public IMenuItem GetItem(int index) => Items[index];
-
-        public IMenuItem FindItem(int id) => Items.FirstOrDefault(i => i.ItemId == id);
 
         public IMenuItem Add(int groupId, int itemId, int order, string title)
         {
@@ -288,8 +249,6 @@ namespace Android.Views
             Items.Add(item);
             return item;
         }
-
-        public void Clear() => Items.Clear();
     }
 
     /// <summary>Reads Resources/menu/NAME.xml: one item per &lt;item android:id android:title&gt;.</summary>
@@ -317,14 +276,6 @@ namespace Android.Views
         public SoftInput SoftInputMode { get; private set; }
 
         public void SetSoftInputMode(SoftInput mode) => SoftInputMode = mode;
-
-        public void AddFlags(WindowManagerFlags flags) { }
-    }
-
-    [Flags]
-    public enum WindowManagerFlags
-    {
-        KeepScreenOn = 128, Fullscreen = 1024
     }
 
     internal class PhoneWindow : Window

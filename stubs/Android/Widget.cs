@@ -17,7 +17,7 @@ namespace Android.Widget
 
     public enum ChoiceMode
     {
-        None = 0, Single = 1, Multiple = 2
+        Single = 1
     }
 
     public class TextView : View
@@ -28,8 +28,6 @@ namespace Android.Widget
         public TextView(Context context) : base(context) { }
 
         public TextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-
-        public TextView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
 
         /// <summary>Never null; every change raises TextChanged, as setText does on Android.</summary>
         public virtual string Text
@@ -54,8 +52,6 @@ namespace Android.Widget
 
         public event EventHandler<Text.TextChangedEventArgs> TextChanged;
 
-        public void SetText(int resId) => Text = Context.GetString(resId);
-
         public void SetTextColor(Graphics.Color color) => TextColor = color;
 
         public void SetSingleLine(bool singleLine) { }
@@ -78,22 +74,16 @@ namespace Android.Widget
         public EditText(Context context) : base(context) { }
 
         public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
-
-        public EditText(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
     }
 
     public class Button : TextView
     {
-        public Button(Context context) : base(context) { }
-
         public Button(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public abstract class CompoundButton : Button
     {
         bool isChecked;
-
-        protected CompoundButton(Context context) : base(context) { }
 
         protected CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
@@ -131,23 +121,7 @@ namespace Android.Widget
 
     public class CheckBox : CompoundButton
     {
-        public CheckBox(Context context) : base(context) { }
-
         public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class Switch : CompoundButton
-    {
-        public Switch(Context context) : base(context) { }
-
-        public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class RadioButton : CompoundButton
-    {
-        public RadioButton(Context context) : base(context) { }
-
-        public RadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class ImageView : View
@@ -161,10 +135,6 @@ namespace Android.Widget
 
         public void SetImageResource(int resId) => Source = Context.Device.Res.Ref("drawable", resId) ?? Context.Device.Res.Ref("mipmap", resId);
 
-        public void SetImageURI(Net.Uri uri) => Source = uri?.ToString();
-
-        public void SetImageDrawable(Graphics.Drawables.Drawable drawable) => Source = drawable == null ? null : "drawable";
-
         internal override void OnInflated(Inflater.Attrs attrs) => Source = attrs["src"] ?? Source;
     }
 
@@ -177,34 +147,21 @@ namespace Android.Widget
 
     public class ProgressBar : View
     {
-        public ProgressBar(Context context) : base(context) { }
-
         public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public int Progress { get; set; }
 
         public int Max { get; set; } = 100;
-
-        public bool Indeterminate { get; set; }
     }
 
     public class LinearLayout : ViewGroup
     {
-        public LinearLayout(Context context) : base(context) { }
-
         public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-
-        public Orientation Orientation { get; set; }
 
         public new class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height) { }
         }
-    }
-
-    public enum Orientation
-    {
-        Horizontal = 0, Vertical = 1
     }
 
     public class FrameLayout : ViewGroup
@@ -214,43 +171,20 @@ namespace Android.Widget
         public FrameLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
-    public class RelativeLayout : ViewGroup
-    {
-        public RelativeLayout(Context context) : base(context) { }
-
-        public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-
-
-
-    public class ScrollView : FrameLayout
-    {
-        public ScrollView(Context context) : base(context) { }
-
-        public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
     public class HorizontalScrollView : FrameLayout
     {
-        public HorizontalScrollView(Context context) : base(context) { }
-
         public HorizontalScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
 
     public class SurfaceView : View
     {
-        public SurfaceView(Context context) : base(context) { }
-
         public SurfaceView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     /// <summary>Records the video it is given; nothing plays.</summary>
     public class VideoView : SurfaceView
     {
-        public VideoView(Context context) : base(context) { }
-
         public VideoView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public Net.Uri VideoUri { get; private set; }
@@ -259,17 +193,11 @@ namespace Android.Widget
 
         internal Media.MediaPlayer.IOnErrorListener ErrorListener;
 
-        internal Media.MediaPlayer.IOnCompletionListener CompletionListener;
-
         public void SetVideoURI(Net.Uri uri) => VideoUri = uri;
 
         public void SetOnErrorListener(Media.MediaPlayer.IOnErrorListener l) => ErrorListener = l;
 
-        public void SetOnCompletionListener(Media.MediaPlayer.IOnCompletionListener l) => CompletionListener = l;
-
         public void Start() => IsPlaying = true;
-
-        public void StopPlayback() => IsPlaying = false;
     }
 
     public class TimePicker : FrameLayout
@@ -325,8 +253,6 @@ namespace Android.Widget
         public abstract long GetItemId(int position);
 
         public abstract View GetView(int position, View convertView, ViewGroup parent);
-
-        public virtual bool HasStableIds => false;
 
         public void NotifyDataSetChanged()
         {
@@ -385,15 +311,9 @@ namespace Android.Widget
 
     public class ArrayAdapter<T> : ArrayAdapter
     {
-        public ArrayAdapter(Context context, int textViewResourceId) : base(context, textViewResourceId, new List<T>()) { }
-
         public ArrayAdapter(Context context, int textViewResourceId, T[] objects) : base(context, textViewResourceId, objects) { }
 
         public ArrayAdapter(Context context, int textViewResourceId, IList<T> objects) : base(context, textViewResourceId, objects) { }
-
-        public void Add(T item) { Items.Add(item); NotifyDataSetChanged(); }
-
-        public void Clear() { Items.Clear(); NotifyDataSetChanged(); }
     }
 
     public abstract class BaseExpandableListAdapter : Java.Lang.Object
@@ -480,8 +400,6 @@ namespace Android.Widget
 
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
 
-        internal bool HasItemClick => ItemClick != null;
-
         internal void RaiseItemClick(View row, int position, long id) =>
             ItemClick?.Invoke(this, new ItemClickEventArgs(this, row, position, id));
 
@@ -558,12 +476,6 @@ namespace Android.Widget
             set => SetRawAdapter(value);
         }
 
-        public int HeaderViewsCount => Headers.Count;
-
-        public int FooterViewsCount => Footers.Count;
-
-        public void AddHeaderView(View v) => AddHeaderView(v, null, true);
-
         public void AddHeaderView(View v, Java.Lang.Object data, bool isSelectable)
         {
             Headers.Add(v);
@@ -576,11 +488,7 @@ namespace Android.Widget
 
         public void AddFooterView(View v) { Footers.Add(v); v.Parent = this; }
 
-        public bool RemoveFooterView(View v) => Footers.Remove(v);
-
         public void SetHeaderDividersEnabled(bool headerDividersEnabled) { }
-
-        public void SetFooterDividersEnabled(bool footerDividersEnabled) { }
 
         internal override IEnumerable<View> Kids() => Headers.Concat(base.Kids()).Concat(Footers);
 
@@ -613,15 +521,9 @@ namespace Android.Widget
             OnDataChanged();
         }
 
-        public BaseExpandableListAdapter ExpandableListAdapter => adapter;
-
         internal override int ItemCount => adapter != null ? adapter.GroupCount : base.ItemCount;
 
         public bool ExpandGroup(int groupPos) => expanded.Add(groupPos);
-
-        public bool CollapseGroup(int groupPos) => expanded.Remove(groupPos);
-
-        public bool IsGroupExpanded(int groupPosition) => expanded.Contains(groupPosition);
 
         public virtual void SetOnGroupClickListener(IOnGroupClickListener onGroupClickListener) { }
 
@@ -657,32 +559,18 @@ namespace Android.Widget
 
         public interface IOnGroupClickListener
         {
-            bool OnGroupClick(ExpandableListView parent, View v, int groupPosition, long id);
         }
 
         public interface IOnGroupCollapseListener
         {
-            void OnGroupCollapse(int groupPosition);
         }
 
         public interface IOnGroupExpandListener
         {
-            void OnGroupExpand(int groupPosition);
         }
 
         public class ChildClickEventArgs : EventArgs
         {
-            public ChildClickEventArgs(ExpandableListView parent, View clickedView, int groupPosition, int childPosition, long id)
-            {
-                Parent = parent; ClickedView = clickedView; GroupPosition = groupPosition; ChildPosition = childPosition; Id = id;
-            }
-
-            public ExpandableListView Parent { get; }
-            public View ClickedView { get; }
-            public int GroupPosition { get; }
-            public int ChildPosition { get; }
-            public long Id { get; }
-            public bool Handled { get; set; }
         }
     }
 
@@ -690,8 +578,6 @@ namespace Android.Widget
     {
         int reported = -1;
         bool checkPosted;
-
-        protected AbsSpinner(Context context) : base(context) { }
 
         protected AbsSpinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
@@ -707,15 +593,11 @@ namespace Android.Widget
             }
         }
 
-        public Java.Lang.Object SelectedItem => SelectedItemPosition < 0 ? null : GetItemAtPosition(SelectedItemPosition);
-
         public void SetSelection(int position)
         {
             SelectedItemPosition = position;
             PostSelectionCheck();
         }
-
-        public void SetSelection(int position, bool animate) => SetSelection(position);
 
         internal override void OnDataChanged()
         {
@@ -754,11 +636,7 @@ namespace Android.Widget
 
     public class Spinner : AbsSpinner
     {
-        public Spinner(Context context) : base(context) { }
-
         public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
-
-        public string Prompt { get; set; }
     }
 }
 
@@ -767,8 +645,6 @@ namespace Android.Webkit
     /// <summary>Records what it is asked to show.</summary>
     public class WebView : Android.Widget.FrameLayout
     {
-        public WebView(Context context) : base(context) { }
-
         public WebView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public string Url { get; private set; }
@@ -777,35 +653,11 @@ namespace Android.Webkit
 
         public WebSettings Settings { get; } = new WebSettings();
 
-        public void LoadUrl(string url) => Url = url;
-
         public void LoadData(string data, string mimeType, string encoding) => Data = data;
-
-        public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl)
-        {
-            Url = baseUrl;
-            Data = data;
-        }
-
-        public void SetWebViewClient(WebViewClient client) { }
     }
 
     public class WebSettings : Java.Lang.Object
     {
         public bool JavaScriptEnabled { get; set; }
-
-        public bool BuiltInZoomControls { get; set; }
-
-        public bool DisplayZoomControls { get; set; }
-
-        public bool LoadWithOverviewMode { get; set; }
-
-        public bool UseWideViewPort { get; set; }
-
-        public string DefaultTextEncodingName { get; set; }
-    }
-
-    public class WebViewClient : Java.Lang.Object
-    {
     }
 }
