@@ -19,7 +19,7 @@ namespace Fenrinia.Droid.Modules.Panel
     [Activity(Label = "@string/appName", Theme = "@style/MyTheme", ScreenOrientation = ScreenOrientation.Portrait)]
     public class Activity : BaseActivity
     {
-        // Section ids; each module's issue adds its section here and its screen in OpenSection.
+        // Section ids: GetSections lists them, OpenSection opens each one's screen.
         private const int LogoutSection = 0;
         private const int LotsSection = 1;
         private const int SuggestionsSection = 2;
@@ -213,7 +213,7 @@ namespace Fenrinia.Droid.Modules.Panel
         }
 
         /// <summary>
-        /// Each module's issue adds the screen of its notification types here.
+        /// Opens the screen of the notification's type on its item; other types open nothing.
         /// </summary>
         private void OpenNotification(Domain.Notification notification)
         {
