@@ -29,7 +29,7 @@ public class PaymentsTests : DeviceFixture
     public void PaymentsShowsTheItemsDueUpToTodayWithTotalAndSurcharge()
     {
         SignIn();
-        Do("section Pagos");
+        Do("section Pagos", "pick preCheckout_listView 2", "tap preCheckout_pay");
 
         Assert.Equal("Fenrinia.Droid.Modules.Payments.PreCheckout.Activity", Screen);
         Assert.Equal(new[] { "Cuota de mantenimiento - Noviembre del 2026", "Reparación de barda - Noviembre del 2026", "Cuota de mantenimiento - Diciembre del 2026" },
@@ -50,7 +50,7 @@ public class PaymentsTests : DeviceFixture
     public void ADeclinedCardShowsTheGatewaysMessageAfterThePaymentIsRegistered()
     {
         SignIn();
-        Do("section Pagos");
+        Do("section Pagos", "pick preCheckout_listView 2", "tap preCheckout_pay");
         var screen = PayByCard();
 
         var registered = Assert.Single(State.Payments);
@@ -59,6 +59,32 @@ public class PaymentsTests : DeviceFixture
         Assert.Equal(registered.Token, Assert.Single(State.Gateway.Requests).Code);
         Assert.Contains("dialog: \"Error\" \"" + StaticLang.GetCytelixMessage("3") + "\"", screen);
         Assert.True(Phone.FindView<Button>("pay").Enabled);
+        Assert.Empty(Phone.Errors);
+    }
+
+    [Fact]
+    public void TappingAnItemSelectsItAndThoseDueBeforeItAndOnlyThoseArePaid()
+    {
+        SignIn();
+        Do("section Pagos", "pick preCheckout_listView 1");
+        Assert.Equal(new[] { "[x] ", "[x] ", "[ ] " }, Phone.Rows("preCheckout_listView").Select(x => x.Split(" | ")[2]));
+        Assert.Equal("Total: " + Money(2450), Phone.FindView<TextView>("preCheckout_total").Text);
+
+        Do("tap preCheckout_pay");
+        PayByCard();
+        Assert.Equal(new[] { 202, 401 }, Assert.Single(State.Payments).Items.Select(x => x.Id));
+        Assert.Empty(Phone.Errors);
+    }
+
+    [Fact]
+    public void AFutureFeeCanBeSelectedOnceTheFutureFeesAreShown()
+    {
+        SignIn();
+        Do("section Pagos", "tap preCheckout_futureFees", "pick preCheckout_listView 3", "tap preCheckout_pay");
+
+        Assert.Equal("Fenrinia.Droid.Modules.Payments.PreCheckout.Activity", Screen);
+        Assert.Equal("Cuota de mantenimiento - Enero del 2027 | $1,500.00", Phone.Rows("preCheckout_listView").Last());
+        Assert.Equal("Total: " + Money(5450), Phone.FindView<TextView>("preCheckout_total").Text);
         Assert.Empty(Phone.Errors);
     }
 

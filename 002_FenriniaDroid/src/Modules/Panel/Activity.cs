@@ -120,11 +120,8 @@ namespace Fenrinia.Droid.Modules.Panel
                     break;
 
                 case PaymentsSection:
-                    // The items due up to today, as the checkout takes them.
-                    var intent = new Intent(this, typeof(Payments.PreCheckout.Activity));
-                    intent.PutExtra("Type", "PaymentType");
-                    intent.PutExtra("Selection", new PeriodItemSelection().Items.Select(x => x.Entity.EntityId).ToArray());
-                    StartActivity(intent);
+                    // The items due up to today, for the resident to choose which to pay.
+                    ShowSection(new Payments.PreCheckout.Fragment(this, new PeriodItemSelection()));
                     break;
 
                 case PaidSection:

@@ -9,12 +9,14 @@ namespace Fenrinia.Droid.Modules.Payments.PreCheckout
 {
     /// <summary>
     /// The items of a checkout, one row each with its description and amount. The amount of each
-    /// kind is the one the card form adds up for it.
+    /// kind is the one the card form adds up for it. Built on a selection, each row also shows
+    /// whether its item is selected.
     /// </summary>
     public class Adapter<T> : BaseAdapter<T>
     {
         private BaseFragment Fragment;
         private List<T> Items;
+        private bool ShowSelected;
 
         public Adapter(BaseFragment fragment, List<T> items)
         {
@@ -24,6 +26,11 @@ namespace Fenrinia.Droid.Modules.Payments.PreCheckout
 
         public Adapter(BaseFragment fragment, EventArea eventArea) : this(fragment, new List<T> { (T)(object)eventArea })
         { }
+
+        public Adapter(BaseFragment fragment, PeriodItemSelection selection) : this(fragment, (List<T>)(object)selection.Items)
+        {
+            ShowSelected = true;
+        }
 
         public decimal Total
         {
@@ -83,6 +90,13 @@ namespace Fenrinia.Droid.Modules.Payments.PreCheckout
 
             view.FindViewById<TextView>(Resource.Id.concept).Text = GetConcept(Items[position]);
             view.FindViewById<TextView>(Resource.Id.amount).Text = GetAmount(Items[position]).ToString("C2", App.Instance.Culture);
+
+            if (ShowSelected)
+            {
+                var check = view.FindViewById<CheckBox>(Resource.Id.checkbox);
+                check.Visibility = ViewStates.Visible;
+                check.Checked = (Items[position] as SelectionEntity).Selected;
+            }
 
             return view;
         }

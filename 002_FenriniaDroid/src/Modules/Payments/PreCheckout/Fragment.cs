@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
@@ -10,13 +11,16 @@ namespace Fenrinia.Droid.Modules.Payments.PreCheckout
 {
     /// <summary>
     /// What is about to be paid: the items, their total and the card surcharge; the button goes on
-    /// to the card form with that surcharge.
+    /// to the card form with that surcharge. On a selection it is where the resident chooses: a tap
+    /// selects the item and those due before it, and the button goes on to the checkout with the
+    /// selected ones.
     /// </summary>
     public class Fragment : BaseFragment
     {
         private IListAdapter Adapter;
         private decimal Total;
         private Func<decimal?, BaseFragment> NewCheckout;
+        private PeriodItemSelection Selection;
 
         public Fragment(BaseActivity baseActivity, List<SelectionEntity> paymentItems) : base(baseActivity)
         {
@@ -38,6 +42,12 @@ namespace Fenrinia.Droid.Modules.Payments.PreCheckout
             Set(new Adapter<EventArea>(this, eventArea), surcharge => new Checkout.Fragment(baseActivity, eventArea, reservationDate, surcharge));
         }
 
+        public Fragment(BaseActivity baseActivity, PeriodItemSelection selection) : base(baseActivity)
+        {
+            Selection = selection;
+            Adapter = new Adapter<SelectionEntity>(this, selection);
+        }
+
         private void Set<T>(Adapter<T> adapter, Func<decimal?, BaseFragment> newCheckout)
         {
             Adapter = adapter;
@@ -48,14 +58,63 @@ namespace Fenrinia.Droid.Modules.Payments.PreCheckout
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             View view = inflater.Inflate(Resource.Layout.pre_checkout, container, false);
-            decimal surcharge = App.Instance.GetCytelixSurcharge(Total);
+            decimal surcharge = ShowTotal(view);
+            var listView = view.FindViewById<ListView>(Resource.Id.preCheckout_listView);
 
-            view.FindViewById<ListView>(Resource.Id.preCheckout_listView).Adapter = Adapter;
-            view.FindViewById<TextView>(Resource.Id.preCheckout_total).Text = GetText(Resource.String.total) + ": " + Total.ToString("C2", App.Instance.Culture);
-            view.FindViewById<TextView>(Resource.Id.preCheckout_surcharge).Text = GetText(Resource.String.card_surcharge) + ": " + surcharge.ToString("C2", App.Instance.Culture);
-            view.FindViewById<Button>(Resource.Id.preCheckout_pay).Click += (sender, e) => BaseActivity.ShowFragment(NewCheckout(surcharge));
+            listView.Adapter = Adapter;
+
+            if (Selection == null)
+            {
+                view.FindViewById<Button>(Resource.Id.preCheckout_pay).Click += (sender, e) => BaseActivity.ShowFragment(NewCheckout(surcharge));
+                return view;
+            }
+
+            listView.ItemClick += (sender, e) =>
+            {
+                Selection.Select(Selection.Items[e.Position]);
+                ShowTotal(view);
+            };
+
+            var futureFees = view.FindViewById<Button>(Resource.Id.preCheckout_futureFees);
+            futureFees.Visibility = ViewStates.Visible;
+            futureFees.Click += (sender, e) =>
+            {
+                // The list is loaded again with the periods not yet due, none of them selected.
+                Selection.ShowFutureFees();
+                futureFees.Visibility = ViewStates.Gone;
+                ShowTotal(view);
+            };
+
+            // The checkout takes the selected ids; with none it goes back home.
+            view.FindViewById<Button>(Resource.Id.preCheckout_pay).Click += (sender, e) =>
+            {
+                var intent = new Intent(BaseActivity, typeof(Activity));
+                intent.PutExtra("Type", "PaymentType");
+                intent.PutExtra("Selection", Selection.GetSelectionArray());
+                BaseActivity.StartActivity(intent);
+            };
 
             return view;
+        }
+
+        /// <summary>
+        /// Shows the total and its card surcharge, of the selected items on a selection, and
+        /// returns the surcharge.
+        /// </summary>
+        private decimal ShowTotal(View view)
+        {
+            if (Selection != null)
+            {
+                Total = Selection.GetTotal();
+                ((BaseAdapter)Adapter).NotifyDataSetChanged();
+            }
+
+            decimal surcharge = App.Instance.GetCytelixSurcharge(Total);
+
+            view.FindViewById<TextView>(Resource.Id.preCheckout_total).Text = GetText(Resource.String.total) + ": " + Total.ToString("C2", App.Instance.Culture);
+            view.FindViewById<TextView>(Resource.Id.preCheckout_surcharge).Text = GetText(Resource.String.card_surcharge) + ": " + surcharge.ToString("C2", App.Instance.Culture);
+
+            return surcharge;
         }
     }
 }
