@@ -44,32 +44,21 @@ public class PaymentsTests : DeviceFixture
     }
 
     [Fact]
-    public void ADeclinedCardShowsTheGatewaysMessageAfterThePaymentIsRegistered()
-    {
-        SignIn();
-        Do("section Pagos", "pick preCheckout_listView 2", "tap preCheckout_pay");
-        var screen = PayByCard();
-
-        var registered = Assert.Single(State.Payments);
-        Assert.Equal(new[] { 202, 401, 203 }, registered.Items.Select(x => x.Id));
-        Assert.Null(registered.PaymentId);
-        Assert.Equal(registered.Token, Assert.Single(State.Gateway.Requests).Code);
-        Assert.Contains("dialog: \"Error\" \"" + StaticLang.GetCytelixMessage("3") + "\"", screen);
-        Assert.True(Phone.FindView<Button>("pay").Enabled);
-        Assert.Empty(Phone.Errors);
-    }
-
-    [Fact]
-    public void TappingAnItemSelectsItAndThoseDueBeforeItAndOnlyThoseArePaid()
+    public void TappingAnItemSelectsThoseDueBeforeItAndADeclinedCardShowsTheGatewaysMessageAfterTheyAreRegistered()
     {
         SignIn();
         Do("section Pagos", "pick preCheckout_listView 1");
         Assert.Equal(new[] { "[x] ", "[x] ", "[ ] " }, Phone.Rows("preCheckout_listView").Select(x => x.Split(" | ")[2]));
         Assert.Equal("Total: " + Money(2450), Phone.FindView<TextView>("preCheckout_total").Text);
-
         Do("tap preCheckout_pay");
-        PayByCard();
-        Assert.Equal(new[] { 202, 401 }, Assert.Single(State.Payments).Items.Select(x => x.Id));
+        var screen = PayByCard();
+
+        var registered = Assert.Single(State.Payments);
+        Assert.Equal(new[] { 202, 401 }, registered.Items.Select(x => x.Id));
+        Assert.Null(registered.PaymentId);
+        Assert.Equal(registered.Token, Assert.Single(State.Gateway.Requests).Code);
+        Assert.Contains("dialog: \"Error\" \"" + StaticLang.GetCytelixMessage("3") + "\"", screen);
+        Assert.True(Phone.FindView<Button>("pay").Enabled);
         Assert.Empty(Phone.Errors);
     }
 
