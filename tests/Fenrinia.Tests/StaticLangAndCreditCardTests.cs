@@ -2,7 +2,7 @@ using Fenrinia.Core;
 
 namespace Fenrinia.Tests;
 
-public class StaticLangAndCreditCardTests
+public class StaticLangAndCreditCardTests : ServerFixture
 {
     [Fact]
     public void StaticLangMarksAMissingOrBlankKey()
@@ -20,8 +20,9 @@ public class StaticLangAndCreditCardTests
     }
 
     [Fact]
-    public void AnExpirationDateIsReadDayFirstInAnyLanguage()
+    public async Task AnExpirationDateIsReadDayFirstInAnyLanguage()
     {
+        await LoadAnasLot();
         var now = App.Instance.GetNow();
         App.Instance.SetLang(Languages.English);
         try
