@@ -78,8 +78,7 @@ namespace Fenrinia.Server
             Map(app, "GET", "api/admin-messages/{id:int}", Access.Lot, c => Find(c.State.Shared.Settlement.AdminMessages, x => x.AdminMessageId == c.Id));
             foreach (var item in Items)
             {
-                var work = item.Value;
-                Map(app, "GET", "api/v2/resident/" + item.Key + "/{id:int}", Access.Lot, c => work(c, c.Id));
+                Map(app, "GET", "api/v2/resident/" + item.Key + "/{id:int}", Access.Lot, c => item.Value(c, c.Id));
             }
 
             Map(app, "POST", "api/resident/suggestions", Access.Lot, PostSuggestion);
@@ -148,7 +147,7 @@ namespace Fenrinia.Server
                 var group = Find(c.Lot.Collections.Payments.PaymentGroups, x => x.PaymentId == id);
                 return new M.Fees.PaymentGroups.NotificationRaw { LotBalance = c.Lot.Lot.Balance, Payment = group, User = c.User(group.UserId) };
             },
-            ["users"] = (c, id) => new M.Users.NotificationRaw { User = c.User(id) ?? throw Refusal.Text("No se encontró el registro") },
+            ["users"] = (c, id) => new M.Users.NotificationRaw { User = Find(c.Lot.Collections.Lot.Users, x => x.UserId == id) },
             ["suggestions"] = (c, id) =>
             {
                 var suggestion = Find(c.Lot.Collections.Activities.Suggestions, x => x.SuggestionId == id);
@@ -190,15 +189,11 @@ namespace Fenrinia.Server
         static object Login(Call c)
         {
             var body = c.Body<M.Sessions.PostRequestModel>();
-            if (Blank(body.Email))
-            {
-                throw Refusal.Field("Email", "El correo es obligatorio");
-            }
+            var account = AccountByEmail(c, body.Email);
             if (Blank(body.Password))
             {
                 throw Refusal.Field("Password", "La contraseña es obligatoria");
             }
-            var account = c.State.Accounts.FirstOrDefault(x => string.Equals(x.User.Email, body.Email.Trim(), StringComparison.OrdinalIgnoreCase));
             if (account == null || account.Password != body.Password)
             {
                 throw Refusal.Text("El correo o la contraseña no son correctos");
@@ -229,17 +224,25 @@ namespace Fenrinia.Server
         static object RequestPasswordReset(Call c)
         {
             var body = c.Body<M.Sessions.PassResetPost>();
-            if (Blank(body.Email))
-            {
-                throw Refusal.Field("Email", "El correo es obligatorio");
-            }
-            var account = c.State.Accounts.FirstOrDefault(x => string.Equals(x.User.Email, body.Email.Trim(), StringComparison.OrdinalIgnoreCase));
+            var account = AccountByEmail(c, body.Email);
             if (account == null || body.TennantId != c.State.Settlement.TenantId)
             {
                 throw Refusal.Text("No hay una cuenta con ese correo");
             }
             c.State.PasswordResets.Add(account.User.Email);
             return true;
+        }
+
+        /// <summary>
+        /// The account of that email, whatever its case, or null; a blank email is refused.
+        /// </summary>
+        static Account AccountByEmail(Call c, string email)
+        {
+            if (Blank(email))
+            {
+                throw Refusal.Field("Email", "El correo es obligatorio");
+            }
+            return c.State.Accounts.FirstOrDefault(x => string.Equals(x.User.Email, email.Trim(), StringComparison.OrdinalIgnoreCase));
         }
 
         static object RegisterMobileDevice(Call c)
@@ -298,7 +301,7 @@ namespace Fenrinia.Server
                 throw Refusal.Text("El archivo está vacío");
             }
             var b = c.Bytes;
-            var extension = b.Length > 3 && b[0] == 0xFF && b[1] == 0xD8 ? ".jpg" : b.Length > 3 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G' ? ".png" : b.Length > 3 && b[0] == '%' && b[1] == 'P' ? ".pdf" : "";
+            var extension = b.Length <= 3 ? "" : b[0] == 0xFF && b[1] == 0xD8 ? ".jpg" : b[1] == 'P' && b[2] == 'N' && b[3] == 'G' ? ".png" : b[0] == '%' && b[1] == 'P' ? ".pdf" : "";
             var name = Guid.NewGuid().ToString("N") + extension;
             c.State.Files[name] = b;
             return name;
@@ -478,13 +481,13 @@ namespace Fenrinia.Server
             var request = new PaymentRequest { Token = Guid.NewGuid().ToString("N"), Lot = c.Lot, UserId = c.UserId };
             foreach (var item in body.Items.DistinctBy(x => (x.Id, x.Type)))
             {
-                var fee = item.Type == PaymentItemType.Fee && !chargesOnly ? payments.Fees.FirstOrDefault(x => x.LotFeeId == item.Id) : null;
-                var charge = item.Type == PaymentItemType.Charge ? payments.Charges.FirstOrDefault(x => x.ChargeId == item.Id) : null;
-                if (fee?.PaymentId == null && fee != null)
+                var fee = item.Type == PaymentItemType.Fee && !chargesOnly ? ServerState.UnpaidFee(payments, item.Id) : null;
+                var charge = item.Type == PaymentItemType.Charge ? ServerState.UnpaidCharge(payments, item.Id) : null;
+                if (fee != null)
                 {
                     request.Total += ServerState.Due(fee);
                 }
-                else if (charge?.PaymentId == null && charge != null)
+                else if (charge != null)
                 {
                     request.Total += ServerState.Due(charge);
                 }

@@ -116,9 +116,10 @@ namespace Fenrinia.Server
         {
             var call = new Call { Http = http, State = state, Bytes = bytes };
             var authorization = http.Request.Headers.Authorization.ToString();
-            if (authorization.StartsWith("Token ") && state.Tokens.TryGetValue(authorization.Substring(6).Trim(), out var userId))
+            var token = authorization.StartsWith("Token ") ? authorization.Substring(6).Trim() : null;
+            if (token != null && state.Tokens.TryGetValue(token, out var userId))
             {
-                call.Token = authorization.Substring(6).Trim();
+                call.Token = token;
                 call.Account = state.Accounts.First(a => a.User.UserId == userId);
                 state.ShowPollsTo(userId);
             }

@@ -176,18 +176,20 @@ namespace Fenrinia.Server
             };
             foreach (var item in request.Items)
             {
-                var fee = item.Type == PaymentItemType.Fee ? payments.Fees.FirstOrDefault(x => x.LotFeeId == item.Id && x.PaymentId == null) : null;
-                var charge = item.Type == PaymentItemType.Charge ? payments.Charges.FirstOrDefault(x => x.ChargeId == item.Id && x.PaymentId == null) : null;
+                var fee = item.Type == PaymentItemType.Fee ? UnpaidFee(payments, item.Id) : null;
+                var charge = item.Type == PaymentItemType.Charge ? UnpaidCharge(payments, item.Id) : null;
                 if (fee != null)
                 {
-                    group.Details.Add(new M.Fees.PaymentGroups.RawDetail { Id = fee.LotFeeId, Amount = Due(fee), Type = PaymentDetailTypes.LotFee });
-                    fee.Paid += Due(fee);
+                    var due = Due(fee);
+                    group.Details.Add(new M.Fees.PaymentGroups.RawDetail { Id = fee.LotFeeId, Amount = due, Type = PaymentDetailTypes.LotFee });
+                    fee.Paid += due;
                     fee.PaymentId = group.PaymentId;
                 }
                 if (charge != null)
                 {
-                    group.Details.Add(new M.Fees.PaymentGroups.RawDetail { Id = charge.ChargeId, Amount = Due(charge), Type = PaymentDetailTypes.Charge });
-                    charge.Paid += Due(charge);
+                    var due = Due(charge);
+                    group.Details.Add(new M.Fees.PaymentGroups.RawDetail { Id = charge.ChargeId, Amount = due, Type = PaymentDetailTypes.Charge });
+                    charge.Paid += due;
                     charge.PaymentId = group.PaymentId;
                 }
             }
@@ -211,6 +213,16 @@ namespace Fenrinia.Server
                 reservation.PaymentDate = Now;
             }
             request.PaymentId = group.PaymentId;
+        }
+
+        public static M.Fees.Raw UnpaidFee(M.AppSync.PaymentsOutput payments, int id)
+        {
+            return payments.Fees.FirstOrDefault(x => x.LotFeeId == id && x.PaymentId == null);
+        }
+
+        public static M.Charges.Raw UnpaidCharge(M.AppSync.PaymentsOutput payments, int id)
+        {
+            return payments.Charges.FirstOrDefault(x => x.ChargeId == id && x.PaymentId == null);
         }
 
         public static decimal Due(M.Fees.Raw fee)
