@@ -63,21 +63,16 @@ namespace Android.App
 
     public class Activity : Context
     {
-        internal Intent intent;
         internal PhoneWindow window;
         internal FragmentManager fragments;
         internal Menu Menu;
-        internal bool Created, Started, Resumed, Destroyed, NoHistory, Stopped;
+        internal bool Started, Resumed, Destroyed, NoHistory, Stopped;
         internal object Requester;
         internal int RequestCode = -1;
 
         public Activity() { }
 
-        public Intent Intent
-        {
-            get => intent;
-            set => intent = value;
-        }
+        public Intent Intent { get; set; }
 
         public bool IsFinishing { get; internal set; }
 
@@ -154,7 +149,7 @@ namespace Android.App
 
         public View FindViewById(int id) => Content.FindViewById(id);
 
-        public void StartActivityForResult(Intent intent, int requestCode) => Device.StartActivity(intent, this, this, requestCode);
+        public void StartActivityForResult(Intent intent, int requestCode) => Device.StartActivity(intent, this, requestCode);
 
         public virtual void Finish()
         {
@@ -215,9 +210,9 @@ namespace Android.App
 
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Runtime.GeneratedEnum] Content.PM.Permission[] grantResults) { }
 
-        public void StartActivity(Intent intent) => Activity.Device.StartActivity(intent, Activity, null, -1);
+        public void StartActivity(Intent intent) => Activity.Device.StartActivity(intent, null, -1);
 
-        public void StartActivityForResult(Intent intent, int requestCode) => Activity.Device.StartActivity(intent, Activity, this, requestCode);
+        public void StartActivityForResult(Intent intent, int requestCode) => Activity.Device.StartActivity(intent, this, requestCode);
     }
 
     public class DialogFragment : Fragment
@@ -349,14 +344,14 @@ namespace Android.App
         }
 
         /// <summary>Takes a fragment down: pause, stop, and (when destroyView) its view.</summary>
-        internal void Down(Fragment f, bool destroyView, bool stop = true)
+        internal void Down(Fragment f, bool destroyView)
         {
             if (f.Resumed)
             {
                 f.Resumed = false;
                 f.OnPause();
             }
-            if (stop && f.Started)
+            if (f.Started)
             {
                 f.Started = false;
                 f.OnStop();
@@ -379,7 +374,7 @@ namespace Android.App
                 }
                 else
                 {
-                    Down(f, false, !Host.Started);
+                    Down(f, false);
                 }
             }
         }
@@ -510,7 +505,7 @@ namespace Android.App
 
             Builder Button(int which, string text, EventHandler<DialogClickEventArgs> handler)
             {
-                dialog.Buttons[which] = (text, handler);
+                dialog.SetButton(which, text, handler);
                 return this;
             }
 

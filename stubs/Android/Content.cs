@@ -26,7 +26,7 @@ namespace Android.Content
 
         public string GetString(int resId) => Device.Res.GetString(resId);
 
-        public virtual void StartActivity(Intent intent) => Device.StartActivity(intent, this as App.Activity, null, -1);
+        public virtual void StartActivity(Intent intent) => Device.StartActivity(intent, null, -1);
 
         public virtual Java.Lang.Object GetSystemService(string name) =>
             name == NotificationService ? new App.NotificationManager() : null;

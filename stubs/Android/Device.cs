@@ -250,7 +250,7 @@ namespace AndroidStub
         /// <summary>The last intent meant for another app (a browser, the store...).</summary>
         public Intent LastOutsideIntent { get; private set; }
 
-        public bool Killed { get; private set; }
+        public bool Killed => Loop.Dead;
 
         public bool Ended { get; private set; }
 
@@ -273,7 +273,7 @@ namespace AndroidStub
             return Run(() =>
             {
                 Revive();
-                StartActivity(new Intent(AppContext, main).SetAction("android.intent.action.MAIN"), null, null, -1);
+                StartActivity(new Intent(AppContext, main).SetAction("android.intent.action.MAIN"), null, -1);
             });
         }
 
@@ -392,6 +392,11 @@ namespace AndroidStub
             }
         });
 
+        static readonly Dictionary<string, int> ButtonNames = new Dictionary<string, int>
+        {
+            ["positive"] = AlertDialog.ButtonPositive, ["negative"] = AlertDialog.ButtonNegative, ["neutral"] = AlertDialog.ButtonNeutral,
+        };
+
         static void Check(int n, int count, string id)
         {
             if (n < 0 || n >= count)
@@ -403,11 +408,10 @@ namespace AndroidStub
         /// <summary>Presses a button of the open dialog: positive, negative or neutral.</summary>
         public string Dialog(string button) => Run(() =>
         {
-            var which = button.ToLowerInvariant() switch
+            if (!ButtonNames.TryGetValue(button.ToLowerInvariant(), out var which))
             {
-                "positive" => AlertDialog.ButtonPositive, "negative" => AlertDialog.ButtonNegative, "neutral" => AlertDialog.ButtonNeutral,
-                _ => throw new DeviceException("usage: dialog positive|negative|neutral"),
-            };
+                throw new DeviceException("usage: dialog positive|negative|neutral");
+            }
             var dialog = VisibleDialogs().LastOrDefault(d => d.Buttons.ContainsKey(which))
                 ?? throw new DeviceException("no open dialog has a " + button + " button");
             var (_, handler) = dialog.Buttons[which];
@@ -524,7 +528,7 @@ namespace AndroidStub
                 else intent.PutExtra(key, value);
             }
             Revive();
-            StartActivity(intent, null, null, -1);
+            StartActivity(intent, null, -1);
         });
 
         public string Wait(double seconds)
@@ -535,7 +539,6 @@ namespace AndroidStub
 
         public string Quit()
         {
-            Ended = true;
             Stop();
             return ScreenText = "(device off)\n";
         }
@@ -562,7 +565,8 @@ namespace AndroidStub
         public T FindView<T>(string idName) where T : View
         {
             T found = null;
-            OnUi(() => found = ScreenViews().Where(v => v.Id != 0 && v.Id == Res.Id("id", idName)).OrderBy(v => Shown(v) ? 0 : 1).OfType<T>().FirstOrDefault());
+            var id = Res.Id("id", idName);
+            OnUi(() => found = ScreenViews().Where(v => v.Id != 0 && v.Id == id).OrderBy(v => Shown(v) ? 0 : 1).OfType<T>().FirstOrDefault());
             return found;
         }
 
@@ -572,10 +576,8 @@ namespace AndroidStub
             List<string> rows = null;
             OnUi(() => rows = Find(idName) switch
             {
-                AbsSpinner s => Enumerable.Range(0, s.RawAdapter?.Count ?? 0).Select(i => RowText(s.RawAdapter.GetView(i, null, s))).ToList(),
-                AdapterView l => l.Rows().Select(RowText).ToList(),
-                Android.Support.V7.Widget.RecyclerView r => r.Rows().Select(RowText).ToList(),
-                _ => throw new DeviceException(idName + " has no rows"),
+                AbsSpinner s => SpinnerOptions(s),
+                var v => ListRows(v)?.Select(RowText).ToList() ?? throw new DeviceException(idName + " has no rows"),
             });
             return rows;
         }
@@ -627,13 +629,11 @@ namespace AndroidStub
 
         void Revive()
         {
-            Killed = false;
             Loop.Dead = false;
         }
 
         internal void Kill()
         {
-            Killed = true;
             Loop.Dead = true;
             lock (stack) stack.Clear();
             lock (dialogs) dialogs.Clear();
@@ -680,7 +680,7 @@ namespace AndroidStub
 
         /// <summary>Called from Context.StartActivity, any thread: an app activity starts on the UI loop; the
         /// camera and gallery wait for `photo`; anything else is recorded as an outside intent.</summary>
-        internal void StartActivity(Intent intent, Activity from, object requester, int requestCode)
+        internal void StartActivity(Intent intent, object requester, int requestCode)
         {
             if (intent.Component != null)
             {
@@ -766,7 +766,6 @@ namespace AndroidStub
             lock (stack) stack.Add(activity);
             try
             {
-                activity.Created = true;
                 activity.Perform("create");
                 if (!activity.IsFinishing)
                 {
@@ -933,8 +932,8 @@ namespace AndroidStub
             var id = Res.Id("id", idName);
             foreach (var list in ScreenViews().Where(Shown))
             {
-                var rows = list is AdapterView l && !(l is AbsSpinner) ? l.Rows() : list is Android.Support.V7.Widget.RecyclerView r ? r.Rows() : null;
-                var hit = rows != null && row >= 0 && row < rows.Count ? rows[row].Tree().FirstOrDefault(v => v.Id == id && id != 0) : null;
+                var rows = ListRows(list);
+                var hit = rows != null && row >= 0 && row < rows.Count ? rows[row].FindViewById(id) : null;
                 if (hit != null)
                 {
                     return hit;
@@ -969,7 +968,7 @@ namespace AndroidStub
                 if (!string.IsNullOrEmpty(d.MessageText)) sb.Append(" \"" + d.MessageText + "\"");
                 foreach (var b in d.Buttons.OrderBy(b => -b.Key))
                 {
-                    sb.Append(" [" + (b.Key == AlertDialog.ButtonPositive ? "positive" : b.Key == AlertDialog.ButtonNegative ? "negative" : "neutral") + " \"" + b.Value.Text + "\"]");
+                    sb.Append(" [" + ButtonNames.First(n => n.Value == b.Key).Key + " \"" + b.Value.Text + "\"]");
                 }
                 sb.AppendLine();
                 if (d.ContentView != null)
@@ -1002,7 +1001,7 @@ namespace AndroidStub
 
         string MenuText(Activity a)
         {
-            var items = a.Menu?.Items.Where(i => i.IsVisible).Select(i => " " + (Res.Ref("id", i.ItemId)?.Substring(4) ?? i.ItemId.ToString()) + " \"" + i.TitleFormatted + "\"").ToList() ?? new List<string>();
+            var items = a.Menu?.Items.Where(i => i.IsVisible).Select(i => " " + IdName(i.ItemId) + " \"" + i.TitleFormatted + "\"").ToList() ?? new List<string>();
             if ((a as Android.Support.V7.App.AppCompatActivity)?.SupportActionBar?.Toolbar.HomeAsUp == true)
             {
                 items.Insert(0, " home (Up)");
@@ -1031,7 +1030,7 @@ namespace AndroidStub
             switch (v)
             {
                 case AbsSpinner spinner:
-                    var options = Enumerable.Range(0, spinner.RawAdapter?.Count ?? 0).Select(i => RowText(spinner.RawAdapter.GetView(i, null, spinner))).ToList();
+                    var options = SpinnerOptions(spinner);
                     sb.AppendLine(pad + "selected " + spinner.SelectedItemPosition + " of: " + string.Join(" | ", options.Select((o, i) => "[" + i + "] " + o)));
                     return;
                 case ListView list:
@@ -1049,12 +1048,14 @@ namespace AndroidStub
                         }
                     }
                     return;
-                case AdapterView adapterView:
-                    adapterView.Rows().Select((r, i) => pad + "[" + i + "] " + RowText(r)).ToList().ForEach(l => sb.AppendLine(l));
-                    return;
-                case Android.Support.V7.Widget.RecyclerView recycler:
-                    recycler.Rows().Select((r, i) => pad + "[" + i + "] " + RowText(r)).ToList().ForEach(l => sb.AppendLine(l));
-                    return;
+            }
+            if (ListRows(v) is { } listRows)
+            {
+                for (var i = 0; i < listRows.Count; i++)
+                {
+                    sb.AppendLine(pad + "[" + i + "] " + RowText(listRows[i]));
+                }
+                return;
             }
             foreach (var child in v.Kids())
             {
@@ -1062,10 +1063,23 @@ namespace AndroidStub
             }
         }
 
+        /// <summary>The row views of a list or recycler view; null for any other view (a spinner's rows are its options).</summary>
+        static List<View> ListRows(View v) => v switch
+        {
+            AbsSpinner _ => null,
+            AdapterView l => l.Rows(),
+            Android.Support.V7.Widget.RecyclerView r => r.Rows(),
+            _ => null,
+        };
+
+        List<string> SpinnerOptions(AbsSpinner s) => Enumerable.Range(0, s.RawAdapter?.Count ?? 0).Select(i => RowText(s.RawAdapter.GetView(i, null, s))).ToList();
+
+        string IdName(int id) => Res.Ref("id", id)?.Substring(4) ?? id.ToString();
+
         /// <summary>One line for a view worth showing (it has an id or text), else null.</summary>
         string Describe(View v)
         {
-            var id = v.Id != 0 ? Res.Ref("id", v.Id)?.Substring(4) ?? v.Id.ToString() : null;
+            var id = v.Id != 0 ? IdName(v.Id) : null;
             var sb = new StringBuilder();
             switch (v)
             {

@@ -64,8 +64,6 @@ namespace Android.Support.V4.View
 {
     public abstract class PagerAdapter : Java.Lang.Object
     {
-        internal readonly List<Action> Observers = new List<Action>();
-
         protected PagerAdapter() { }
 
         protected PagerAdapter(IntPtr javaReference, Runtime.JniHandleOwnership transfer) { }
@@ -91,7 +89,6 @@ namespace Android.Support.V4.View
             {
                 adapter = value;
                 current = 0;
-                adapter?.Observers.Add(Populate);
                 Context.Device.Loop.Post(_ => Populate(), null);
             }
         }

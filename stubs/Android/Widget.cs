@@ -300,7 +300,7 @@ namespace Android.Widget
             var view = convertView ?? (Context.Device.Res.Has("layout", resource)
                 ? LayoutInflater.From(Context).Inflate(resource, parent, false)
                 : new TextView(Context) { Id = Resource.Id.Text1 });
-            var text = view as TextView ?? view.Tree().OfType<TextView>().FirstOrDefault();
+            var text = view.Tree().OfType<TextView>().FirstOrDefault();
             if (text != null)
             {
                 text.Text = GetItem(position)?.ToString();
