@@ -141,6 +141,21 @@ public class AccountTests : DeviceFixture
     }
 
     [Fact]
+    public async Task AFailedPullToRefreshSaysSoAndKeepsTheSession()
+    {
+        SignIn();
+        Do("section Mi cuenta");
+        await Server.StopAsync();
+
+        Do("refresh swipeRefreshLayout");
+
+        Assert.Equal("Error", Phone.OpenDialog.MessageText);
+        Assert.DoesNotContain("Datos actualizados correctamente", Phone.Toasts);
+        Assert.Equal("Fenrinia.Droid.Modules.Account.Information.Activity", Screen);
+        Assert.False(Phone.FindView<Android.Support.V4.Widget.SwipeRefreshLayout>("swipeRefreshLayout").Refreshing);
+    }
+
+    [Fact]
     public void PendingFeesListsEveryUnpaidFeeAndATapKeepsTheAppRunning()
     {
         SignIn();

@@ -1,4 +1,5 @@
 using Fenrinia.Core;
+using Fenrinia.Server;
 using M = Fenrinia.Modules;
 
 namespace Fenrinia.Tests;
@@ -63,7 +64,7 @@ public class RegulationsTests : DeviceFixture
         Do("pick rulesDetail_tabs 1");
         Assert.Equal(new[] { "Reglamento completo", "Horarios" }, Phone.Rows("rulesDetail_files"));
         Do("pick rulesDetail_files 1");
-        Assert.Equal(App.Instance.AttachmentUploadFolder + "horarios-alberca.jpg", Phone.LastOutsideIntent.Data.ToString());
+        Assert.Equal(Server.BaseUrl() + "content/uploads/horarios-alberca.jpg", Phone.LastOutsideIntent.Data.ToString());
         Assert.Equal(Detail, Screen);
         Assert.Empty(Phone.Errors);
     }

@@ -34,6 +34,12 @@ public class SelectionTests : ServerFixture
 
         Assert.True(selection.Select(selection.Items.Single(x => x.Entity.EntityId == 202)));
         Assert.Equal(new[] { 202 }, selection.GetSelectionArray());
+
+        // A paid fee has nothing left: it is skipped, not the end of the selection.
+        var fees = App.Instance.DataBag.Fees;
+        selection = new PeriodItemSelection(new List<IPaymentItem> { fees.GetById(201), fees.GetById(202), fees.GetById(203) });
+        Assert.True(selection.Select(selection.Items[2]));
+        Assert.Equal(new[] { 202, 203 }, selection.GetSelectionArray());
     }
 
     [Fact]

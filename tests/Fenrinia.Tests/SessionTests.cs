@@ -42,5 +42,10 @@ public class SessionTests : ServerFixture
         Assert.True(await new NotificationGetter(NotificationTypes.CreateNew, 901) { OK = n => shown = n, KO = m => { } }.Load());
         Assert.Equal(901, App.Instance.DataBag.News.Single().EntityId);
         Assert.Equal(NotificationTypes.CreateNew, shown.Type);
+
+        // A known charge whose amount changed owes the new amount.
+        State.Lots[0].Collections.Payments.Charges.Single(c => c.ChargeId == 402).Amount = 300;
+        Assert.True(await new NotificationGetter(NotificationTypes.ChargeCreated, 402) { KO = m => { } }.Load());
+        Assert.Equal(300m, App.Instance.DataBag.Charges.GetById(402).Remaining);
     }
 }

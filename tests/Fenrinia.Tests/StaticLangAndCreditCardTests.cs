@@ -17,6 +17,7 @@ public class StaticLangAndCreditCardTests : ServerFixture
     {
         Assert.True(CreditCard.IsValidNumber("4111111111111111"));
         Assert.False(CreditCard.IsValidNumber("4111111111111112"));
+        Assert.False(CreditCard.IsValidNumber("411111111111111 "));
     }
 
     [Fact]

@@ -32,6 +32,33 @@ public class WebApiTests
     }
 
     [Fact]
+    public async Task AnErrorBodyThatIsNotJsonStillLogsOutOnA402()
+    {
+        Assert.True((await Get(402, "<html></html>")).loggedOut);
+        using var server = new OneAnswerListener(402, "<html></html>");
+        App.Instance.ChangeBaseUrl(server.Url);
+        var loggedOut = false;
+        App.Instance.SetOnLogoutHandler(() => loggedOut = true);
+        Assert.False(await new WebApiRequest<bool>("api/logout", null).Load());
+        Assert.True(loggedOut);
+    }
+
+    [Fact]
+    public async Task NotificationGetterReportsAFailureOnceWithTheServersMessage()
+    {
+        async Task<List<string>> Load(int status, string body)
+        {
+            using var server = new OneAnswerListener(status, body);
+            App.Instance.ChangeBaseUrl(server.Url);
+            var messages = new List<string>();
+            Assert.False(await new NotificationGetter(Domain.NotificationTypes.CreateNew, 901) { KO = messages.Add }.Load());
+            return messages;
+        }
+        Assert.Equal(new[] { StaticLang.Get("GenericError") }, await Load(200, "<html></html>"));
+        Assert.Equal(new[] { "Correo inválido" }, await Load(400, "{\"ModelState\":{\"dto.Email\":[\"Correo inválido\"]}}"));
+    }
+
+    [Fact]
     public async Task GetReportsAnUnreachableHost()
     {
         App.Instance.ChangeBaseUrl("http://127.0.0.1:1/");
@@ -76,7 +103,7 @@ public class WebApiTests
     }
 
     [Fact]
-    public async Task FileUploadPostsToTheUploadPathBesideTheBaseUrlAndReportsAnUnreachableHost()
+    public async Task FileUploadPostsToTheUploadPathBesideTheBaseUrlAndReportsAnUnreachableHostOrARefusal()
     {
         using var server = new OneAnswerListener(200, "abc.jpg");
         App.Instance.ChangeBaseUrl(server.Url);
@@ -90,5 +117,11 @@ public class WebApiTests
         string ko = null;
         Assert.False(await new FileUploadRequest(new byte[] { 1 }) { OK = c => { }, KO = m => ko = m }.Upload());
         Assert.Equal(StaticLang.Get("GenericError"), ko);
+
+        using var refusing = new OneAnswerListener(400, "");
+        App.Instance.ChangeBaseUrl(refusing.Url);
+        var refused = new FileUploadRequest(new byte[] { 1 }) { OK = c => { }, KO = m => { } };
+        Assert.False(await refused.Upload());
+        Assert.Equal(StaticLang.Get("GenericError"), refused.GetBadRequestError());
     }
 }

@@ -48,9 +48,9 @@ namespace Domain
             {
                 Period = period;
                 Period.Charges.Add(this);
-                // The count already includes this charge, so the first charge gets 2, not 1. A
-                // charge without a period always gets 1.
-                Priority = period.Charges.Count + 1;
+                // The count already includes this charge, so the first charge gets 1. A charge
+                // without a period always gets 1.
+                Priority = period.Charges.Count;
             }
             else
             {
@@ -64,11 +64,12 @@ namespace Domain
 
         #region Update
         /// <summary>
-        /// Changing Amount does not recompute Remaining.
+        /// Changing Amount recomputes Remaining from what was already paid.
         /// </summary>
         internal void Update(P.Raw raw)
         {
             Amount = raw.Amount;
+            Remaining = Amount - Paid;
             Concept = raw.Title;
         }
 

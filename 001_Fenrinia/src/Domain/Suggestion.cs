@@ -65,8 +65,7 @@ namespace Domain
             if (suggestionCategory != null)
             {
                 SuggestionCategory = suggestionCategory;
-                // The back-reference is only added here. Update reassigns SuggestionCategory
-                // without touching either category's list.
+                // The back-reference is added here; Update moves it when the category changes.
                 SuggestionCategory.Suggestions.Add(this);
             }
             
@@ -102,6 +101,11 @@ namespace Domain
         /// </summary>
         internal void Update(SuggestionCategory suggestionCategory, Raw raw)
         {
+            if (SuggestionCategory != suggestionCategory)
+            {
+                SuggestionCategory?.Suggestions.Remove(this);
+                suggestionCategory?.Suggestions.Add(this);
+            }
             SuggestionCategory = suggestionCategory;
             Comment = raw.Comment;
             Description = raw.Description;
@@ -159,7 +163,7 @@ namespace Domain
 
         public override string ToString()
         {
-            return string.Format("{0} | {1} | {2} | {3} | {4} | {5} | {6} | {7} | {8} | {9}", SuggestionId, Comment, EndComment, Description, EndDate, ProcessStartDate, LimitDate, LimitDate, Status, Folio);
+            return string.Format("{0} | {1} | {2} | {3} | {4} | {5} | {6} | {7} | {8} | {9}", SuggestionId, Comment, EndComment, Description, EndDate, ProcessStartDate, LimitDate, CreationDate, Status, Folio);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace Fenrinia.Core
             if (!number.StartsWith("4") && !number.StartsWith("5")) return false;
             if (number.Length != 16) return false;
             Int64 intentNumber = 0;
-            var success = Int64.TryParse(number, out intentNumber);
+            var success = Int64.TryParse(number, System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out intentNumber);
             if (!success) return false;
             if (!Luhn(number)) return false;
             return true;

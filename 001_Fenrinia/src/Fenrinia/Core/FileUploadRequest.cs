@@ -160,10 +160,11 @@ namespace Fenrinia.Core
             var errorResponseString = await httpResponseMessage.Content.ReadAsStringAsync();
 
             // Deserialization runs off the calling thread. The assignment to BadRequestModel is in
-            // place once the await completes.
+            // place once the await completes; an empty body gives the generic message.
             await Task.Factory.StartNew(() =>
             {
-                return this.BadRequestModel = JsonConvert.DeserializeObject<BadRequestModel>(errorResponseString, SerializerSettings);
+                return this.BadRequestModel = JsonConvert.DeserializeObject<BadRequestModel>(errorResponseString, SerializerSettings)
+                    ?? new BadRequestModel { Message = StaticLang.Get("GenericError") };
             });
             return true;
         }

@@ -57,9 +57,8 @@ namespace Fenrinia.Core
         {
             var currentSessionId = App.Instance.CurrentSession.SessionId;
 
-            await App.Instance.Loader.LoadUserData();
-            await App.Instance.LoadSessionData(currentSessionId);
-            return true;
+            if (!await App.Instance.Loader.LoadUserData()) return false;
+            return await App.Instance.LoadSessionData(currentSessionId);
         }
     }
 }

@@ -212,10 +212,8 @@ namespace Fenrinia.Core
             {
                 App.Instance.EventLog.Push(exception.ToString());
 
-                // On an unexpected error KO can run twice: here with the generic text and again
-                // just below with ErrorMessage.
-                if (KO != null)
-                    KO(StaticLang.Get("GenericError"));
+                // On an unexpected error KO gets the generic text just below.
+                this.ErrorMessage = StaticLang.Get("GenericError");
             }
 
             if (KO != null)
@@ -493,7 +491,7 @@ namespace Fenrinia.Core
                     var msg = "Error en " + data.Key.Replace("dto.", string.Empty);
 
                     // The field-named text is used only when the field has no message or a blank
-                    // first one. A non-blank server message leaves the generic text.
+                    // first one. A non-blank server message is used as it is.
                     if (data.Value.Count == 0)
                     {
                         this.ErrorMessage = msg;
@@ -501,6 +499,10 @@ namespace Fenrinia.Core
                     else if (string.IsNullOrWhiteSpace(data.Value.FirstOrDefault()))
                     {
                         this.ErrorMessage = msg;
+                    }
+                    else
+                    {
+                        this.ErrorMessage = data.Value.First();
                     }
                 }
             }

@@ -71,7 +71,7 @@ namespace Fenrinia.Core
             {
                 if (x.Entity.Remaining == 0)
                 {
-                    return false;
+                    continue;
                 }
                 else if (x.Entity.EntityId == selected.Entity.EntityId)
                 {

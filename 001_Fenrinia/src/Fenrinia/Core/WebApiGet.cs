@@ -101,9 +101,19 @@ namespace Fenrinia.Core
         {
             string errorResponseString = await httpResponseMessage.Content.ReadAsStringAsync();
 
-            // Parsed for every failing status, not just 400. A body that is not JSON throws, and
-            // Load's general catch then reports the generic error.
-            await Task.Factory.StartNew(() => this.BadRequestModel = JsonConvert.DeserializeObject<BadRequestModel>(errorResponseString, this.SerializerSettings));
+            // Parsed for every failing status, not just 400. A body that is not JSON gives no model,
+            // so the generic error stands (and a 402 still logs out).
+            await Task.Factory.StartNew(() =>
+            {
+                try
+                {
+                    this.BadRequestModel = JsonConvert.DeserializeObject<BadRequestModel>(errorResponseString, this.SerializerSettings);
+                }
+                catch (JsonException)
+                {
+                    this.BadRequestModel = null;
+                }
+            });
 
             this.ErrorMessage = StaticLang.Get("GenericError");
 

@@ -114,8 +114,13 @@ namespace Fenrinia.Core {
         private async Task<bool> HandleBadRequest(HttpResponseMessage httpResponseMessage) {
             var errorResponseString = await httpResponseMessage.Content.ReadAsStringAsync();
 
-            await Task.Factory.StartNew(() =>
-                this.BadRequestModel = JsonConvert.DeserializeObject<BadRequestModel>(errorResponseString, this.SerializerSettings));
+            await Task.Factory.StartNew(() => {
+                try {
+                    this.BadRequestModel = JsonConvert.DeserializeObject<BadRequestModel>(errorResponseString, this.SerializerSettings);
+                } catch (JsonException) {
+                    this.BadRequestModel = null;
+                }
+            });
 
             // Precedence: 402 throws, any status other than 400 or an unreadable body gives the
             // generic message, a 400 with no ModelState gives its Message, otherwise the first

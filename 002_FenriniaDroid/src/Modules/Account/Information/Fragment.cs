@@ -507,13 +507,18 @@ namespace Fenrinia.Droid.Modules.Account.Information
 
         /// <summary>
         /// On success everything is reloaded, and the activity is restarted so every screen is
-        /// rebuilt from fresh data.
+        /// rebuilt from fresh data; a failed load shows the error instead.
         /// </summary>
         private async void SwipeRefresh_Refresh(object sender, EventArgs e)
         {
             try
             {
-                await App.Instance.Loader.LoadEverything();
+                if (!await App.Instance.Loader.LoadEverything())
+                {
+                    ShowAlert("Error", "Error", "OK");
+                    SwipeRefresh.Refreshing = false;
+                    return;
+                }
 
                 BaseActivity.RegisterMobileDevice(true);
 
