@@ -63,6 +63,22 @@ public class PaymentsTests : DeviceFixture
     }
 
     [Fact]
+    public void PayStaysOffWhileTheGatewayHasNotAnswered()
+    {
+        var gateway = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        gateway.Start();
+        App.Instance.ChangeCytelixUrl("http://127.0.0.1:" + ((System.Net.IPEndPoint)gateway.LocalEndpoint).Port + "/");
+        SignIn();
+        Do(PreCheckout + "Type=Fees Selection=202,203");
+        Phone.TimeoutMs = 3000;
+        PayByCard();
+
+        Assert.Single(State.Payments);
+        Assert.False(Phone.FindView<Button>("pay").Enabled);
+        gateway.Stop();
+    }
+
+    [Fact]
     public void AFutureFeeCanBeSelectedOnceTheFutureFeesAreShown()
     {
         SignIn();

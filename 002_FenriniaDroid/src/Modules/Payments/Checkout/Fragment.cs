@@ -560,37 +560,38 @@ namespace Fenrinia.Droid.Modules.Payments.Checkout
                 // callbacks.
                 BaseActivity.ShowDialog(GetText(Resource.String.processingPaymentPleaseWait));
 
+                var registered = false;
                 switch (PaymentGroupType)
                 {
                     case PaymentGroupTypes.LotFees:
                         {
                             pay.Enabled = false;
-                            await PayLotFees();
+                            registered = await PayLotFees();
                         }
                         break;
                     case PaymentGroupTypes.LotCharges:
                         {
                             pay.Enabled = false;
-                            await PayLotCharges();
+                            registered = await PayLotCharges();
                         }
                         break;
                     case PaymentGroupTypes.Reservations:
                         {
                             pay.Enabled = false;
-                            await PayReservation();
+                            registered = await PayReservation();
                         }
                         break;
                     case PaymentGroupTypes.PaymentItem:
                         {
                             pay.Enabled = false;
-                            await PayPaymentItems();
+                            registered = await PayPaymentItems();
                         }
                         break;
                 }
 
-                // Pay is re-enabled once the server call returns, even while the gateway request
-                // may still be running.
-                pay.Enabled = true;
+                // Pay is re-enabled here only when the server refused the registration; after a
+                // registration the gateway's answer re-enables it.
+                if (!registered) pay.Enabled = true;
             };
             #endregion
 
