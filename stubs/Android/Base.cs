@@ -222,7 +222,9 @@ namespace Android.Text
     [Flags]
     public enum InputTypes
     {
-        TextFlagAutoCorrect = 32768
+        ClassText = 1,
+        TextFlagAutoCorrect = 32768,
+        TextFlagMultiLine = 131072
     }
 
     public class TextChangedEventArgs : EventArgs

@@ -134,6 +134,19 @@ public class SuggestionsTests : DeviceFixture
     }
 
     [Fact]
+    public async Task APostThatFailsKeepsTheFormWithItsError()
+    {
+        OpenSuggestions();
+        Do("tap fab", "type editDescription Sin fotos", "tap buttonSend");
+        await Server.StopAsync();
+        Do("dialog positive");
+
+        Assert.Equal("Fenrinia.Droid.Modules.Suggestions.New.Activity", Screen);
+        Assert.Equal("Error", Phone.OpenDialog.TitleText);
+        Assert.Equal("Sin fotos", Phone.FindView<EditText>("editDescription").Text);
+    }
+
+    [Fact]
     public void TappingARowOpensItsDetailWithLimitDateAndPhotos()
     {
         State.Files["foco.png"] = new byte[] { 1 };

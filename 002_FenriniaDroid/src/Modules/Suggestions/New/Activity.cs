@@ -49,10 +49,10 @@ namespace Fenrinia.Droid.Modules.Suggestions.New
                 alert.SetTitle(GetText(Resource.String.titleSuggestions));
                 alert.SetMessage(GetText(Resource.String.suggestionWithoutImages));
                 alert.SetPositiveButton(GetText(Resource.String.yes), async (sender, e) => {
-                    await PostSuggestionRequest();
-                    // Closes the screen even when posting fails, since the result of
-                    // PostSuggestionRequest is ignored here.
-                    Finish();
+                    // Closes the screen only when posting succeeded; a failure keeps the form
+                    // and its error alert.
+                    if (await PostSuggestionRequest())
+                        Finish();
                 });
                 alert.SetNegativeButton(GetText(Resource.String.no), (sender, e) => {
                     Toast.MakeText(this, GetText(Resource.String.titleChooseSuggestionImage), ToastLength.Short).Show();
@@ -143,9 +143,9 @@ namespace Fenrinia.Droid.Modules.Suggestions.New
             DescriptionLayout = FindViewById<Android.Support.Design.Widget.TextInputLayout>(Resource.Id.descriptionLayout);
             
             DescriptionView.SetSingleLine(false);
-            // Setting only the autocorrect flag replaces the default input type; the multi-line
-            // setting above is applied first.
-            DescriptionView.InputType = Android.Text.InputTypes.TextFlagAutoCorrect;
+            // The input type replaces the one SetSingleLine set, so it keeps the text class and
+            // the multi-line flag along with autocorrect.
+            DescriptionView.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextFlagMultiLine | Android.Text.InputTypes.TextFlagAutoCorrect;
 
             buttonSend.Click += PostSuggestionRequest_Click;
 
