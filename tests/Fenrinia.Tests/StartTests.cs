@@ -109,6 +109,15 @@ public class StartTests : DeviceFixture
     }
 
     [Fact]
+    public void AnOlderRequiredVersionWithATwoDigitPartAsksNothing()
+    {
+        State.Version.RequiredVersion = "0.9.10";
+        Phone.Start();
+        Assert.Equal(Login, Screen);
+        Assert.Null(Phone.OpenDialog);
+    }
+
+    [Fact]
     public async Task TheServerDownShowsNoInternet()
     {
         await Server.StopAsync();

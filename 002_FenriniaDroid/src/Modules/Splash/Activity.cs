@@ -107,15 +107,14 @@ namespace Fenrinia.Droid.Modules.Splash
         }
 
         /// <summary>
-        /// Versions are compared as integers after removing the dots, e.g. "1.2.10" gives 1210 and
-        /// "1.3.0" gives 130. This only orders correctly when every version has the same number of
-        /// digits in each part. A name that is not numeric throws FormatException.
+        /// Versions are compared part by part, e.g. "1.2.10" is above "1.2.9" and below "1.3.0". A
+        /// name that is not numeric throws FormatException.
         /// </summary>
         private void CheckVersion(Fenrinia.Modules.Version.Raw versions)
         {
-            var currentVersion = int.Parse(Android.App.Application.Context.ApplicationContext.PackageManager.GetPackageInfo(Android.App.Application.Context.ApplicationContext.PackageName, 0).VersionName.Replace(".", string.Empty));
-            var requiredVersion = int.Parse(versions.RequiredVersion.Replace(".", string.Empty));
-            var lastVersion = int.Parse(versions.LastVersion.Replace(".", string.Empty));
+            var currentVersion = System.Version.Parse(Android.App.Application.Context.ApplicationContext.PackageManager.GetPackageInfo(Android.App.Application.Context.ApplicationContext.PackageName, 0).VersionName);
+            var requiredVersion = System.Version.Parse(versions.RequiredVersion);
+            var lastVersion = System.Version.Parse(versions.LastVersion);
 
             // Required update: the only option opens the store and ends the process, so the app
             // cannot be used on an older version.
@@ -228,7 +227,7 @@ namespace Fenrinia.Droid.Modules.Splash
             }
             catch (Exception err)
             {
-                err.ToString();
+                App.Instance.Log(err.ToString());
                 App.Instance.Logout();
             }
         }
