@@ -66,21 +66,19 @@ namespace Fenrinia.Droid.Modules.Reminders
 
         public override View GetView(int position, View view, ViewGroup parent)
         {
-            // A recycled view is returned as is, so it keeps the name and check state of the row
-            // it was first built for.
-            if (view != null)
+            // A recycled view is filled again, so it shows the name and check state of this
+            // position's resident.
+            if (view == null)
             {
-                return view;
+                view = (Fragment.BaseActivity as Android.App.Activity).LayoutInflater.Inflate(Resource.Layout.row_checkbox, null);
             }
-
-            view = (Fragment.BaseActivity as Android.App.Activity).LayoutInflater.Inflate(Resource.Layout.row_checkbox, null);
 
             var resident = Residents[position];
             var nameView = view.FindViewById<TextView>(Resource.Id.value);
             checkbox = view.FindViewById<CheckBox>(Resource.Id.checkbox);
 
             nameView.Text = resident.User.FullName.ToString();
-            checkbox.Checked = nameView.Selected;
+            checkbox.Checked = SelectedResidentIds.Contains(resident.ResidentId);
             checkbox.Focusable = false;
             checkbox.FocusableInTouchMode = false;
             checkbox.Clickable = false;

@@ -204,9 +204,9 @@ return view;
                 {
                     CustomReminderTitleLabel.Visibility = ViewStates.Visible;
                     CustomReminderTitle.Visibility = ViewStates.Visible;
-                    // Choosing OTHER clears the title, so a title left from an earlier type cannot
-                    // be sent; the user has to type one.
-                    ReminderTitle = string.Empty;
+                    // Choosing OTHER takes the title from its field, so a title left from an earlier
+                    // type cannot be sent; an empty field has to be typed in.
+                    ReminderTitle = CustomReminderTitle.Text;
                 }
                 else
                 {
