@@ -280,6 +280,8 @@ namespace Android.Support.V7.Widget
             adapter?.Observers.Add(Changed);
         }
 
+        public Adapter GetAdapter() => adapter;
+
         public void SetLayoutManager(LayoutManager layout) => Layout = layout;
 
         public LayoutManager Layout { get; private set; }
@@ -331,6 +333,8 @@ namespace Android.Support.V7.Widget
             public virtual long GetItemId(int position) => -1;
 
             public void RegisterAdapterDataObserver(AdapterDataObserver observer) => observers.Add(observer);
+
+            public void UnregisterAdapterDataObserver(AdapterDataObserver observer) => observers.Remove(observer);
 
                 public void NotifyDataSetChanged()
             {

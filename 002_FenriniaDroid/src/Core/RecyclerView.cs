@@ -40,6 +40,7 @@ namespace Fenrinia.Droid.Core
     public class RecyclerView : Android.Support.V7.Widget.RecyclerView
     {
         private View EmptyView;
+        private Fenrinia.Droid.Core.AdapterDataObserver Observer;
 
         public RecyclerView(Context context)
             : base(context)
@@ -58,21 +59,23 @@ namespace Fenrinia.Droid.Core
         
         /// <summary>
         /// The empty view must be set before the adapter; otherwise no observer is registered and
-        /// the empty view never updates.
+        /// the empty view never updates. The previous adapter's observer is unregistered first, and
+        /// a null adapter gets none.
         /// </summary>
         public override void SetAdapter(Adapter adapter)
         {
+            if (Observer != null) GetAdapter()?.UnregisterAdapterDataObserver(Observer);
             base.SetAdapter(adapter);
 
-            if (EmptyView != null)
+            if (EmptyView != null && adapter != null)
             {
-                var observer = new Fenrinia.Droid.Core.AdapterDataObserver(adapter, EmptyView, this);
+                Observer = new Fenrinia.Droid.Core.AdapterDataObserver(adapter, EmptyView, this);
 
-                adapter.RegisterAdapterDataObserver(observer);
+                adapter.RegisterAdapterDataObserver(Observer);
 
                 // Called once right away so visibility matches the adapter's current count before
                 // any change notification.
-                observer.OnChanged();
+                Observer.OnChanged();
             }
         }
         
