@@ -191,6 +191,8 @@ namespace Android.Graphics.Drawables
         }
 
         public void SetColorFilter(Color color, PorterDuff.Mode mode) { }
+
+        public Drawable Mutate() => this;
     }
 
     /// <summary>A drawable read from the app's resources by id.</summary>

@@ -179,8 +179,8 @@ namespace Fenrinia.Droid.Modules.Account.Information
             property.SetBackgroundDrawable(stateListDrawableClickbleBtn);
 
 
-            // Without camera permission, a first tap only requests it and the chooser is not
-            // shown; the user has to tap again once it is granted.
+            // Without camera permission, a tap only requests it (again after a denial) and the
+            // chooser is not shown; the user has to tap again once it is granted.
             settings.Click += (a, e) =>
 			{
                 int CAMERA_REQUEST = 101;
@@ -188,7 +188,8 @@ namespace Fenrinia.Droid.Modules.Account.Information
                 {
                     if (ActivityCompat.ShouldShowRequestPermissionRationale(BaseActivity, Android.Manifest.Permission.Camera))
                     {
-
+                        ActivityCompat.RequestPermissions(BaseActivity,
+                                new String[] { Android.Manifest.Permission.Camera }, CAMERA_REQUEST);
                     }
                     else
                     {
@@ -395,11 +396,10 @@ namespace Fenrinia.Droid.Modules.Account.Information
         /// </summary>
         private Drawable GetTintedDrawable(Resources res, int drawableResId, int colorResId)
         {
-            Drawable drawable = Android.Support.V4.Content.Res.ResourcesCompat.GetDrawable(Resources, drawableResId, null);
+            Drawable drawable = Android.Support.V4.Content.Res.ResourcesCompat.GetDrawable(Resources, drawableResId, null).Mutate();
             var color = new Android.Graphics.Color(ContextCompat.GetColor(BaseActivity, colorResId));
-            // The colour filter is set on the drawable returned for this resource, so the pressed
-            // and normal copies each get their own tint only if GetDrawable returns separate
-            // instances.
+            // The drawable is mutated before its colour filter is set, so the pressed and normal
+            // copies of the same resource each keep their own tint.
             drawable.SetColorFilter(color, Android.Graphics.PorterDuff.Mode.SrcIn);
             return drawable;
         }
