@@ -361,10 +361,12 @@ namespace Fenrinia.Droid.Modules.Payments.Checkout
                 CardNameInputLayout.ErrorEnabled = false;
 
                 long n;
-                // A name made only of digits fails, but it gets no error message under the field.
+                // A name made only of digits fails with a message under the field.
                 if (long.TryParse(CardName.Text, out n))
                 {
                     valid = false;
+                    CardNameInputLayout.ErrorEnabled = true;
+                    CardNameInputLayout.Error = Resources.GetString(Resource.String.notValid);
                 }
             }
             #endregion
@@ -384,9 +386,8 @@ namespace Fenrinia.Droid.Modules.Payments.Checkout
                     CardEmailInputLayout.ErrorEnabled = true;
                     CardEmailInputLayout.Error = Resources.GetString(Resource.String.invalide_email);
                 }
-                // Only this check clears the error, so an address with a dot but no "@" is marked
-                // invalid but its message is hidden.
-                if (!CardEmail.Text.Contains("."))
+                // The error is cleared only when the address has both an "@" and a dot.
+                else if (!CardEmail.Text.Contains("."))
                 {
                     valid = false;
                     CardEmailInputLayout.ErrorEnabled = true;
