@@ -86,6 +86,7 @@ namespace Fenrinia.Droid.Modules.Selfie
 			{
 				Intent intent = new Intent(this, typeof(Activity));
 				StartActivity(intent);
+				Finish();
 			};
 
 			ignore.Click += (a, e) =>
