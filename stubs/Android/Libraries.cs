@@ -238,6 +238,11 @@ namespace Java.Util
 
 namespace Android.Content.Res
 {
+    public class ColorStateList : Java.Lang.Object
+    {
+        public static ColorStateList ValueOf(Graphics.Color color) => new ColorStateList();
+    }
+
     public class Configuration : Java.Lang.Object
     {
         public Java.Util.Locale Locale { get; set; }

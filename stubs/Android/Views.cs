@@ -85,6 +85,8 @@ namespace Android.Views
 
         public void SetBackgroundDrawable(Graphics.Drawables.Drawable d) => Background = d;
 
+        public Content.Res.ColorStateList BackgroundTintList { get; set; }
+
         public void SetPadding(int left, int top, int right, int bottom) { }
 
         public void SetOnTouchListener(IOnTouchListener l) { }

@@ -64,7 +64,7 @@ namespace Fenrinia.Droid.Core
         {
             Drawable drawable = DrawableCompat.Wrap(ContextCompat.GetDrawable(context, Resource.Mipmap.Icon));
 
-            DrawableCompat.SetTint(drawable, Resource.Color.primary);
+            DrawableCompat.SetTint(drawable, ContextCompat.GetColor(context, Resource.Color.primary));
 
             ClearTextIcon = drawable;
 

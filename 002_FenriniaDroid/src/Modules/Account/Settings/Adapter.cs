@@ -56,7 +56,7 @@ namespace Fenrinia.Droid.Modules.Account.Settings
             var builder = new Android.App.AlertDialog.Builder(Fragment.BaseActivity, Resource.Style.AlertDialogTheme);
             // Reached only by a fee with a PaymentGroup, which an unpaid fee never has; it assumes
             // the group has a user and an EndDate.
-            builder.SetMessage(Fragment.GetText(Resource.String.Account_Settings_PendingFees_AlertMessageUser) + payment.User.Name + " " + payment.User.FirstLastName + "\n" + Fragment.GetText(Resource.String.Account_Settings_PendingFees_AlertMessageUser) + " " + payment.EndDate.Value.ToString("HH:mm dd MM yyyy", App.Instance.Culture));
+            builder.SetMessage(Fragment.GetText(Resource.String.Account_Settings_PendingFees_AlertMessageUser) + payment.User.Name + " " + payment.User.FirstLastName + "\n" + Fragment.GetText(Resource.String.date) + ": " + payment.EndDate.Value.ToString("HH:mm dd MM yyyy", App.Instance.Culture));
 
             var dialog = builder.Create();
             dialog.Show();

@@ -39,7 +39,7 @@ namespace Fenrinia.Droid.Modules.Guard.Visit.Current
             // background tint set below.
             View visits = (View)view.FindViewById<FloatingActionButton>(Resource.Id.fabWorkOrder);
 
-            visits.SetBackgroundColor(AndroidColors.Colors[AppColors.MyAccent]);
+            visits.BackgroundTintList = Android.Content.Res.ColorStateList.ValueOf(AndroidColors.Colors[AppColors.MyAccent]);
 
             visits.Click += (a, e) =>
             {
