@@ -191,6 +191,8 @@ namespace Android.Graphics.Drawables
         }
 
         public void SetColorFilter(Color color, PorterDuff.Mode mode) { }
+
+        public Drawable Mutate() => this;
     }
 
     /// <summary>A drawable read from the app's resources by id.</summary>
@@ -222,7 +224,9 @@ namespace Android.Text
     [Flags]
     public enum InputTypes
     {
-        TextFlagAutoCorrect = 32768
+        ClassText = 1,
+        TextFlagAutoCorrect = 32768,
+        TextFlagMultiLine = 131072
     }
 
     public class TextChangedEventArgs : EventArgs

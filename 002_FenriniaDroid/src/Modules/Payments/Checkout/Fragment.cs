@@ -361,10 +361,12 @@ namespace Fenrinia.Droid.Modules.Payments.Checkout
                 CardNameInputLayout.ErrorEnabled = false;
 
                 long n;
-                // A name made only of digits fails, but it gets no error message under the field.
+                // A name made only of digits fails with a message under the field.
                 if (long.TryParse(CardName.Text, out n))
                 {
                     valid = false;
+                    CardNameInputLayout.ErrorEnabled = true;
+                    CardNameInputLayout.Error = Resources.GetString(Resource.String.notValid);
                 }
             }
             #endregion
@@ -384,9 +386,8 @@ namespace Fenrinia.Droid.Modules.Payments.Checkout
                     CardEmailInputLayout.ErrorEnabled = true;
                     CardEmailInputLayout.Error = Resources.GetString(Resource.String.invalide_email);
                 }
-                // Only this check clears the error, so an address with a dot but no "@" is marked
-                // invalid but its message is hidden.
-                if (!CardEmail.Text.Contains("."))
+                // The error is cleared only when the address has both an "@" and a dot.
+                else if (!CardEmail.Text.Contains("."))
                 {
                     valid = false;
                     CardEmailInputLayout.ErrorEnabled = true;
@@ -560,37 +561,38 @@ namespace Fenrinia.Droid.Modules.Payments.Checkout
                 // callbacks.
                 BaseActivity.ShowDialog(GetText(Resource.String.processingPaymentPleaseWait));
 
+                var registered = false;
                 switch (PaymentGroupType)
                 {
                     case PaymentGroupTypes.LotFees:
                         {
                             pay.Enabled = false;
-                            await PayLotFees();
+                            registered = await PayLotFees();
                         }
                         break;
                     case PaymentGroupTypes.LotCharges:
                         {
                             pay.Enabled = false;
-                            await PayLotCharges();
+                            registered = await PayLotCharges();
                         }
                         break;
                     case PaymentGroupTypes.Reservations:
                         {
                             pay.Enabled = false;
-                            await PayReservation();
+                            registered = await PayReservation();
                         }
                         break;
                     case PaymentGroupTypes.PaymentItem:
                         {
                             pay.Enabled = false;
-                            await PayPaymentItems();
+                            registered = await PayPaymentItems();
                         }
                         break;
                 }
 
-                // Pay is re-enabled once the server call returns, even while the gateway request
-                // may still be running.
-                pay.Enabled = true;
+                // Pay is re-enabled here only when the server refused the registration; after a
+                // registration the gateway's answer re-enables it.
+                if (!registered) pay.Enabled = true;
             };
             #endregion
 
