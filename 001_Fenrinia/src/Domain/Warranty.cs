@@ -66,10 +66,9 @@ namespace Domain
             decimal processFellow = 0;
             if (remainingDays > 0)
             {
-                var valid = ValidDays;
                 // The division uses decimal, so the fraction is not truncated to zero as integer
                 // division would.
-                processFellow = (remainingDays/(decimal)valid)*100;
+                processFellow = (remainingDays/(decimal)ValidDays)*100;
             }
             var text = new WarrantyData
             {
@@ -92,8 +91,7 @@ namespace Domain
             {
                 return 0;
             }
-            var validDays = ValidDays;
-            return (remainingDays / (decimal)validDays) * 100;
+            return (remainingDays / (decimal)ValidDays) * 100;
         }
 
         /// <summary>

@@ -142,7 +142,6 @@ namespace Fenrinia.Core
             if (collections == null) return false;
             DataBag = new DataBag();
             DataBag.Load(collections);
-            var hermosilloNow = GetNow();
             return true;
         }
 
@@ -220,8 +219,6 @@ namespace Fenrinia.Core
                 //aux
                 var newTotal = total + surcharge;
                 surcharge = (newTotal * (visa + iva) + fix) * ((decimal)1 + ez);
-                var newVisitante = newTotal - surcharge;
-
                 distance = Math.Round(newTotal - surcharge, 2);
             }
             return Math.Round(surcharge, 2);

@@ -83,8 +83,6 @@ namespace Fenrinia.Core
 		{
 			var now = App.Instance.GetNow();
 
-			var date = new DateTime(now.Year, now.Month, 1);
-
 			var charges = from x in App.Instance.DataBag.Charges where x.PaymentGroup == null && x.Period == null select x;
 
 			Items.Clear();
@@ -103,8 +101,6 @@ namespace Fenrinia.Core
 
 		public decimal GetTotal()
 		{
-			var checkedBoxes = from y in Items where y.Selected select y;
-
 			return Items.Where(x => x.Selected).Sum(x => x.Entity.Remaining);
 		}
 

@@ -57,8 +57,6 @@ namespace Fenrinia.Core
                 return null;
             }
 
-            var hermosilloDateToday = GetHermosilloTime();
-
             DateTime intentDate;
             var success = DateTime.TryParseExact(
                String.Format("1/{0}/{1}", month, year), "d/M/yyyy",

@@ -13,8 +13,7 @@ namespace Fenrinia.Core
             if (Id == -1
                || TypeId == -1
                || SessionId == -1) return false;
-            var types = Enum.IsDefined(typeof(NotificationTypes), TypeId);
-            if (types == false) return false;
+            if (!Enum.IsDefined(typeof(NotificationTypes), TypeId)) return false;
             Type = (NotificationTypes)TypeId;
             return true;
         }

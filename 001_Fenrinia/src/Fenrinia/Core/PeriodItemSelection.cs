@@ -173,7 +173,6 @@ namespace Fenrinia.Core
 
         public decimal GetTotal()
         {
-            var r = Items.Where(y => y.Selected);
             return Items
                   .Where(x => x.Selected)
                   .Sum(x => x.Entity.Remaining);
