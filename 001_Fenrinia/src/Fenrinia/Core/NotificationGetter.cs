@@ -347,15 +347,12 @@ namespace Fenrinia.Core
                 throw new AuthorizationException();
             }
 
-            const int BadRequest = 400;
-            const int RequestTimeOut = 408;
-
             // Only 400 has its body read. Other failures keep the empty BadRequestModel made in
             // the constructor.
-            if (httpResponseMessage.StatusCode == (HttpStatusCode)BadRequest)
+            if (httpResponseMessage.StatusCode == HttpStatusCode.BadRequest)
                 await this.HandleBadRequest(httpResponseMessage);
 
-            if (httpResponseMessage.StatusCode == (HttpStatusCode)RequestTimeOut)
+            if (httpResponseMessage.StatusCode == HttpStatusCode.RequestTimeout)
                 await this.HandleTimeOut(httpResponseMessage);
 
             return true;
@@ -472,9 +469,7 @@ namespace Fenrinia.Core
             // Starts from the generic text. Only a 400 with a parsed model may replace it.
             this.ErrorMessage = StaticLang.Get("GenericError");
 
-            const int BadRequest = 400;
-
-            if (statusCode == (System.Net.HttpStatusCode)BadRequest
+            if (statusCode == HttpStatusCode.BadRequest
                 && this.BadRequestModel != null)
             {
                 if (this.BadRequestModel.ModelState == null || this.BadRequestModel.ModelState.Count == 0)

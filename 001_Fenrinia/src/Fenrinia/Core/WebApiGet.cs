@@ -117,16 +117,13 @@ namespace Fenrinia.Core
 
             this.ErrorMessage = StaticLang.Get("GenericError");
 
-            const int PaymentRequired = 402;
-            const int BadRequest = 400;
-
-            if (httpResponseMessage.StatusCode == (HttpStatusCode)PaymentRequired)
+            if (httpResponseMessage.StatusCode == HttpStatusCode.PaymentRequired)
             {
                 App.Instance.Logout();
                 return true;
             }
 
-            if (httpResponseMessage.StatusCode != (HttpStatusCode)BadRequest)
+            if (httpResponseMessage.StatusCode != HttpStatusCode.BadRequest)
                 return true;
 
             if (this.BadRequestModel == null)
