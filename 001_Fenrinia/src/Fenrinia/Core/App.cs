@@ -204,21 +204,21 @@ namespace Fenrinia.Core
 
         public decimal GetCytelixSurcharge(decimal total)
         {
-            var visa = (decimal)1.6 / (decimal)100;
-            var ez = (decimal)2.0 / (decimal)100;
-            var fix = (decimal)5;
-            var iva = (decimal)1.5 / (decimal)100;
+            var visa = 1.6m / 100;
+            var ez = 2m / 100;
+            var fix = 5m;
+            var iva = 1.5m / 100;
             //target position
             var target = Math.Round(total, 2);
             //multiply the cummulative part of surcharge by the whole total plus the fixed value
-            var surcharge = (total * (visa + iva) + fix) * ((decimal)1 + ez);
+            var surcharge = (total * (visa + iva) + fix) * (1 + ez);
             //distance of actual new total to the truncated total due to a new change to the total 
-            var distance = Math.Round((decimal)0 - surcharge, 2);
+            var distance = Math.Round(-surcharge, 2);
             while (target > distance)
             {
                 //aux
                 var newTotal = total + surcharge;
-                surcharge = (newTotal * (visa + iva) + fix) * ((decimal)1 + ez);
+                surcharge = (newTotal * (visa + iva) + fix) * (1 + ez);
                 distance = Math.Round(newTotal - surcharge, 2);
             }
             return Math.Round(surcharge, 2);

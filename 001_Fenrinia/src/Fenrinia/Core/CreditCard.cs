@@ -45,7 +45,7 @@ namespace Fenrinia.Core
                 sum += temp;
             }
 
-            return sum % 10 == 0 ? true : false;
+            return sum % 10 == 0;
         }
 
         public static string GetValidExpirationDate(int month, int year)

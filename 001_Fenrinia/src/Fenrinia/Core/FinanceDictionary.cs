@@ -82,7 +82,7 @@ namespace Fenrinia.Core
 		/// </summary>
 		public decimal GetTotal(BalanceEntryCategoryTypes type, DateTime date)
 		{
-			var total = (decimal)0.0;
+			var total = 0m;
 
 			var key = new DateTime(date.Year, date.Month, 1);
 
