@@ -51,7 +51,7 @@ namespace Domain
 
         public DateTime? LastPaymentDate { get; private set; }
 
-        public DateTime? LastPaymonth { get; private set; }
+        public DateTime? LastPayMonth { get; private set; }
 
         #endregion
 
@@ -96,7 +96,7 @@ namespace Domain
             StreetId = raw.StreetId;
             StreetName = raw.StreetName;
             LastPaymentDate = raw.LastPaymentDate;
-            LastPaymonth = raw.LastPayMonth;
+            LastPayMonth = raw.LastPayMonth;
         }
 
         public string GetAddress()

@@ -63,22 +63,22 @@ namespace Domain
         {
             var warrantyEndDate = CreationDate.AddDays(ValidDays);
             var remainingDays = (warrantyEndDate - now).Days;
-            decimal processFellow = 0;
+            decimal remainingPercentage = 0;
             if (remainingDays > 0)
             {
                 // The division uses decimal, so the fraction is not truncated to zero as integer
                 // division would.
-                processFellow = (remainingDays/(decimal)ValidDays)*100;
+                remainingPercentage = (remainingDays/(decimal)ValidDays)*100;
             }
-            var text = new WarrantyData
+            var warrantyData = new WarrantyData
             {
                 EndDate = warrantyEndDate,
                 RemainingDays = remainingDays <= 0 ? 0 : remainingDays,
                 EndDateString = warrantyEndDate.ToString("dd/MMMM/yyyy", App.Instance.Culture),
-                RemainingPercentage = processFellow
+                RemainingPercentage = remainingPercentage
 
             };
-            return text;
+            return warrantyData;
         }
 
         /// <summary>
@@ -102,9 +102,9 @@ namespace Domain
         {
             var date = dateTime ?? App.Instance.GetNow();
 
-            var sett = App.Instance.Settlement.Lot;
+            var lot = App.Instance.Settlement.Lot;
             // Reads App.Instance.Settlement.Lot, which must be loaded before this call.
-            var endDate = sett.SaleDate != null ? sett.SaleDate.Value.AddDays(ValidDays) : App.Instance.GetNow();
+            var endDate = lot.SaleDate != null ? lot.SaleDate.Value.AddDays(ValidDays) : App.Instance.GetNow();
         
              var remainingDays = (endDate - date).Days;
             if (remainingDays < 0)
@@ -120,8 +120,8 @@ namespace Domain
         public string GetEndDateString()
         {
             var lot = App.Instance.Settlement.Lot;
-            var creation = lot.SaleDate != null ? lot.SaleDate.Value.AddDays(ValidDays) : App.Instance.GetNow();
-            return creation.ToString("dd/MMMM/yyyy", App.Instance.Culture);
+            var endDate = lot.SaleDate != null ? lot.SaleDate.Value.AddDays(ValidDays) : App.Instance.GetNow();
+            return endDate.ToString("dd/MMMM/yyyy", App.Instance.Culture);
         }
 
         public override string ToString()

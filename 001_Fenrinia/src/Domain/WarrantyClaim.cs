@@ -142,7 +142,7 @@ namespace Domain
             }
         }
 
-        string MessageFromNotificationType()
+        string MessageFromStatus()
         {
             switch (Status)
             {

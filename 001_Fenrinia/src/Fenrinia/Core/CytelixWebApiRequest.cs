@@ -41,8 +41,8 @@ namespace Fenrinia.Core
             // KO.
             await Task.Run(() =>
             {
-                var string2Json = JsonConvert.SerializeObject(this.Content, this.SerializerSettings);
-                httpRequestMessage.Content = new StringContent(string2Json, Encoding.UTF8, "application/json");
+                var json = JsonConvert.SerializeObject(this.Content, this.SerializerSettings);
+                httpRequestMessage.Content = new StringContent(json, Encoding.UTF8, "application/json");
             });
 
             HttpResponseMessage httpResponseMessage = null;

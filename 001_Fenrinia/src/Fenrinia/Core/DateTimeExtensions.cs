@@ -10,7 +10,7 @@ namespace Fenrinia.Core
 		/// Formats as month name and year in the app language, e.g. "March 2024" in English or
 		/// "Marzo del 2024" otherwise.
 		/// </summary>
-		public static string GetDisplay1(this DateTime date)
+		public static string GetMonthYearDisplay(this DateTime date)
 		{
 			return App.Instance.Lang == Languages.English ?
 				   GetMonthNameEnglish(date) + " " + date.ToString("yyyy") :

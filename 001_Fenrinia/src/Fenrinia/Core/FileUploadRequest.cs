@@ -230,20 +230,20 @@ namespace Fenrinia.Core
 
             // Dictionary order is not guaranteed, so with several invalid fields, which one gets
             // reported is not fixed.
-            var propertyName = this.BadRequestModel.ModelState.First();
+            var modelStateItem = this.BadRequestModel.ModelState.First();
             // Strips the "dto." prefix the server puts on parameter names, so "dto.Email" becomes
             // "Email".
-            var propertyShortName = "Error en " + propertyName.Key.Replace("dto.", string.Empty);
+            var message = "Error en " + modelStateItem.Key.Replace("dto.", string.Empty);
 
-            if (propertyName.Value.Count == 0)
+            if (modelStateItem.Value.Count == 0)
             {
-                return propertyShortName;
+                return message;
             }
 
-            var firstMessage = propertyName.Value.FirstOrDefault();
+            var firstMessage = modelStateItem.Value.FirstOrDefault();
             if (string.IsNullOrWhiteSpace(firstMessage))
             {
-                return propertyShortName;
+                return message;
             }
 
             return firstMessage;

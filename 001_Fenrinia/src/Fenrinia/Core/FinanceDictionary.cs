@@ -43,23 +43,23 @@ namespace Fenrinia.Core
 						MonthDictionary.Add(key, new Dictionary<BalanceEntryCategoryTypes, Dictionary<BalanceEntryCategory, List<BalanceEntry>>>());
 					}
 
-					var d1 = MonthDictionary[key];
+					var typesOfMonth = MonthDictionary[key];
 
-					if (!d1.ContainsKey(category.Type))
+					if (!typesOfMonth.ContainsKey(category.Type))
 					{
-						d1.Add(category.Type, new Dictionary<BalanceEntryCategory, List<BalanceEntry>>());
+						typesOfMonth.Add(category.Type, new Dictionary<BalanceEntryCategory, List<BalanceEntry>>());
 					}
 
-					var d2 = d1[category.Type];
+					var categoriesOfType = typesOfMonth[category.Type];
 
 					// Categories are used as dictionary keys, so equality here follows
 					// BalanceEntryCategory's Equals and GetHashCode.
-					if (!d2.ContainsKey(category))
+					if (!categoriesOfType.ContainsKey(category))
 					{
-						d2.Add(category, new List<BalanceEntry>());
+						categoriesOfType.Add(category, new List<BalanceEntry>());
 					}
 
-					d2[category].Add(balanceEntry);
+					categoriesOfType[category].Add(balanceEntry);
 				}
 			}
 
@@ -91,14 +91,14 @@ namespace Fenrinia.Core
 				return total;
 			}
 
-			var d1 = MonthDictionary[key];
+			var typesOfMonth = MonthDictionary[key];
 
-			if (!d1.ContainsKey(type))
+			if (!typesOfMonth.ContainsKey(type))
 			{
 				return total;
 			}
 
-			foreach (var typeKeyValue in d1[type])
+			foreach (var typeKeyValue in typesOfMonth[type])
 			{
 				foreach (var balanceEntry in typeKeyValue.Value)
 				{

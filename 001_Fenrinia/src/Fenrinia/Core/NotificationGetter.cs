@@ -178,10 +178,10 @@ namespace Fenrinia.Core
                     {
                         // Takes the newest entry, which assumes Cook appends at the end. If the
                         // count dropped instead of grew, this is some other entry or null.
-                        Notification notificationToImpost = App.Instance.DataBag.Notifications.LastOrDefault();
+                        Notification newestNotification = App.Instance.DataBag.Notifications.LastOrDefault();
 
                         if (OK != null)
-                            OK(notificationToImpost);
+                            OK(newestNotification);
                     }
 
                     return true;

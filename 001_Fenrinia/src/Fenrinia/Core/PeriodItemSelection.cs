@@ -143,10 +143,10 @@ namespace Fenrinia.Core
             Charges = 0;
             foreach (var period in periods)
             {
-                var _fees = period.Fees
+                var fees = period.Fees
                     .OrderBy(x => x.Priority).ToList();
 
-                foreach (var item in _fees)
+                foreach (var item in fees)
                 {
                     if (item.PaymentGroup == null)
                     {
@@ -157,8 +157,8 @@ namespace Fenrinia.Core
                     }
                 }
 
-                var _charges = period.Charges.OrderBy(x => x.Priority);
-                foreach (var item in _charges)
+                var charges = period.Charges.OrderBy(x => x.Priority);
+                foreach (var item in charges)
                 {
                     if (item.PaymentGroup == null)
                     {

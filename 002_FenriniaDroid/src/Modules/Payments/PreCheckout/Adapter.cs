@@ -63,7 +63,7 @@ namespace Fenrinia.Droid.Modules.Payments.PreCheckout
                 return (item as EventArea)?.Name;
             }
 
-            return paymentItem.Period == null ? paymentItem.Concept : paymentItem.Concept + " - " + paymentItem.Period.StartDate.GetDisplay1();
+            return paymentItem.Period == null ? paymentItem.Concept : paymentItem.Concept + " - " + paymentItem.Period.StartDate.GetMonthYearDisplay();
         }
 
         public override int Count
