@@ -127,14 +127,14 @@ namespace Fenrinia.Core
         {
             var session = UserData.Sessions.Residents.Single(x => x.SessionId == id);
             CurrentSession = session;
-            var lang = 1;
-            if (App.Instance.Lang == Languages.English) lang = 2;
+            var lang = (int)Languages.Spanish;
+            if (App.Instance.Lang == Languages.English) lang = (int)Languages.English;
             HttpClient.DefaultRequestHeaders.Remove("LID");
             HttpClient.DefaultRequestHeaders.Add("LID", lang.ToString());
             HttpClient.DefaultRequestHeaders.Remove("SessionId");
             HttpClient.DefaultRequestHeaders.Add("SessionId", session.SessionId.ToString());
             HttpClient.DefaultRequestHeaders.Remove("SessionType");
-            HttpClient.DefaultRequestHeaders.Add("SessionType", "3");
+            HttpClient.DefaultRequestHeaders.Add("SessionType", ((int)Domain.SessionTypes.Resident).ToString());
 
             Settlement = await LoadSettlement();
             if (Settlement == null) return false;
