@@ -168,7 +168,7 @@ public class PaymentsTests : DeviceFixture
         Assert.Contains("Reparación de barda | " + Money(800), Phone.Rows("listView"));
 
         var screen = Do("pick listView 0", "dialog positive");
-        Assert.Equal("Fenrinia.Droid.Modules.Payments.LotFees.Completed.Detail.Activity", Screen);
+        Assert.Equal("Fenrinia.Droid.Modules.Payments.LotFee.Completed.Detail.Activity", Screen);
         Assert.Contains("paymentDetail_user TextView \"Usuario: Ana López García\"", screen);
         Assert.Equal(new[] { "Cuota de mantenimiento: $1,500.00", "Llave de la alberca: $100.00" }, Phone.Rows("paymentDetail_listView"));
         Assert.Equal("Total: " + Money(1600), Phone.FindView<TextView>("paymentDetail_total").Text);
@@ -186,7 +186,7 @@ public class PaymentsTests : DeviceFixture
         var paymentId = PaidElsewhere(id, itemType);
         var screen = Do("start Fenrinia.Droid.Modules.Panel.Activity Redirect=true SessionId=11 Id=" + paymentId + " Type=" + (int)type);
 
-        Assert.Equal("Fenrinia.Droid.Modules.Payments.LotFees.Completed.Detail.Activity", Screen);
+        Assert.Equal("Fenrinia.Droid.Modules.Payments.LotFee.Completed.Detail.Activity", Screen);
         Assert.Contains("Usuario: Bruno Díaz", screen);
         Assert.Equal(new[] { row }, Phone.Rows("paymentDetail_listView"));
         Assert.Empty(Phone.Errors);

@@ -252,7 +252,7 @@ namespace Fenrinia.Droid.Modules.Panel
 
                 case Domain.NotificationTypes.FeePaymentOK:
                 case Domain.NotificationTypes.ChargePaymentOK:
-                    screen = typeof(Payments.LotFees.Completed.Detail.Activity);
+                    screen = typeof(Payments.LotFee.Completed.Detail.Activity);
                     break;
 
                 case Domain.NotificationTypes.CreateRegulation:

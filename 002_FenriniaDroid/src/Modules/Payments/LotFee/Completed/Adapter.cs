@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Fenrinia.Core;
-using Fenrinia.Droid.Modules.Payments.LotFees.Completed.Detail;
+using Fenrinia.Droid.Modules.Payments.LotFee.Completed.Detail;
 
 namespace Fenrinia.Droid.Modules.Payments.LotFee.Completed
 {

@@ -6,7 +6,7 @@ using Android.Widget;
 using Domain;
 using Fenrinia.Core;
 
-namespace Fenrinia.Droid.Modules.Payments.LotFees.Completed.Detail
+namespace Fenrinia.Droid.Modules.Payments.LotFee.Completed.Detail
 {
     /// <summary>
     /// One paid payment group, by its "Id": when, how and by whom it was paid, its items and total.
