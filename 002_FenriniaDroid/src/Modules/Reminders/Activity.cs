@@ -99,9 +99,7 @@ namespace Fenrinia.Droid.Modules.Reminders
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
 
-            // 16908332 is compared against the selected item id to close the screen and return
-            // true.
-            if (item.ItemId == 16908332)
+            if (item.ItemId == Android.Resource.Id.Home)
             {
                 this.Finish();
                 return true;

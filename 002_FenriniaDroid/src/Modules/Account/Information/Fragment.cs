@@ -49,8 +49,7 @@ namespace Fenrinia.Droid.Modules.Account.Information
         }
 
         /// <summary>
-        /// Request code 0 is the camera capture into FileUri and 1 is the gallery pick; -1 is
-        /// Result.Ok.
+        /// Request code 0 is the camera capture into FileUri and 1 is the gallery pick.
         /// </summary>
         public override async void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
@@ -66,14 +65,14 @@ namespace Fenrinia.Droid.Modules.Account.Information
             }
 
             // The camera already wrote to FileUri, so only compression is needed before upload.
-            if (requestCode == 0 && (int)resultCode == -1)
+            if (requestCode == 0 && resultCode == Result.Ok)
             {
                 await Xdroid.Infrastructure.FileHelper.CompressAndFixImageFile(FileUri, 70);
 
                 ProfilePicturePostRequest();
 
             }
-            else if (requestCode == 1 && (int)resultCode == -1)
+            else if (requestCode == 1 && resultCode == Result.Ok)
 			{
                 // A gallery result is a content URI, so it is copied into a new local file first
                 // so that compression and upload work on FileUri like the camera path.

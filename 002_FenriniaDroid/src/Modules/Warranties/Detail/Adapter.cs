@@ -34,7 +34,7 @@ namespace Fenrinia.Droid.Modules.Warranties.Detail
             var url = ImageUris[position];
 
             var image = new ImageView(BaseActivity);
-            var layoutParams = new LinearLayout.LayoutParams(600, -2);
+            var layoutParams = new LinearLayout.LayoutParams(600, LinearLayout.LayoutParams.WrapContent);
             image.SetPadding(16, 16, 16, 16);
             image.LayoutParameters = layoutParams;
             var dialog = new Android.Support.V7.App.AlertDialog.Builder(BaseActivity)

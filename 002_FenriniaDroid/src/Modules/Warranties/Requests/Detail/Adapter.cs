@@ -33,8 +33,8 @@ namespace Fenrinia.Droid.Modules.Warranties.Requests.Detail
             var url = ImageUris[position];
 
             var image = new ImageView(BaseActivity);
-            // Width is fixed at 600 pixels; -2 is WRAP_CONTENT, so the height follows the image.
-            var layoutParams = new LinearLayout.LayoutParams(600, -2);
+            // Width is fixed at 600 pixels; the height follows the image.
+            var layoutParams = new LinearLayout.LayoutParams(600, LinearLayout.LayoutParams.WrapContent);
             image.SetPadding(16, 16, 16, 16);
             image.LayoutParameters = layoutParams;
             var dialog = new Android.Support.V7.App.AlertDialog.Builder(BaseActivity)
