@@ -23,7 +23,7 @@ namespace Android.Views
     [Flags]
     public enum SystemUiFlags
     {
-        LowProfile = 1, HideNavigation = 2, Fullscreen = 4, Immersive = 2048
+        LowProfile = 1, HideNavigation = 2, Fullscreen = 4, LayoutStable = 256, LayoutHideNavigation = 512, LayoutFullscreen = 1024, Immersive = 2048
     }
 
     [Flags]

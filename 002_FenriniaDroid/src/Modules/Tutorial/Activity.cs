@@ -46,12 +46,12 @@ namespace Fenrinia.Droid.Modules.Tutorial
             if (hasFocus)
             {
                 var flags = (int)Window.DecorView.SystemUiVisibility;
-                flags |= 256;//LAYOUT_STABLE
-                flags |= 512;//LAYOUT_HIDE_NAVIGATION
-                flags |= 1024;//LAYOUT_FULLSCREEN
-                flags |= 2;//HIDE_NAVIGATION
-                flags |= 4;//FULLSCREEN
-                flags |= 2048;//IMMERSIVE
+                flags |= (int)SystemUiFlags.LayoutStable;
+                flags |= (int)SystemUiFlags.LayoutHideNavigation;
+                flags |= (int)SystemUiFlags.LayoutFullscreen;
+                flags |= (int)SystemUiFlags.HideNavigation;
+                flags |= (int)SystemUiFlags.Fullscreen;
+                flags |= (int)SystemUiFlags.Immersive;
                 Window.DecorView.SystemUiVisibility = (StatusBarVisibility)flags;
             }
         }
