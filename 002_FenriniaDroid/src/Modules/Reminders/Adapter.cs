@@ -95,7 +95,7 @@ namespace Fenrinia.Droid.Modules.Reminders
             {
 				// Rows are inflated only when no recycled view is given; a reused view is filled
 				// again below.
-				view = (Fragment.BaseActivity as Android.App.Activity).LayoutInflater.Inflate(Resource.Layout.row_detail, null);
+				view = Fragment.BaseActivity.LayoutInflater.Inflate(Resource.Layout.row_detail, null);
 
 			}
 			

@@ -70,7 +70,7 @@ namespace Fenrinia.Droid.Modules.Reminders
             // position's resident.
             if (view == null)
             {
-                view = (Fragment.BaseActivity as Android.App.Activity).LayoutInflater.Inflate(Resource.Layout.row_checkbox, null);
+                view = Fragment.BaseActivity.LayoutInflater.Inflate(Resource.Layout.row_checkbox, null);
             }
 
             var resident = Residents[position];

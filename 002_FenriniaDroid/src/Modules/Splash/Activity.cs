@@ -363,7 +363,7 @@ namespace Fenrinia.Droid.Modules.Splash
 
         void AndroidEnvironment_UnhandledExceptionRaiser(object sender, Android.Runtime.RaiseThrowableEventArgs e)
         {
-            var crash = (e.Exception.ToString());
+            var crash = e.Exception.ToString();
 
             App.Instance.Log(crash);
         }

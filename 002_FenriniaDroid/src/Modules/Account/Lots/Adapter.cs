@@ -84,7 +84,7 @@ namespace Fenrinia.Droid.Modules.Account.Lots
         {
             if (view == null)
             {
-                view = ((Activity)Fragment.BaseActivity)
+                view = Fragment.BaseActivity
                     .LayoutInflater
                     .Inflate(Resource.Layout.list_item_lot, null);
             }
@@ -153,7 +153,7 @@ namespace Fenrinia.Droid.Modules.Account.Lots
 
                 Fragment.BaseActivity.StartActivity(intent);
 
-                ((Activity)Fragment.BaseActivity).Finish();
+                Fragment.BaseActivity.Finish();
 
                 Fragment.BaseActivity.DismissDialog();
 
@@ -166,7 +166,7 @@ namespace Fenrinia.Droid.Modules.Account.Lots
 
             Fragment.BaseActivity.StartActivity(intent2);
 
-            ((Activity)Fragment.BaseActivity).Finish();
+            Fragment.BaseActivity.Finish();
 
             Fragment.BaseActivity.DismissDialog();
         }

@@ -37,7 +37,7 @@ namespace Fenrinia.Droid.Modules.Polls.Detail
 		TextView questionTitleTextView, questionPositionTextView;
 		Poll Poll;
 
-		public Fragment(Activity baseActivity, Poll poll) : base((BaseActivity)baseActivity)
+		public Fragment(Activity baseActivity, Poll poll) : base(baseActivity)
 		{
 			Poll = poll;
 			Answers = new List<PollOptionItem>();

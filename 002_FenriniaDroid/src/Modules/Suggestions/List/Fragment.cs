@@ -79,7 +79,7 @@ namespace Fenrinia.Droid.Modules.Suggestions.List
             {
                 // Rows are inflated only when no recycled view is supplied; reused views keep
                 // their layout and get new text.
-                view = ((Android.App.Activity)Fragment.BaseActivity).LayoutInflater.Inflate(Resource.Layout.SuggestionRow, null);
+                view = Fragment.BaseActivity.LayoutInflater.Inflate(Resource.Layout.SuggestionRow, null);
             }
 
             var suggestion = Suggestions[position];

@@ -28,7 +28,7 @@ namespace Fenrinia.Droid.Modules.Guard.Visit.Current
 
         public void ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            var item = Visits[(int)e.Position];
+            var item = Visits[e.Position];
             AlertDialog.Builder alert = new AlertDialog.Builder(Fragment.BaseActivity);
             alert.SetTitle(Fragment.BaseActivity.GetText(Resource.String.Alert));
             // The message is built from the row's own text, so it names the tapped visit.

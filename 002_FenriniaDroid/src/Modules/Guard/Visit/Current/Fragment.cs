@@ -35,9 +35,9 @@ namespace Fenrinia.Droid.Modules.Guard.Visit.Current
 
             ListView.VerticalScrollBarEnabled = false;
 
-            // The cast to View means only the base View API is used on the button, including the
-            // background tint set below.
-            View visits = (View)view.FindViewById<FloatingActionButton>(Resource.Id.fabWorkOrder);
+            // Only the base View API is used on the button, including the background tint set
+            // below.
+            View visits = view.FindViewById<FloatingActionButton>(Resource.Id.fabWorkOrder);
 
             visits.BackgroundTintList = Android.Content.Res.ColorStateList.ValueOf(AndroidColors.Colors[AppColors.MyAccent]);
 

@@ -30,9 +30,7 @@ namespace Fenrinia.Droid.Modules.Guard.Visit.History
 
         public void ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            // e.Position is a long, and the cast assumes the list is small enough for an int
-            // index.
-            var item = Visits[(int)e.Position];
+            var item = Visits[e.Position];
             AlertDialog.Builder alert = new AlertDialog.Builder(Fragment.BaseActivity);
             alert.SetTitle(Fragment.BaseActivity.GetText(Resource.String.Alert));
             alert.SetMessage("25 de Marzo de 2017.\nCarlos Mendoza.");
