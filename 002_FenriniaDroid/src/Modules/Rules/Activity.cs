@@ -6,7 +6,7 @@ using Android.Views;
 
 namespace Fenrinia.Droid.Modules.Rules
 {
-	[global::Android.App.ActivityAttribute(Label = "@string/appName", Theme = "@style/MyTheme", ScreenOrientation = ScreenOrientation.Portrait)]
+	[Activity(Label = "@string/appName", Theme = "@style/MyTheme", ScreenOrientation = ScreenOrientation.Portrait)]
 	public class Activity : BaseActivity
 	{
 		protected override void OnCreate(Bundle bundle)

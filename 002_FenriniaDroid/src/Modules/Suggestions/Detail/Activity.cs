@@ -12,7 +12,7 @@ using Fenrinia.Core;
 
 namespace Fenrinia.Droid.Modules.Suggestions.Detail
 {
-	[global::Android.App.ActivityAttribute(Label = "@string/appName", Theme = "@style/MyTheme", ScreenOrientation = ScreenOrientation.Portrait)]
+	[Activity(Label = "@string/appName", Theme = "@style/MyTheme", ScreenOrientation = ScreenOrientation.Portrait)]
 	public class Activity : BaseActivity
 	{
 		protected override void OnCreate(Bundle bundle)
