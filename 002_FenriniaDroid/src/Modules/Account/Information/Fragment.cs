@@ -428,7 +428,7 @@ namespace Fenrinia.Droid.Modules.Account.Information
             if (!upload)
                 return;
 
-            var request = await new WebApiRequest<bool>("api/resident/image", profileModel, "POST")
+            await new WebApiRequest<bool>("api/resident/image", profileModel, "POST")
             {
                 OK = (result) =>
                 {

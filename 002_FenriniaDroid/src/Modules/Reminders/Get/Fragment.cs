@@ -103,7 +103,6 @@ namespace Fenrinia.Droid.Modules.Reminders.Get
         {
             var reminderPeriodicity = view.FindViewById<TextView>(Resource.Id.PeriodicitySpinnet);
             reminderPeriodicity.Text += Reminder.GetTitle();
-            var adapter = ArrayAdapter.CreateFromResource(BaseActivity, Resource.Array.notifications_periodicity_array, Android.Resource.Layout.SimpleSpinnerItem);
         }
 
         public void OnTimeSet(TimePicker view, int hourOfDay, int minute)

@@ -149,9 +149,6 @@ namespace Fenrinia.Droid.Modules.Reminders.Put
 					BaseActivity.DismissDialog();
 					Toast.MakeText(this.BaseActivity, GetText(Resource.String.text1992), ToastLength.Long).Show();
 
-					Intent otherActivity = new Intent(BaseActivity, typeof(Fenrinia.Droid.Modules.Warranties.Activity));
-					otherActivity.PutExtra("selectedTab", 1);
-
                     // ClearTop brings back an existing reminder list instead of stacking a new
                     // one.
                     Task.Factory.StartNew(() =>
@@ -249,8 +246,6 @@ namespace Fenrinia.Droid.Modules.Reminders.Put
 
 			Spinner spinner = (Spinner)sender;
 
-			string toast = string.Format("The planet is {0}", spinner.GetItemAtPosition(e.Position));
-
             var itemIdAtPosition = spinner.GetItemIdAtPosition(e.Position);
 
 			// Item ids 0 to 3 map to Once, Daily, Weekly and Monthly; other ids leave the previous
@@ -286,9 +281,7 @@ namespace Fenrinia.Droid.Modules.Reminders.Put
 
 			Spinner spinner = (Spinner)sender;
 
-			String reminderTypeDescription = string.Format("{0}", spinner.GetItemAtPosition(e.Position));
-
-			ReminderTypeDescription = reminderTypeDescription;
+			ReminderTypeDescription = string.Format("{0}", spinner.GetItemAtPosition(e.Position));
 
 			// The match is exact against the displayed text "Otro"; any other label hides the
 			// free-text field.

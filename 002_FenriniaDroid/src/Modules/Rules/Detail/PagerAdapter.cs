@@ -49,7 +49,6 @@ namespace Fenrinia.Droid.Modules.Rules.Detail
 		/// </summary>
 		public Android.Views.View GetTabView(int position)
 		{
-			var inflater = Android.Views.LayoutInflater.From(this.BaseActivity);
 			var tab = TabLayout.GetTabAt(position);
 			tab.SetText(Titles[position]);
 			return tab.CustomView;

@@ -26,7 +26,7 @@ namespace Fenrinia.Droid.Modules.Rules.List
 			this.ListView = view.FindViewById<ListView>(Resource.Id.rulesList_listView);
 			// The empty view shows a list icon and the textEmptyRules message when there are no
 			// rules.
-			this.ListView.EmptyView = this.BaseActivity.GetEmptyView(view, "{fa-list-ul}", Resource.String.textEmptyRules); ;
+			this.ListView.EmptyView = this.BaseActivity.GetEmptyView(view, "{fa-list-ul}", Resource.String.textEmptyRules);
 			this.ListView.VerticalScrollBarEnabled = false;
 			this.ListView.Adapter = this.Adapter;
 			this.ListView.ItemClick += this.Adapter.RegulationRow_Click;

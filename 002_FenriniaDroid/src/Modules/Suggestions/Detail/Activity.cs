@@ -34,7 +34,6 @@ namespace Fenrinia.Droid.Modules.Suggestions.Detail
 			// The date is converted with ToShortDateString before Format, so the result follows
 			// the thread's current culture and the text passed is used as a format string.
 			var textCreate = string.Format(App.Instance.Culture, Suggestion.CreationDate.ToShortDateString());
-			var textLayout = this.FindViewById<TextView>(Resource.Id.suggestionDetail_textViewReminderDate);
 			var textFolio = this.FindViewById<TextView>(Resource.Id.suggestionDetail_textViewFolio);
 			var textFolioComment = this.FindViewById<TextView>(Resource.Id.suggestionDetail_textViewComment);
 			var layoutComment = this.FindViewById<LinearLayout>(Resource.Id.suggestionDetail_linearLayoutComment);
@@ -102,7 +101,6 @@ namespace Fenrinia.Droid.Modules.Suggestions.Detail
 			{
 				layoutLimitReviewDate.Visibility = ViewStates.Gone;
 			}
-			Suggestion.ToString();
 
 			// Files are listed in one horizontal row; the empty view is attached before the
 			// adapter so an empty file list shows the textEmptyFiles message.
@@ -117,7 +115,7 @@ namespace Fenrinia.Droid.Modules.Suggestions.Detail
 			recycler.SetEmptyView(emptyView);
 			recycler.SetAdapter(this.Adapter);
 
-			// This finds the same view as textLayout above and receives the creation date.
+			// The reminder-date view receives the creation date.
 			var textView = FindViewById<TextView>(Resource.Id.suggestionDetail_textViewReminderDate);
 			textView.Text = textCreate;
 			textView.HorizontalScrollBarEnabled = false;

@@ -31,14 +31,10 @@ namespace Fenrinia.Droid.Modules.Tutorial.Steps.Five
 
             hideCompleteButton(view);
 
-            var linearLayout = view.FindViewById<LinearLayout>(Resource.Id.linearMainContent);
-
             var header = view.FindViewById<TextView>(Resource.Id.tutorialContent);
             var resources = BaseActivity.Resources;
             // Header text comes from the owning activity's resources supplied at construction.
             header.Text = resources.GetString(Resource.String.stepForFive);
-
-            var image = view.FindViewById<ImageView>(Resource.Id.tutorialImage);
 
             return view;
         }

@@ -30,14 +30,11 @@ namespace Fenrinia.Droid.Modules.Tutorial.Steps.Four
             // do not end the tutorial.
             var view = inflater.Inflate(Resource.Layout.TutorialStepsTwo, container, false);
             hideCompleteButton(view);
-            var linearLayout = view.FindViewById<LinearLayout>(Resource.Id.linearMainContent);
 
             var header = view.FindViewById<TextView>(Resource.Id.tutorialContent);
             var resources = BaseActivity.Resources;
             // Step text resolved through the BaseActivity handed to the constructor.
             header.Text = resources.GetString(Resource.String.stepForFour);
-
-            var image = view.FindViewById<ImageView>(Resource.Id.tutorialImage);
 
             return view;
         }

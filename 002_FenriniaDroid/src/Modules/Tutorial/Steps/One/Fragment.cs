@@ -28,15 +28,12 @@ namespace Fenrinia.Droid.Modules.Tutorial.Steps.One
             // of the shared layout.
             var view = inflater.Inflate(Resource.Layout.TutorialStepsTwo, container, false);
             hideCompleteButton(view);
-            var linearLayout = view.FindViewById<LinearLayout>(Resource.Id.linearMainContent);
 
             var header = view.FindViewById<TextView>(Resource.Id.tutorialContent);
             var resources = BaseActivity.Resources;
             // Header text is read via the owning BaseActivity's resources, which must be non-null
             // when the view is created.
             header.Text = resources.GetString(Resource.String.stepForOne);
-
-            var image = view.FindViewById<ImageView>(Resource.Id.tutorialImage);
 
             return view;
         }

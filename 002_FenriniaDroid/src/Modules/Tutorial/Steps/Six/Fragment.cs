@@ -29,14 +29,11 @@ namespace Fenrinia.Droid.Modules.Tutorial.Steps.Six
             // shown.
             var view = inflater.Inflate(Resource.Layout.TutorialStepsTwo, container, false);
             hideCompleteButton(view);
-            var linearLayout = view.FindViewById<LinearLayout>(Resource.Id.linearMainContent);
 
             var header = view.FindViewById<TextView>(Resource.Id.tutorialContent);
             var resources = BaseActivity.Resources;
             // Step text resolved through the BaseActivity passed into the constructor.
             header.Text = resources.GetString(Resource.String.stepForSix);
-
-            var image = view.FindViewById<ImageView>(Resource.Id.tutorialImage);
 
             return view;
         }

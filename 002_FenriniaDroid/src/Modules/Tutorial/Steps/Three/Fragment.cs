@@ -32,15 +32,11 @@ namespace Fenrinia.Droid.Modules.Tutorial.Steps.Three
 
             hideCompleteButton(view);
 
-            var linearLayout = view.FindViewById<LinearLayout>(Resource.Id.linearMainContent);
-
             var header = view.FindViewById<TextView>(Resource.Id.tutorialContent);
             var resources = BaseActivity.Resources;
             // Step text is looked up through the owning activity's resources passed in at
             // construction.
             header.Text = resources.GetString(Resource.String.stepForThree);
-
-            var image = view.FindViewById<ImageView>(Resource.Id.tutorialImage);
 
             return view;
         }

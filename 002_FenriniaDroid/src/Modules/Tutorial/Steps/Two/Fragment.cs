@@ -31,16 +31,12 @@ namespace Fenrinia.Droid.Modules.Tutorial.Steps.Two
             var view = inflater.Inflate(Resource.Layout.TutorialStepsTwo, container, false);
 
             hideCompleteButton(view);
-            
-            var linearLayout = view.FindViewById<LinearLayout>(Resource.Id.linearMainContent);
 
             var header = view.FindViewById<TextView>(Resource.Id.tutorialContent);
             var resources = BaseActivity.Resources;
             // Header text comes from the activity's resources because this fragment is built with
             // a BaseActivity rather than read from its own context.
             header.Text = resources.GetString(Resource.String.stepForTwo);
-            
-            var image = view.FindViewById<ImageView>(Resource.Id.tutorialImage);
 
             return view;
         }
