@@ -34,22 +34,22 @@ namespace Fenrinia.Droid.Core
 
             FindViewById<TextView>(Resource.Id.rediect_activity_message).Text = GetText(Resource.String.NotificationRedirectTitle);
 
-            var credits = FindViewById<Plugin.Iconize.Droid.Controls.IconTextView>(Resource.Id.loader);
+            var loader = FindViewById<Plugin.Iconize.Droid.Controls.IconTextView>(Resource.Id.loader);
 
-            credits.Text = "{fa-clock-o}";
+            loader.Text = "{fa-clock-o}";
 
-            var LogedUser = await GetUserDataAsync();
+            var loggedUser = await GetUserDataAsync();
 
-            var Session = new NotificationMetaData();
+            var notification = new NotificationMetaData();
 
             // A missing extra reads as -1, so IsValid decides whether absent values are rejected.
-            Session.SessionId = Intent.GetIntExtra("SessionId", -1);
+            notification.SessionId = Intent.GetIntExtra("SessionId", -1);
 
-            Session.Id = Intent.GetIntExtra("Id", -1);
+            notification.Id = Intent.GetIntExtra("Id", -1);
 
-            Session.TypeId = Intent.GetIntExtra("Type", -1);
+            notification.TypeId = Intent.GetIntExtra("Type", -1);
 
-            if(!Session.IsValid())
+            if(!notification.IsValid())
             {
                 App.Instance.Logout();
 
@@ -58,7 +58,7 @@ namespace Fenrinia.Droid.Core
 
             // The notification's lot must be one of the logged-in user's lots, or the user is
             // logged out.
-            if(!LogedUser.Sessions.Residents.Any(x => x.SessionId == Session.SessionId))
+            if(!loggedUser.Sessions.Residents.Any(x => x.SessionId == notification.SessionId))
             {
                 App.Instance.Logout();
 
@@ -68,10 +68,10 @@ namespace Fenrinia.Droid.Core
             // Loaded user data is kept only when none is set yet, so data already in memory wins.
             if (App.Instance.UserData == null)
             {
-                App.Instance.SetUserData(LogedUser);
+                App.Instance.SetUserData(loggedUser);
             }
 
-            bool session_is_loaded = await App.Instance.LoadSessionData(Session.SessionId);
+            bool session_is_loaded = await App.Instance.LoadSessionData(notification.SessionId);
 
             if (!session_is_loaded)
             {
@@ -93,9 +93,9 @@ namespace Fenrinia.Droid.Core
             // Redirect tells the panel to go to the item given by Id and Type.
             intent.PutExtra("Redirect", true);
 
-            intent.PutExtra("Id", Session.Id);
+            intent.PutExtra("Id", notification.Id);
 
-            intent.PutExtra("Type", Session.TypeId);
+            intent.PutExtra("Type", notification.TypeId);
 
             intent.PutExtra("SessionId", App.Instance.CurrentSession.SessionId);
 

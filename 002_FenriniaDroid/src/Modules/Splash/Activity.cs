@@ -71,13 +71,13 @@ namespace Fenrinia.Droid.Modules.Splash
             SetLocale(language);
 
             // hide the status bar and the navigation bar in immersive mode
-            var _decorView = Window.DecorView;
-            var uiOptions = (int)_decorView.SystemUiVisibility;
+            var decorView = Window.DecorView;
+            var uiOptions = (int)decorView.SystemUiVisibility;
             uiOptions |= (int)SystemUiFlags.LowProfile;
             uiOptions |= (int)SystemUiFlags.Fullscreen;
             uiOptions |= (int)SystemUiFlags.HideNavigation;
             uiOptions |= (int)SystemUiFlags.Immersive;
-            _decorView.SystemUiVisibility = (StatusBarVisibility)uiOptions;
+            decorView.SystemUiVisibility = (StatusBarVisibility)uiOptions;
 
             // These handlers only log the crash; they do not stop the process from ending.
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;

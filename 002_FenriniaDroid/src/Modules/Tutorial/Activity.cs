@@ -18,23 +18,23 @@ namespace Fenrinia.Droid.Modules.Tutorial
 
             SetContentView(Resource.Layout.tutorial_layout);
 
-            var _TabLayout = FindViewById<TabLayout>(Resource.Id.tabs);
-            var adapter = new PagerAdapter(this, FragmentManager, _TabLayout);
-            var _ViewPager = FindViewById <ViewPager>(Resource.Id.container);
+            var tabLayout = FindViewById<TabLayout>(Resource.Id.tabs);
+            var adapter = new PagerAdapter(this, FragmentManager, tabLayout);
+            var viewPager = FindViewById <ViewPager>(Resource.Id.container);
 
-            _ViewPager.Adapter = adapter;
+            viewPager.Adapter = adapter;
 
-            _TabLayout.SetupWithViewPager(_ViewPager);
+            tabLayout.SetupWithViewPager(viewPager);
 
-            for (int i = 0; i < _TabLayout.TabCount; i++)
+            for (int i = 0; i < tabLayout.TabCount; i++)
             {
-                var tab = _TabLayout.GetTabAt(i);
+                var tab = tabLayout.GetTabAt(i);
                 tab.SetCustomView(adapter.GetTabView(i));
             }
 
             // Unselected tab text is white at alpha 178, about 70 percent opacity; selected tab
             // text is fully white.
-            _TabLayout.SetTabTextColors((int)new Color(255, 255, 255, 178), (int)new Color(255, 255, 255));
+            tabLayout.SetTabTextColors((int)new Color(255, 255, 255, 178), (int)new Color(255, 255, 255));
         }
 
         public override void OnWindowFocusChanged(bool hasFocus)

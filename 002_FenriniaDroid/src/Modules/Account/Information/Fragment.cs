@@ -196,25 +196,25 @@ namespace Fenrinia.Droid.Modules.Account.Information
                                 new String[] { Android.Manifest.Permission.Camera }, CAMERA_REQUEST);
                     }
                 }else{
-                    var buidler = new Android.App.AlertDialog.Builder(BaseActivity);
-                    buidler.SetTitle(GetText(Resource.String.FileHelper_SelectMethod));
-                    buidler.SetMessage(GetText(Resource.String.Base_CameraMsg));
+                    var builder = new Android.App.AlertDialog.Builder(BaseActivity);
+                    builder.SetTitle(GetText(Resource.String.FileHelper_SelectMethod));
+                    builder.SetMessage(GetText(Resource.String.Base_CameraMsg));
                     // Accept means camera, which needs storage and camera permission; Cancel means
                     // gallery, which needs storage only.
-                    buidler.SetPositiveButton(GetText(Resource.String.Base_Accept), (senderAlert, args) =>
+                    builder.SetPositiveButton(GetText(Resource.String.Base_Accept), (senderAlert, args) =>
                     {
                         //Se debe de checar el permiso
                         BaseActivity.PermissionHelper.OnResult = PermissionHelper_OnResult;
                         BaseActivity.PermissionHelper.Request(new[] { Android.Manifest.Permission.WriteExternalStorage, Android.Manifest.Permission.Camera });
                     });
 
-                    buidler.SetNegativeButton(GetText(Resource.String.Base_cancel), (object sender, DialogClickEventArgs x) =>
+                    builder.SetNegativeButton(GetText(Resource.String.Base_cancel), (object sender, DialogClickEventArgs x) =>
                     {
                         BaseActivity.PermissionHelper.OnResult = PermissionHelper_OnResultGallery;
                         BaseActivity.PermissionHelper.Request(new[] { Android.Manifest.Permission.WriteExternalStorage });
                     });
 
-                    var dialog = buidler.Create();
+                    var dialog = builder.Create();
                     dialog.Show();
                 }
 			};

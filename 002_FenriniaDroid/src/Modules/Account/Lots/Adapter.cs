@@ -160,11 +160,11 @@ namespace Fenrinia.Droid.Modules.Account.Lots
                 return;
             }
 
-            Intent intent2 = new Intent(Fragment.BaseActivity, typeof(Modules.Panel.Activity));
+            Intent panelIntent = new Intent(Fragment.BaseActivity, typeof(Modules.Panel.Activity));
 
-            intent2.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
+            panelIntent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
 
-            Fragment.BaseActivity.StartActivity(intent2);
+            Fragment.BaseActivity.StartActivity(panelIntent);
 
             Fragment.BaseActivity.Finish();
 

@@ -98,10 +98,10 @@ namespace Fenrinia.Droid.Modules.Account.Settings
 
             var fee = Data[position];
 
-            TextView Descrption = view.FindViewById<TextView>(Resource.Id.Name);
+            TextView description = view.FindViewById<TextView>(Resource.Id.Name);
 			TextView Amount = view.FindViewById<TextView>(Resource.Id.Amount);
 
-			Descrption.Text = App.Instance.Culture.TextInfo.ToTitleCase(fee.Period.StartDate.ToString("MMMM yyyy", App.Instance.Culture));
+			description.Text = App.Instance.Culture.TextInfo.ToTitleCase(fee.Period.StartDate.ToString("MMMM yyyy", App.Instance.Culture));
 			Amount.Text = fee.Remaining.ToString("C2", App.Instance.Culture);
 
             return view;
