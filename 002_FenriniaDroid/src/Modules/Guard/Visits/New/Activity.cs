@@ -15,7 +15,7 @@ namespace Fenrinia.Droid.Modules.Guard.Visits.New
 {
     /// <summary>
     /// Portrait is fixed, so a rotation never recreates the activity and never drops the field
-    /// values below, including the one-letter flag set before the camera opens.
+    /// values below, including the photo target set before the camera opens.
     /// </summary>
     [Activity(Label = "@string/appName", Theme = "@style/MyTheme", ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
     public class Activity : BaseActivity
@@ -30,7 +30,7 @@ namespace Fenrinia.Droid.Modules.Guard.Visits.New
         /// it to "Vehicle", "Id" or "LicensePlate", and OnActivityResult compares against those
         /// exact strings.
         /// </summary>
-        string flag;
+        string photoTarget;
         public Button Save;
 
         protected override void OnCreate(Bundle bundle)
@@ -57,7 +57,7 @@ namespace Fenrinia.Droid.Modules.Guard.Visits.New
 
             Vehicle.Click += (a, e) =>
             {
-                flag = "Vehicle";
+                photoTarget = "Vehicle";
                 // OnResult is reassigned on every click, so only the most recent tap's callback
                 // runs when the permission answer arrives.
                 PermissionHelper.OnResult = (ok) => { if (ok) TakePicture(); };
@@ -66,7 +66,7 @@ namespace Fenrinia.Droid.Modules.Guard.Visits.New
 
             LicensePlate.Click += (a, e) =>
             {
-                flag = "LicensePlate";
+                photoTarget = "LicensePlate";
                 PermissionHelper.OnResult = (ok) => { if (ok) TakePicture(); };
                 PermissionHelper.Request(Manifest.Permission.WriteExternalStorage, Manifest.Permission.Camera);
             };
@@ -74,7 +74,7 @@ namespace Fenrinia.Droid.Modules.Guard.Visits.New
 
             Id.Click += (a, e) =>
             {
-                flag = "Id";
+                photoTarget = "Id";
                 PermissionHelper.OnResult = (ok) => { if (ok) TakePicture(); };
                 PermissionHelper.Request(Manifest.Permission.WriteExternalStorage, Manifest.Permission.Camera);
             };
@@ -127,15 +127,15 @@ namespace Fenrinia.Droid.Modules.Guard.Visits.New
                 // the compressed image.
                 await FileHelper.CompressAndFixImageFile(FileUri, 70);
 
-                // flag decides which of the three views gets the photo. An unmatched value loads
-                // nothing, and the compressed file stays on disk.
-                if (flag == "Vehicle")
+                // photoTarget decides which of the three views gets the photo. An unmatched value
+                // loads nothing, and the compressed file stays on disk.
+                if (photoTarget == "Vehicle")
                     Glide.With(this).Load(FileUri).Error(Resource.Drawable.material).Into(Vehicle);
 
-                if (flag == "Id")
+                if (photoTarget == "Id")
                     Glide.With(this).Load(FileUri).Error(Resource.Drawable.material).Into(Id);
 
-                if (flag == "LicensePlate")
+                if (photoTarget == "LicensePlate")
                     Glide.With(this).Load(FileUri).Error(Resource.Drawable.material).Into(LicensePlate);
 
             }
@@ -148,11 +148,10 @@ namespace Fenrinia.Droid.Modules.Guard.Visits.New
         }
 
         /// <summary>
-        /// Despite the parameter names, streets is the category spinner and address is the street
-        /// spinner. The street names go into the first, and its selection fills the second with
-        /// houses.
+        /// The street names go into the first spinner (the category one on screen), and its
+        /// selection fills the second (the street one) with houses.
         /// </summary>
-        public void SetStreets(Spinner streets, Spinner address, Spinner residentSpinner)
+        public void SetStreets(Spinner streetSpinner, Spinner houseSpinner, Spinner residentSpinner)
         {
 
             var addressArray = new string[]
@@ -164,20 +163,20 @@ namespace Fenrinia.Droid.Modules.Guard.Visits.New
 
             // Positions 0 to 2 match the three entries in addressArray. Adding a street needs a
             // new case here and a new house list in SetHouses.
-            streets.ItemSelected += (a, e) =>
+            streetSpinner.ItemSelected += (a, e) =>
             {
-                switch (streets.SelectedItemPosition)
+                switch (streetSpinner.SelectedItemPosition)
                 {
                     case 0:
-                        SetHouses(0, address, residentSpinner);
+                        SetHouses(0, houseSpinner, residentSpinner);
                         break;
 
                     case 1:
-                        SetHouses(1, address, residentSpinner);
+                        SetHouses(1, houseSpinner, residentSpinner);
                         break;
 
                     case 2:
-                        SetHouses(2, address, residentSpinner);
+                        SetHouses(2, houseSpinner, residentSpinner);
                         break;
 
                     default:
@@ -188,19 +187,19 @@ namespace Fenrinia.Droid.Modules.Guard.Visits.New
             var siteAdapter = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerItem, addressArray);
             siteAdapter.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
 
-            streets.Adapter = siteAdapter;
+            streetSpinner.Adapter = siteAdapter;
             // Street is read right after SetSelection(0), so it is always the first entry. Later
             // selections do not update it.
-            streets.SetSelection(0);
+            streetSpinner.SetSelection(0);
 
-            Street = addressArray[streets.SelectedItemPosition];
+            Street = addressArray[streetSpinner.SelectedItemPosition];
         }
 
         /// <summary>
-        /// Each call adds another ItemSelected handler to Address, so repeated street changes stack
-        /// handlers, and each one runs SetResidents.
+        /// Each call adds another ItemSelected handler to houseSpinner, so repeated street changes
+        /// stack handlers, and each one runs SetResidents.
         /// </summary>
-        void SetHouses(int position, Spinner Address, Spinner residentSpinner)
+        void SetHouses(int position, Spinner houseSpinner, Spinner residentSpinner)
         {
             // This starts as an empty array for positions with no case. If a position falls
             // through to it, the indexing at the end throws IndexOutOfRangeException.
@@ -235,9 +234,9 @@ namespace Fenrinia.Droid.Modules.Guard.Visits.New
 
             }
 
-            Address.ItemSelected += (a, e) =>
+            houseSpinner.ItemSelected += (a, e) =>
             {
-                switch (Address.SelectedItemPosition)
+                switch (houseSpinner.SelectedItemPosition)
                 {
                     case 0:
                         SetResidents(0, residentSpinner);
@@ -259,11 +258,11 @@ namespace Fenrinia.Droid.Modules.Guard.Visits.New
             var siteAdapter = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerItem, addresses);
             siteAdapter.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
 
-            Address.Adapter = siteAdapter;
-            Address.SetSelection(0);
+            houseSpinner.Adapter = siteAdapter;
+            houseSpinner.SetSelection(0);
             // House is set once to the first house of the chosen street. It is not updated when
             // the user picks another house.
-            House = addresses[Address.SelectedItemPosition];
+            House = addresses[houseSpinner.SelectedItemPosition];
         }
 
         /// <summary>
