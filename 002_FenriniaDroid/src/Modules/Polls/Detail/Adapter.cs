@@ -49,8 +49,8 @@ namespace Fenrinia.Droid.Modules.Polls.Detail
 			// Any earlier answer for the same question is dropped before the new one is added, so
 			// Answers holds at most one option per question; Remove on a null result finds nothing
 			// to remove.
-			var dd = Fragment.Answers.SingleOrDefault(x => x.Entity.PollQuestion.PollQuestionId == item.Entity.PollQuestion.PollQuestionId);
-			Fragment.Answers.Remove(dd);
+			var previousAnswer = Fragment.Answers.SingleOrDefault(x => x.Entity.PollQuestion.PollQuestionId == item.Entity.PollQuestion.PollQuestionId);
+			Fragment.Answers.Remove(previousAnswer);
 			var newItem = new PollOptionItem(item.Entity, true);
 			Fragment.Answers.Add(newItem);
             Selection.ToggleSelect(item.Entity);

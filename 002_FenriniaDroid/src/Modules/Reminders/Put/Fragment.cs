@@ -69,10 +69,10 @@ namespace Fenrinia.Droid.Modules.Reminders.Put
 
 			// The current time gives the picker's year range (this year to two years on) and the
 			// initial hour and minute.
-			var dateFormat = Fenrinia.Core.App.Instance.GetNow();
+			var now = Fenrinia.Core.App.Instance.GetNow();
 			var datePickerDialog = new DatePickerDialog();
 			datePickerDialog.SetTitle(GetText(Resource.String.text1294));
-			datePickerDialog.SetYearRange(dateFormat.Year, dateFormat.Year + 2);
+			datePickerDialog.SetYearRange(now.Year, now.Year + 2);
 			var responsible = view.FindViewById<Spinner>(Resource.Id.responsible);
 			responsible.Enabled = false;
 
@@ -97,7 +97,7 @@ namespace Fenrinia.Droid.Modules.Reminders.Put
 
 					// Choosing a date opens the time picker; ReserveDate only changes in
 					// OnTimeSet, so a cancelled time keeps the old value.
-					var timePicker = new TimePickerDialog(this.BaseActivity, this, dateFormat.Hour, dateFormat.Minute, true);
+					var timePicker = new TimePickerDialog(this.BaseActivity, this, now.Hour, now.Minute, true);
 					timePicker.SetTitle(GetText(Resource.String.text365));
                     timePicker.Show();
 				};

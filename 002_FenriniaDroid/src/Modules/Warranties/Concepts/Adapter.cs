@@ -43,10 +43,10 @@ namespace Fenrinia.Droid.Modules.Warranties.Concepts
         /// </summary>
         public void ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            var ware = Data[e.Position];
+            var warranty = Data[e.Position];
 
             var intent = new Android.Content.Intent(Fragment.BaseActivity, typeof(Detail.Activity));
-            intent.PutExtra("Id", ware.WarrantyId);
+            intent.PutExtra("Id", warranty.WarrantyId);
 
             Fragment.BaseActivity.StartActivity(intent);
         }

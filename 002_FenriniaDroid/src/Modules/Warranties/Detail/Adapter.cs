@@ -71,10 +71,10 @@ namespace Fenrinia.Droid.Modules.Warranties.Detail
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
-            var receiptPhotoHolder = holder as PhotoViewHolder;
+            var photoHolder = holder as PhotoViewHolder;
             Glide.With(BaseActivity).Load(Fenrinia.Core.App.Instance.ImagesUploadFolder + ImageUris[position]).CenterCrop().DiskCacheStrategy(DiskCacheStrategy.None)
                 .Thumbnail(0.3f).DontTransform()
-                .Into(receiptPhotoHolder.ImageView);
+                .Into(photoHolder.ImageView);
         }
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)

@@ -39,7 +39,7 @@ namespace Fenrinia.Droid.Modules.Guard.Visit.Detail
             // The date is formatted with the app culture rather than the device culture.
             var date = string.Format(App.Instance.Culture, "{0:d}", Suggestion.CreationDate);
 
-            TextView text = FindViewById<TextView>(Resource.Id.lblSeccion);
+            TextView textDate = FindViewById<TextView>(Resource.Id.lblSeccion);
             TextView visitName = FindViewById<TextView>(Resource.Id.txtVisitName);
             TextView visitDate = FindViewById<TextView>(Resource.Id.txtVisitDate);
             TextView residentName = FindViewById<TextView>(Resource.Id.txtResidentName);
@@ -51,10 +51,10 @@ namespace Fenrinia.Droid.Modules.Guard.Visit.Detail
 
             textStatus.Text = Suggestion.GetStatusText();
             // lblSeccion shows the date. The other detail views are looked up here but left unset.
-            text.Text = date;
+            textDate.Text = date;
 
-            text.HorizontalScrollBarEnabled = false;
-            text.VerticalScrollBarEnabled = false;
+            textDate.HorizontalScrollBarEnabled = false;
+            textDate.VerticalScrollBarEnabled = false;
         }
 
         public override bool OnOptionsItemSelected(IMenuItem item)

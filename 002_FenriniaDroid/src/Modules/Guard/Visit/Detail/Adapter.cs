@@ -33,10 +33,10 @@ namespace Fenrinia.Droid.Modules.Guard.Visit.Detail
 
             ImageView image = new ImageView(BaseActivity);
             // The dialog image is 600 px wide, and its height follows the image.
-            LinearLayout.LayoutParams LayP = new LinearLayout.LayoutParams(600, ViewGroup.LayoutParams.WrapContent);
+            LinearLayout.LayoutParams layoutParams = new LinearLayout.LayoutParams(600, ViewGroup.LayoutParams.WrapContent);
 
             image.SetPadding(16, 16, 16, 16);
-            image.LayoutParameters = LayP;
+            image.LayoutParameters = layoutParams;
             var alert = new AlertDialog.Builder(BaseActivity)
             .SetTitle(BaseActivity.GetText(Resource.String.Image))
             .SetView(image)

@@ -66,15 +66,15 @@ namespace Fenrinia.Droid.Modules.Tutorial.Steps.Two
                 view = Fragment.Activity.LayoutInflater.Inflate(Resource.Layout.fee_layout, null);
             }
 
-            var Fee = Data[position];
+            var fee = Data[position];
 
             var period = view.FindViewById<TextView>(Resource.Id.fee_period);
             var amount = view.FindViewById<TextView>(Resource.Id.fee_amount);
 
             // The month name is capitalized using the app culture, for example "March 2024".
-            period.Text = App.Instance.Culture.TextInfo.ToTitleCase(Fee.Period.StartDate.ToString("MMMM yyyy", App.Instance.Culture));
+            period.Text = App.Instance.Culture.TextInfo.ToTitleCase(fee.Period.StartDate.ToString("MMMM yyyy", App.Instance.Culture));
             // "C2" formats the remaining amount as currency with two decimals in the app culture.
-            amount.Text = Fee.Remaining.ToString("C2", App.Instance.Culture);
+            amount.Text = fee.Remaining.ToString("C2", App.Instance.Culture);
             return view;
         }
     }

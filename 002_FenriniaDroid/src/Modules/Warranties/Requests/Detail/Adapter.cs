@@ -70,10 +70,10 @@ namespace Fenrinia.Droid.Modules.Warranties.Requests.Detail
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
-            var receiptPhotoHolder = holder as PhotoViewHolder;
+            var photoHolder = holder as PhotoViewHolder;
             // Thumbnail(0.3f) first shows a copy at 30% of full size while the full image loads.
             Glide.With(BaseActivity).Load(Fenrinia.Core.App.Instance.ImagesUploadFolder + ImageUris[position]).Thumbnail(0.3f).DontTransform()
-                .Into(receiptPhotoHolder.ImageView);
+                .Into(photoHolder.ImageView);
         }
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
