@@ -28,7 +28,7 @@ namespace Fenrinia.Droid.Modules.RecoverPass
 
             SupportActionBar.SetDisplayHomeAsUpEnabled(true);
 
-            SupportActionBar.Title = (GetText(Resource.String.recovery_pass_title));
+            SupportActionBar.Title = GetText(Resource.String.recovery_pass_title);
 
             ShowFragment(new Fragment(this));
         }

@@ -312,7 +312,7 @@ namespace Fenrinia.Droid.Modules.Payments.Checkout
             list.Add((year + 3).ToString());
             list.Add((year + 4).ToString());
 
-            Fenrinia.Droid.Modules.Payments.Checkout.SpinnerAdapter dataAdapterYear = new Fenrinia.Droid.Modules.Payments.Checkout.SpinnerAdapter(BaseActivity, Android.Resource.Layout.SimpleSpinnerItem, list);
+            SpinnerAdapter dataAdapterYear = new SpinnerAdapter(BaseActivity, Android.Resource.Layout.SimpleSpinnerItem, list);
             dataAdapterYear.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
 
             SpinnerYear.Adapter = dataAdapterYear;
@@ -327,7 +327,7 @@ namespace Fenrinia.Droid.Modules.Payments.Checkout
             #region Month Spinner
             SpinnerMonth = view.FindViewById<Spinner>(Resource.Id.card_valid_month);
             List<string> months = Resources.GetStringArray(Resource.Array.months).ToList();
-            Fenrinia.Droid.Modules.Payments.Checkout.SpinnerAdapter dataAdapterMonth = new Fenrinia.Droid.Modules.Payments.Checkout.SpinnerAdapter(BaseActivity, Android.Resource.Layout.SimpleSpinnerItem, months);
+            SpinnerAdapter dataAdapterMonth = new SpinnerAdapter(BaseActivity, Android.Resource.Layout.SimpleSpinnerItem, months);
             dataAdapterMonth.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
 
             SpinnerMonth.Adapter = dataAdapterMonth;

@@ -17,7 +17,7 @@ using Fenrinia.Core;
 namespace Fenrinia.Droid.Modules.Tutorial.Steps.Two
 {
     /// <summary>
-    /// First tutorial-step page after FragmentOne; only the header text differs from the other step
+    /// First tutorial-step page after step one; only the header text differs from the other step
     /// fragments, which share one layout.
     /// </summary>
     public class Fragment : BaseFragment
