@@ -153,7 +153,7 @@ namespace Fenrinia.Droid.Modules.Polls.Detail
 							}
 						}.Load();
 					});
-					builder.SetNegativeButton(GetText(Resource.String.label_cancel), (_if, _in) => { });
+					builder.SetNegativeButton(GetText(Resource.String.label_cancel), (senderAlert, args) => { });
 					builder.Create().Show();
 					return;
 				}
