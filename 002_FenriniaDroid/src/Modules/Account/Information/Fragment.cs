@@ -49,8 +49,7 @@ namespace Fenrinia.Droid.Modules.Account.Information
         }
 
         /// <summary>
-        /// Request code 0 is the camera capture into FileUri and 1 is the gallery pick; -1 is
-        /// Result.Ok.
+        /// Request code 0 is the camera capture into FileUri and 1 is the gallery pick.
         /// </summary>
         public override async void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
@@ -66,14 +65,14 @@ namespace Fenrinia.Droid.Modules.Account.Information
             }
 
             // The camera already wrote to FileUri, so only compression is needed before upload.
-            if (requestCode == 0 && (int)resultCode == -1)
+            if (requestCode == 0 && resultCode == Result.Ok)
             {
                 await Xdroid.Infrastructure.FileHelper.CompressAndFixImageFile(FileUri, 70);
 
                 ProfilePicturePostRequest();
 
             }
-            else if (requestCode == 1 && (int)resultCode == -1)
+            else if (requestCode == 1 && resultCode == Result.Ok)
 			{
                 // A gallery result is a content URI, so it is copied into a new local file first
                 // so that compression and upload work on FileUri like the camera path.
@@ -197,25 +196,25 @@ namespace Fenrinia.Droid.Modules.Account.Information
                                 new String[] { Android.Manifest.Permission.Camera }, CAMERA_REQUEST);
                     }
                 }else{
-                    var buidler = new Android.App.AlertDialog.Builder(BaseActivity);
-                    buidler.SetTitle(GetText(Resource.String.FileHelper_SelectMethod));
-                    buidler.SetMessage(GetText(Resource.String.Base_CameraMsg));
+                    var builder = new Android.App.AlertDialog.Builder(BaseActivity);
+                    builder.SetTitle(GetText(Resource.String.FileHelper_SelectMethod));
+                    builder.SetMessage(GetText(Resource.String.Base_CameraMsg));
                     // Accept means camera, which needs storage and camera permission; Cancel means
                     // gallery, which needs storage only.
-                    buidler.SetPositiveButton(GetText(Resource.String.Base_Accept), (senderAlert, args) =>
+                    builder.SetPositiveButton(GetText(Resource.String.Base_Accept), (senderAlert, args) =>
                     {
                         //Se debe de checar el permiso
                         BaseActivity.PermissionHelper.OnResult = PermissionHelper_OnResult;
                         BaseActivity.PermissionHelper.Request(new[] { Android.Manifest.Permission.WriteExternalStorage, Android.Manifest.Permission.Camera });
                     });
 
-                    buidler.SetNegativeButton(GetText(Resource.String.Base_cancel), (object sender, DialogClickEventArgs x) =>
+                    builder.SetNegativeButton(GetText(Resource.String.Base_cancel), (object sender, DialogClickEventArgs x) =>
                     {
                         BaseActivity.PermissionHelper.OnResult = PermissionHelper_OnResultGallery;
                         BaseActivity.PermissionHelper.Request(new[] { Android.Manifest.Permission.WriteExternalStorage });
                     });
 
-                    var dialog = buidler.Create();
+                    var dialog = builder.Create();
                     dialog.Show();
                 }
 			};
@@ -429,7 +428,7 @@ namespace Fenrinia.Droid.Modules.Account.Information
             if (!upload)
                 return;
 
-            var request = await new WebApiRequest<bool>("api/resident/image", profileModel, "POST")
+            await new WebApiRequest<bool>("api/resident/image", profileModel, "POST")
             {
                 OK = (result) =>
                 {

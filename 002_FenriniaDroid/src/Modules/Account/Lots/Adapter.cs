@@ -84,7 +84,7 @@ namespace Fenrinia.Droid.Modules.Account.Lots
         {
             if (view == null)
             {
-                view = ((Activity)Fragment.BaseActivity)
+                view = Fragment.BaseActivity
                     .LayoutInflater
                     .Inflate(Resource.Layout.list_item_lot, null);
             }
@@ -153,20 +153,20 @@ namespace Fenrinia.Droid.Modules.Account.Lots
 
                 Fragment.BaseActivity.StartActivity(intent);
 
-                ((Activity)Fragment.BaseActivity).Finish();
+                Fragment.BaseActivity.Finish();
 
                 Fragment.BaseActivity.DismissDialog();
 
                 return;
             }
 
-            Intent intent2 = new Intent(Fragment.BaseActivity, typeof(Modules.Panel.Activity));
+            Intent panelIntent = new Intent(Fragment.BaseActivity, typeof(Modules.Panel.Activity));
 
-            intent2.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
+            panelIntent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
 
-            Fragment.BaseActivity.StartActivity(intent2);
+            Fragment.BaseActivity.StartActivity(panelIntent);
 
-            ((Activity)Fragment.BaseActivity).Finish();
+            Fragment.BaseActivity.Finish();
 
             Fragment.BaseActivity.DismissDialog();
         }

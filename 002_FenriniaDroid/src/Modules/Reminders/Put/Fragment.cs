@@ -69,10 +69,10 @@ namespace Fenrinia.Droid.Modules.Reminders.Put
 
 			// The current time gives the picker's year range (this year to two years on) and the
 			// initial hour and minute.
-			var dateFormat = Fenrinia.Core.App.Instance.GetNow();
+			var now = Fenrinia.Core.App.Instance.GetNow();
 			var datePickerDialog = new DatePickerDialog();
 			datePickerDialog.SetTitle(GetText(Resource.String.text1294));
-			datePickerDialog.SetYearRange(dateFormat.Year, dateFormat.Year + 2);
+			datePickerDialog.SetYearRange(now.Year, now.Year + 2);
 			var responsible = view.FindViewById<Spinner>(Resource.Id.responsible);
 			responsible.Enabled = false;
 
@@ -97,7 +97,7 @@ namespace Fenrinia.Droid.Modules.Reminders.Put
 
 					// Choosing a date opens the time picker; ReserveDate only changes in
 					// OnTimeSet, so a cancelled time keeps the old value.
-					var timePicker = new TimePickerDialog(this.BaseActivity, this, dateFormat.Hour, dateFormat.Minute, true);
+					var timePicker = new TimePickerDialog(this.BaseActivity, this, now.Hour, now.Minute, true);
 					timePicker.SetTitle(GetText(Resource.String.text365));
                     timePicker.Show();
 				};
@@ -148,9 +148,6 @@ namespace Fenrinia.Droid.Modules.Reminders.Put
 
 					BaseActivity.DismissDialog();
 					Toast.MakeText(this.BaseActivity, GetText(Resource.String.text1992), ToastLength.Long).Show();
-
-					Intent otherActivity = new Intent(BaseActivity, typeof(Fenrinia.Droid.Modules.Warranties.Activity));
-					otherActivity.PutExtra("selectedTab", 1);
 
                     // ClearTop brings back an existing reminder list instead of stacking a new
                     // one.
@@ -249,8 +246,6 @@ namespace Fenrinia.Droid.Modules.Reminders.Put
 
 			Spinner spinner = (Spinner)sender;
 
-			string toast = string.Format("The planet is {0}", spinner.GetItemAtPosition(e.Position));
-
             var itemIdAtPosition = spinner.GetItemIdAtPosition(e.Position);
 
 			// Item ids 0 to 3 map to Once, Daily, Weekly and Monthly; other ids leave the previous
@@ -286,9 +281,7 @@ namespace Fenrinia.Droid.Modules.Reminders.Put
 
 			Spinner spinner = (Spinner)sender;
 
-			String reminderTypeDescription = string.Format("{0}", spinner.GetItemAtPosition(e.Position));
-
-			ReminderTypeDescription = reminderTypeDescription;
+			ReminderTypeDescription = string.Format("{0}", spinner.GetItemAtPosition(e.Position));
 
 			// The match is exact against the displayed text "Otro"; any other label hides the
 			// free-text field.

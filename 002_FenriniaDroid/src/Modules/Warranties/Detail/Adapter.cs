@@ -34,7 +34,7 @@ namespace Fenrinia.Droid.Modules.Warranties.Detail
             var url = ImageUris[position];
 
             var image = new ImageView(BaseActivity);
-            var layoutParams = new LinearLayout.LayoutParams(600, -2);
+            var layoutParams = new LinearLayout.LayoutParams(600, LinearLayout.LayoutParams.WrapContent);
             image.SetPadding(16, 16, 16, 16);
             image.LayoutParameters = layoutParams;
             var dialog = new Android.Support.V7.App.AlertDialog.Builder(BaseActivity)
@@ -71,10 +71,10 @@ namespace Fenrinia.Droid.Modules.Warranties.Detail
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
-            var receiptPhotoHolder = holder as PhotoViewHolder;
+            var photoHolder = holder as PhotoViewHolder;
             Glide.With(BaseActivity).Load(Fenrinia.Core.App.Instance.ImagesUploadFolder + ImageUris[position]).CenterCrop().DiskCacheStrategy(DiskCacheStrategy.None)
                 .Thumbnail(0.3f).DontTransform()
-                .Into(receiptPhotoHolder.ImageView);
+                .Into(photoHolder.ImageView);
         }
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)

@@ -17,7 +17,7 @@ using Fenrinia.Core;
 namespace Fenrinia.Droid.Modules.Tutorial.Steps.Two
 {
     /// <summary>
-    /// First tutorial-step page after FragmentOne; only the header text differs from the other step
+    /// First tutorial-step page after step one; only the header text differs from the other step
     /// fragments, which share one layout.
     /// </summary>
     public class Fragment : BaseFragment
@@ -31,16 +31,12 @@ namespace Fenrinia.Droid.Modules.Tutorial.Steps.Two
             var view = inflater.Inflate(Resource.Layout.TutorialStepsTwo, container, false);
 
             hideCompleteButton(view);
-            
-            var linearLayout = view.FindViewById<LinearLayout>(Resource.Id.linearMainContent);
 
             var header = view.FindViewById<TextView>(Resource.Id.tutorialContent);
             var resources = BaseActivity.Resources;
             // Header text comes from the activity's resources because this fragment is built with
             // a BaseActivity rather than read from its own context.
             header.Text = resources.GetString(Resource.String.stepForTwo);
-            
-            var image = view.FindViewById<ImageView>(Resource.Id.tutorialImage);
 
             return view;
         }

@@ -33,8 +33,8 @@ namespace Fenrinia.Droid.Modules.Warranties.Requests.Detail
             var url = ImageUris[position];
 
             var image = new ImageView(BaseActivity);
-            // Width is fixed at 600 pixels; -2 is WRAP_CONTENT, so the height follows the image.
-            var layoutParams = new LinearLayout.LayoutParams(600, -2);
+            // Width is fixed at 600 pixels; the height follows the image.
+            var layoutParams = new LinearLayout.LayoutParams(600, LinearLayout.LayoutParams.WrapContent);
             image.SetPadding(16, 16, 16, 16);
             image.LayoutParameters = layoutParams;
             var dialog = new Android.Support.V7.App.AlertDialog.Builder(BaseActivity)
@@ -70,10 +70,10 @@ namespace Fenrinia.Droid.Modules.Warranties.Requests.Detail
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
-            var receiptPhotoHolder = holder as PhotoViewHolder;
+            var photoHolder = holder as PhotoViewHolder;
             // Thumbnail(0.3f) first shows a copy at 30% of full size while the full image loads.
             Glide.With(BaseActivity).Load(Fenrinia.Core.App.Instance.ImagesUploadFolder + ImageUris[position]).Thumbnail(0.3f).DontTransform()
-                .Into(receiptPhotoHolder.ImageView);
+                .Into(photoHolder.ImageView);
         }
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
